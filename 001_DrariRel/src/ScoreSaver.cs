@@ -1,0 +1,312 @@
+using System;
+using System.Collections.Generic;
+using DrariRel;
+using UnityEngine;
+
+/// <summary>
+/// Keeps a local top-n list (n = 25), saves it through the platform prefs and sends the best entry
+/// to the online leaderboard.
+/// </summary>
+public class ScoreSaver : MonoBehaviour
+{
+	private static ScoreSaver inst;
+
+	private static bool newScore;
+
+	public static bool NEW_SCORE
+	{
+		get
+		{
+			return ScoreSaver.newScore;
+		}
+	}
+
+	public static bool ONLINE_SCORE_FAILED { get; private set; }
+
+	public static List<LeaderboardEntry> HIGHSCORE
+	{
+		get
+		{
+			return ScoreSaver.inst.highscore;
+		}
+	}
+
+	private void Start()
+	{
+		ScoreSaver.inst = this;
+		// Loads now if save data is already available, and again whenever the platform reports it
+		// loaded.
+		G2PlatformManager.Instance.SaveDataLoaded += this.LoadHighscore;
+		if (G2PlatformManager.Instance.IsSaveDataAvailable)
+		{
+			this.LoadHighscore();
+		}
+	}
+
+	private void OnDestroy()
+	{
+		G2PlatformManager.Instance.SaveDataLoaded -= this.LoadHighscore;
+	}
+
+	private void Update()
+	{
+		if (GameSettings.DEBUGGING && Input.GetKeyDown(KeyCode.P))
+		{
+			this.PrintList();
+		}
+	}
+
+	public static void Reset()
+	{
+		ScoreSaver.newScore = false;
+	}
+
+	public static void UpdateHighscore(IkkStats stats)
+	{
+		ScoreSaver.newScore = false;
+		// Runs with a score below 1 are never recorded.
+		if (stats._score < 1)
+		{
+			MonoBehaviour.print("no score, not gonna bother saving  to highscore");
+			return;
+		}
+		ScoreSaver.UpdateLocalHighscore(stats);
+		// The online update runs before SaveHighscore, but its failure flag is set later in a
+		// callback, so the saved flag may reflect the previous attempt.
+		ScoreSaver.UpdateOnlineHighscore();
+		ScoreSaver.SaveHighscore();
+	}
+
+	public static void UpdateOnlineHighscore()
+	{
+		if (!Platform.Features.AreOnlineLeaderboardsSupported())
+		{
+			return;
+		}
+		if (ScoreSaver.HIGHSCORE.Count == 0)
+		{
+			return;
+		}
+		if (ScoreSaver.HIGHSCORE[0] == null)
+		{
+			return;
+		}
+		// Only the top entry is sent, with its time rounded to whole units as the tag.
+		LeaderboardEntry leaderboardEntry = ScoreSaver.HIGHSCORE[0];
+		int[] tags = new int[]
+		{
+			Mathf.RoundToInt(leaderboardEntry.time)
+		};
+		AsyncRequest request = Platform.Social.SetStat("highscore", (float)leaderboardEntry.score, tags);
+		request.ContinueWith(delegate
+		{
+			ScoreSaver.ONLINE_SCORE_FAILED = request.IsFail;
+		});
+	}
+
+	private static void UpdateLocalHighscore(IkkStats stats)
+	{
+		LeaderboardEntry leaderboardEntry = new LeaderboardEntry();
+		leaderboardEntry.score = stats.Val(14);
+		leaderboardEntry.time = stats.Val(15);
+		string str = "heads: ";
+		foreach (int head in stats.ValList(9))
+		{
+			leaderboardEntry.heads.Add(head);
+			str = str + head.ToString() + ", ";
+		}
+		str += "guns: ";
+		foreach (int gun in stats.ValList(10))
+		{
+			leaderboardEntry.guns.Add(gun);
+			str = str + gun.ToString() + ", ";
+		}
+		str += "upgrades: ";
+		foreach (int upgrade in stats.ValList(4))
+		{
+			leaderboardEntry.upgrades.Add(upgrade);
+			str = str + upgrade.ToString() + ", ";
+		}
+		MonoBehaviour.print("gear: " + str);
+		// A new entry goes in when the list is not full or it ties or beats any existing score;
+		// SortHighscoreList then trims it back to n.
+		if (ScoreSaver.inst.highscore.Count < ScoreSaver.inst.n)
+		{
+			ScoreSaver.newScore = true;
+		}
+		else
+		{
+			for (int j = 0; j < ScoreSaver.inst.highscore.Count; j++)
+			{
+				if (ScoreSaver.inst.highscore[j].score <= leaderboardEntry.score)
+				{
+					ScoreSaver.newScore = true;
+				}
+			}
+		}
+		if (ScoreSaver.newScore)
+		{
+			ScoreSaver.inst.highscore.Add(leaderboardEntry);
+			MonoBehaviour.print("added new highscore!");
+			ScoreSaver.inst.SortHighscoreList();
+			SFXBrain.Play("ui/newHighscore", God.inst, "", 0f, "", 0f);
+		}
+	}
+
+	private void SortHighscoreList()
+	{
+		// Relies on LeaderboardEntry's own comparison to put the best score first, since the tail
+		// is trimmed.
+		this.highscore.Sort();
+		while (this.highscore.Count > this.n)
+		{
+			this.highscore.RemoveAt(this.highscore.Count - 1);
+		}
+	}
+
+	public static void SaveHighscore()
+	{
+		// Keys are score{i}, time{i} and head{i}_{j} and so on. Sub-lists stop at the first
+		// missing key on load, so stale higher indices left from a longer list would be read back.
+		for (int i = 0; i < ScoreSaver.inst.highscore.Count; i++)
+		{
+			Platform.PlayerPrefs.SetInt("score" + i.ToString(), ScoreSaver.inst.highscore[i].score);
+			Platform.PlayerPrefs.SetFloat("time" + i.ToString(), ScoreSaver.inst.highscore[i].time);
+			for (int j = 0; j < ScoreSaver.inst.highscore[i].heads.Count; j++)
+			{
+				Platform.PlayerPrefs.SetInt(string.Concat(new object[]
+				{
+					"head",
+					i,
+					"_",
+					j
+				}), ScoreSaver.inst.highscore[i].heads[j]);
+			}
+			for (int k = 0; k < ScoreSaver.inst.highscore[i].guns.Count; k++)
+			{
+				Platform.PlayerPrefs.SetInt(string.Concat(new object[]
+				{
+					"gun",
+					i,
+					"_",
+					k
+				}), ScoreSaver.inst.highscore[i].guns[k]);
+			}
+			for (int l = 0; l < ScoreSaver.inst.highscore[i].upgrades.Count; l++)
+			{
+				Platform.PlayerPrefs.SetInt(string.Concat(new object[]
+				{
+					"upgrade",
+					i,
+					"_",
+					l
+				}), ScoreSaver.inst.highscore[i].upgrades[l]);
+			}
+		}
+		Platform.PlayerPrefs.SetInt("online_score_failed", ScoreSaver.ONLINE_SCORE_FAILED ? 1 : 0);
+		Platform.PlayerPrefs.Save();
+		MonoBehaviour.print("saved highscore list");
+	}
+
+	private void LoadHighscore()
+	{
+		MonoBehaviour.print("loading highscore list");
+		this.highscore.Clear();
+		for (int i = 0; i < this.n; i++)
+		{
+			if (Platform.PlayerPrefs.HasKey("score" + i.ToString()))
+			{
+				LeaderboardEntry leaderboardEntry = new LeaderboardEntry();
+				leaderboardEntry.score = Platform.PlayerPrefs.GetInt("score" + i.ToString(), -1);
+				leaderboardEntry.time = Platform.PlayerPrefs.GetFloat("time" + i.ToString(), -1f);
+				// At most 20 heads, guns and upgrades are read per entry.
+				for (int j = 0; j < 20; j++)
+				{
+					if (!Platform.PlayerPrefs.HasKey(string.Concat(new object[]
+					{
+						"head",
+						i,
+						"_",
+						j
+					})))
+					{
+						break;
+					}
+					leaderboardEntry.heads.Add(Platform.PlayerPrefs.GetInt(string.Concat(new object[]
+					{
+						"head",
+						i,
+						"_",
+						j
+					}), 0));
+				}
+				for (int k = 0; k < 20; k++)
+				{
+					if (!Platform.PlayerPrefs.HasKey(string.Concat(new object[]
+					{
+						"gun",
+						i,
+						"_",
+						k
+					})))
+					{
+						break;
+					}
+					leaderboardEntry.guns.Add(Platform.PlayerPrefs.GetInt(string.Concat(new object[]
+					{
+						"gun",
+						i,
+						"_",
+						k
+					}), 0));
+				}
+				for (int l = 0; l < 20; l++)
+				{
+					if (!Platform.PlayerPrefs.HasKey(string.Concat(new object[]
+					{
+						"upgrade",
+						i,
+						"_",
+						l
+					})))
+					{
+						break;
+					}
+					leaderboardEntry.upgrades.Add(Platform.PlayerPrefs.GetInt(string.Concat(new object[]
+					{
+						"upgrade",
+						i,
+						"_",
+						l
+					}), 0));
+				}
+				this.highscore.Add(leaderboardEntry);
+			}
+		}
+		// Restores the pending-retry flag so a failed online submit can be retried on a later run.
+		ScoreSaver.ONLINE_SCORE_FAILED = (Platform.PlayerPrefs.GetInt("online_score_failed", 0) == 1);
+	}
+
+	public void PrintList()
+	{
+		if (this.highscore.Count == 0)
+		{
+			MonoBehaviour.print("highscore list is empty");
+			return;
+		}
+		string text = "";
+		for (int i = 0; i < this.highscore.Count; i++)
+		{
+			text += this.highscore[i].score.ToString();
+			if (i < this.highscore.Count - 1)
+			{
+				text += ", ";
+			}
+		}
+		MonoBehaviour.print(text);
+	}
+
+	private int n = 25;
+
+	private List<LeaderboardEntry> highscore = new List<LeaderboardEntry>();
+}

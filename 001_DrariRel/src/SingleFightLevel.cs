@@ -1,0 +1,253 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class SingleFightLevel : MonoBehaviour
+{
+	public Transform topleft;
+
+	public Transform bottomright;
+
+	public GameObject blueberry;
+
+	public GameObject flower;
+
+	public GameObject chest;
+
+	public GameObject altar;
+
+	public GameObject lantern;
+
+	public GameObject platform;
+
+	public List<GameObject> guns = new List<GameObject>();
+
+	public SnakeHead snake;
+
+	private SingleFightConfig config;
+
+	private List<Vector2> platformPositions = new List<Vector2>();
+
+	private List<Agent> enemies = new List<Agent>();
+
+	private Vector2 highestPoint;
+
+	private int points;
+
+	private bool fightStarted;
+
+	private int refills;
+
+	private float refillTimer;
+
+	public Vector2 POS
+	{
+		get
+		{
+			return base.transform.position;
+		}
+		set
+		{
+			base.transform.position = value;
+		}
+	}
+
+	public float ROT
+	{
+		get
+		{
+			return base.transform.rotation.eulerAngles.z;
+		}
+		set
+		{
+			base.transform.rotation = Quaternion.Euler(0f, 0f, value);
+		}
+	}
+
+	private Vector2 TL => topleft.position;
+
+	private Vector2 BR => bottomright.position;
+
+	private Vector2 TR => new Vector2(BR.x, TL.y);
+
+	private Vector2 BL => new Vector2(TL.x, BR.y);
+
+	private void Start()
+	{
+		SingleFightConfig[] components = GetComponents<SingleFightConfig>();
+		// Order matters: platforms set highestPoint and platformPositions, which berries, enemies
+		// and help depend on, and SpawnHelp empties platformPositions.
+		config = components[Random.Range(0, components.Length)];
+		CreateAirPlatforms();
+		SpawnBlueBerries();
+		SpawnEnemies();
+		SpawnHelp();
+		CurrentLevel.CANENTERSNAKES = false;
+		points = God.COMBO.score;
+	}
+
+	private void Update()
+	{
+		bool flag = true;
+		// Any live enemy returns at once, so refills below only run while no tracked enemy remains
+		// and are then cut off by the flag branch.
+		for (int i = 0; i < enemies.Count; i++)
+		{
+			if (enemies[i] == null)
+			{
+				enemies.RemoveAt(i);
+				i--;
+			}
+			else
+			{
+				flag = false;
+				return;
+			}
+		}
+		if (flag)
+		{
+			refills = 0;
+			CurrentLevel.CANENTERSNAKES = true;
+			CameraBrain.Follow(snake.AGENT);
+			Object.Destroy(base.gameObject);
+		}
+		// A refill is due only after the combo score has dropped below the value stored at the
+		// last refill.
+		if (refills > 0 && points > God.COMBO.score)
+		{
+			EnemyRefills();
+		}
+	}
+
+	private void EnemyRefills()
+	{
+		refillTimer -= Time.deltaTime;
+		if (!(refillTimer < 0f))
+		{
+			return;
+		}
+		refillTimer = Random.Range(0.5f, 1.5f);
+		points = God.COMBO.score;
+		refills--;
+		Vector2 vector = BR - TL;
+		int index = Random.Range(0, config.enemies.Count);
+		// Height ranges from the bottom to 12 units above the highest platform; refill spawns are
+		// not added to the tracked list.
+		Vector2 vector2 = BL + vector * Random.Range(0f, 1f) + Vector2.up * Random.Range(0f, 12f + highestPoint.y - BL.y);
+		if (vector2.x > TL.x && vector2.x < BR.x)
+		{
+			God.SpawnAgent(config.enemies[index], vector2);
+		}
+	}
+
+	private void SpawnEnemies()
+	{
+		// Platform enemies are untracked and do not hold the fight open.
+		for (int i = 0; i < platformPositions.Count; i++)
+		{
+			if (Uhh.Chance(75f))
+			{
+				int index = Random.Range(0, config.enemies.Count);
+				Vector2 pos = platformPositions[i] + Vector2.up * Random.Range(2f, 6f) + Vector2.right * (Random.Range(-1f, 1f) * 6f);
+				God.SpawnAgent(config.enemies[index], pos);
+			}
+		}
+		int num = Random.Range(16, 32);
+		// Initial plus refill budget totals 64; spawns outside the bounds are dropped, not
+		// retried.
+		refills = 64 - num;
+		Vector2 vector = BR - BL;
+		for (int j = 0; j < num; j++)
+		{
+			int i2 = Random.Range(0, config.enemies.Count);
+			Vector2 vector2 = BL + vector * Random.Range(0f, 1f) + Vector2.up * Random.Range(0f, 12f + highestPoint.y - BL.y);
+			if (vector2.x > TL.x && vector2.x < BR.x)
+			{
+				SpawnEnemy(config.enemies[i2], vector2);
+			}
+		}
+	}
+
+	private void SpawnEnemy(GameObject prefab, Vector2 pos)
+	{
+		enemies.Add(God.SpawnAgent(prefab, pos));
+	}
+
+	private void SpawnBlueBerries()
+	{
+		int num = Random.Range(0, 64);
+		Vector2 vector = BR - BL;
+		for (int i = 0; i < num; i++)
+		{
+			Vector2 vector2 = BL + vector * Random.Range(0f, 1f) + Vector2.up * Random.Range(0f, 12f + highestPoint.y - BL.y);
+			if (vector2.x > BL.x && vector2.x < BR.x)
+			{
+				God.SpawnAgent(blueberry, vector2);
+			}
+		}
+	}
+
+	private void SpawnHelp()
+	{
+		bool flag = false;
+		while (platformPositions.Count > 0)
+		{
+			int index = Random.Range(0, platformPositions.Count);
+			// The first randomly chosen platform always gets the gun altar; each later one has a
+			// 75% chance of a flower or chest.
+			if (!flag)
+			{
+				Altar component = Object.Instantiate(altar, platformPositions[index] + Vector2.up * 2f, Quaternion.identity).GetComponent<Altar>();
+				component.TurnAntique();
+				component.subject = God.SpawnAgent(guns[Random.Range(0, guns.Count)], component.POS + Vector2.up * 3f);
+				flag = true;
+			}
+			else if (Uhh.Chance(75f))
+			{
+				switch (Random.Range(0, 2))
+				{
+				case 0:
+					God.SpawnAgent(flower, platformPositions[index] + Vector2.up * 3f);
+					break;
+				case 1:
+					God.SpawnAgent(chest, platformPositions[index] + Vector2.up * 3f);
+					break;
+				}
+			}
+			platformPositions.RemoveAt(index);
+		}
+	}
+
+	private void CreateAirPlatforms()
+	{
+		int num = Random.Range(6, 12);
+		Random.Range(0, 100);
+		int num3 = Random.Range(3, 13);
+		int num4 = Random.Range(0, 9);
+		// Width is shortened by the longest possible platform so platforms do not start past the
+		// right edge.
+		Vector2 vector = BR - BL - Vector2.right * (num3 + num4);
+		float num5 = 0f;
+		for (int i = 0; i < num; i++)
+		{
+			Vector2 vector2 = BL + vector * Random.Range(0f, 1f) + Vector2.up * num5;
+			// Random.Range excludes num4, so lengths run from num3 to num3 + num4 - 1.
+			int num6 = num3 + Random.Range(0, num4);
+			for (int j = 0; j < num6; j++)
+			{
+				SpawnPlatform(vector2 + Vector2.right * j);
+			}
+			// Stored point is the platform's centre, one block wide per step.
+			platformPositions.Add(vector2 + Vector2.right * ((float)num6 * 0.5f));
+			num5 += Random.Range(3f, 6f);
+		}
+	}
+
+	private void SpawnPlatform(Vector2 pos)
+	{
+		Object.Instantiate(platform, pos, Quaternion.identity);
+		if (pos.y > highestPoint.y)
+		{
+			highestPoint = pos;
+		}
+	}
+}

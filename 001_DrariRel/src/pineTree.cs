@@ -1,0 +1,28 @@
+using UnityEngine;
+
+/// <summary>
+/// Owns the agent that the PinePart children read for offscreen checks, and steps its physics each
+/// fixed step.
+/// </summary>
+public class PineTree : MonoBehaviour
+{
+    public Vector2 POS { get { return (Vector2) transform.position; } set { transform.position = (Vector3) value; } }
+    public float ROT { get { return transform.rotation.eulerAngles.z;} set { transform.rotation = Quaternion.Euler(new Vector3(0, 0, value)); } }
+    public Vector2 LOCPOS { get { return (Vector2) transform.localPosition; } set { transform.localPosition = (Vector3) value; } }
+    public float LOCROT { get { return transform.localRotation.eulerAngles.z;} set { transform.localRotation = Quaternion.Euler(new Vector3(0, 0, value)); } }
+    public Agent AGENT { get { return agent; } }
+
+    private Agent agent;
+
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        agent = GetComponent<Agent>();
+    }
+
+    private void FixedUpdate()
+    {
+        agent.RESOLVER.Physics();
+    }
+}

@@ -1,0 +1,9 @@
+namespace DrariRel
+{
+    /// <summary>
+    /// Uses the standalone modules unchanged.
+    /// </summary>
+    public class GogPlatformManager : StandalonePlatformManager
+    {
+    }
+}
