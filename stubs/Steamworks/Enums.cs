@@ -1,0 +1,19 @@
+// Stand-in for Steamworks.NET's leaderboard enums (the real library is not available here).
+// They pick which rows a download returns and how an upload treats an existing score.
+namespace Steamworks
+{
+    public enum ELeaderboardDataRequest
+    {
+        k_ELeaderboardDataRequestGlobal,
+        k_ELeaderboardDataRequestGlobalAroundUser,
+        k_ELeaderboardDataRequestFriends,
+        k_ELeaderboardDataRequestUsers
+    }
+
+    public enum ELeaderboardUploadScoreMethod
+    {
+        k_ELeaderboardUploadScoreMethodNone,
+        k_ELeaderboardUploadScoreMethodKeepBest,
+        k_ELeaderboardUploadScoreMethodForceUpdate
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for TextMesh Pro's alignment options (TextMesh Pro is not available here): where a
+// text sits in its box. Only names matter here; nothing is laid out.
+namespace TMPro
+{
+    public enum TextAlignmentOptions
+    {
+        TopLeft,
+        Top,
+        TopRight,
+        Left,
+        Center,
+        Right,
+        BottomLeft,
+        Bottom,
+        BottomRight
+    }
+}

@@ -1,0 +1,29 @@
+// Stand-in for UnityEngine.Application (Unity is not available here): version, data paths,
+// Quit (which raises quitting for the host) and OpenURL (which only logs the address).
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        public static string version => "1.0";
+
+        /// <summary>Settable here so a host or a test can point the game's save files elsewhere.</summary>
+        public static string persistentDataPath { get; set; } =
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "DrariRel");
+
+        public static string dataPath => AppContext.BaseDirectory;
+        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+
+        public static event Action quitting;
+
+        public static void Quit()
+        {
+            Debug.Log("[Application] Quit");
+            quitting?.Invoke();
+        }
+
+        public static void OpenURL(string url) => Debug.Log($"[Application] OpenURL {url}");
+    }
+}
