@@ -349,7 +349,7 @@ public class Agent : MonoBehaviour {
         avoidHurt = true;
     }
 
-    public void Hurt(Agent caller, float dmg) {
+    public void Hurt(Agent caller, float dmg = 1) {
         if (IsIKK && caller != null && caller.IsIKK && !GameSettings.FRIENDLYFIRE) return; // avoid friendlyfire
 
         if (DEAD) return;

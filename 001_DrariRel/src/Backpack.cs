@@ -108,7 +108,7 @@ public class Backpack : MonoBehaviour {
 			upgrades[i].SetTarget(gear.owner.agent);
 			upgrades[i].OnPickup();
 		}
-		gear.owner.STATS.AddTo(StatKeeper.Stat.backpack, gameObject);
+		gear.owner.STATS.AddTo(IkkStats.backpacksPickedUp, gameObject);
 	}
 	/// <summary>
 	/// The cap is five. AddUpgrade throws out index 0, the oldest, before adding another.
@@ -171,7 +171,7 @@ public class Backpack : MonoBehaviour {
             coinParticleCooldown = 0.24f;
         }
 		if(gear.HAS_OWNER) {
-			gear.owner.STATS.AddTo(StatKeeper.Stat.coins, amount);
+			gear.owner.STATS.AddTo(IkkStats.coinsTotal, amount);
 		}
     }
     public void Shake() {

@@ -73,8 +73,8 @@ public class ChickenLegs : MonoBehaviour
             print("this works !!, good !");
             if (caller.IsIKK)
             {
-                caller.IKK.STATS.AddTo((int)GameStat.STAT.CHICKENLEGS_KILLED, 1);
-                int legKilled = GameStats.Val((int)GameStat.STAT.CHICKENLEGS_KILLED);
+                caller.IKK.STATS.AddTo(IkkStats.chickenLegs, 1);
+                int legKilled = GameStats.Val(IkkStats.chickenLegs);
 
                 // A count above 100 unlocks the achievement. Otherwise progress is count/100, so
                 // 37 kills reports 0.37.

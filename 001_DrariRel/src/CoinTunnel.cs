@@ -94,7 +94,7 @@ public class CoinTunnel : MonoBehaviour {
         }
 
         int participants = 0;
-        foreach (IkkHomunculus h in God.IKKS) {
+        foreach (Agent h in God.IKKS) {
             int t = h.IKK.controlid;
             if (h.IKK.DROPLET) {
                 h.IKK.StopDroplet();

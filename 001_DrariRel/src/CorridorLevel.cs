@@ -49,7 +49,7 @@ public class CorridorLevel : LegoAssembler
 		SpawnAirAgents(num * 2);
 		SpawnRoofAgents(num);
 		SpawnWallAgents(num);
-		CurrentLevel.SetChill(b: true);
+		CurrentLevel.SetChill(true);
 		CurrentLevel.SetFriendly();
 		MusicBrain.Play("dude_ROOM");
 		// Difficulty 1 gives an ortho size of 16; Update then retargets the camera to 12 +

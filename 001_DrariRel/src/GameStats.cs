@@ -1,7 +1,7 @@
 using System.Linq;
 using System.Collections.Generic;
 using DrariRel;
-using DrariRel.Platform;
+using static DrariRel.Platform;
 using UnityEngine;
 using PlayerPrefs = DrariRel.Platform.PlayerPrefs;
 

@@ -357,7 +357,7 @@ public class Gun : UnityEngine.MonoBehaviour
 			vector += Uhh.RandomVector(0.1f);
 			gear.Recoil(vector * 0.1f);
 			gear.owner.ShootRecoil(vector * force);
-			CameraBrain.Push((0f - vector.normalized) * force * screenshakeMod);
+			CameraBrain.Push((-vector.normalized) * force * screenshakeMod);
 			CameraBrain.Shake(0.2f * screenshakeMod);
 		}
 	}

@@ -74,7 +74,7 @@ public class Head : MonoBehaviour {
     private void OnPickup() {
         SFXBrain.Play("sfx/player/pickupHead", this, "headType", (int)headType);
         gear.owner.HEAD = this;
-        gear.owner.STATS.AddToList(StatsKeeper.HISTORY.HEAD, (int)headType);
+        gear.owner.STATS.AddToList(IkkStats.headsPickedUp, (int)headType);
         if (gear.owner.DROPLET) {
             gear.owner.GetBackUp(2.25f);
         }

@@ -109,7 +109,7 @@ public class Hitbox : MonoBehaviour {
         }
     }
 
-    public void Hurt(Agent caller, float dmg) {
+    public void Hurt(Agent caller, float dmg = 1) {
         foreach (var a in agents) {
             a.Hurt(caller, dmg);
         }

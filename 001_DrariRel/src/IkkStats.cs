@@ -90,6 +90,8 @@ public class IkkStats : MonoBehaviour {
         _landings = Val(landings);
     }
 
+    public void AddTo(int key) => AddTo(key, 1);
+
     public void AddTo(int key, int value) {
         if (!counters.ContainsKey(key)) {
             counters.Add(key, 0);

@@ -3,7 +3,7 @@ using UnityEngine.SceneManagement;
 using TMPro;
 using System.Linq;
 using Rewired;
-using DrariRel.Platform;
+using static DrariRel.Platform;
 
 /// <summary>
 /// A single prompt that shows one action's button over a caller. Callers must request it every

@@ -94,7 +94,7 @@ public class RollerBot : MonoBehaviour
             // Targeting is sticky: once set, a target is never cleared here.
             target = God.ClosestIkk(agent ,10, God.Controllable, God.NotStunned, God.InSight);
             if (target != null) {
-                var p = ParticleBrain.Exclam(POS, agent.ANIM.COLOR);
+                ParticleBrain.Exclam(POS, agent.ANIM.COLOR);
                 SFXBrain.Play("sfx/Friendemies/rollerBot/rollerAggro",this);
             }
         }

@@ -52,7 +52,7 @@ public class ShopCat : MonoBehaviour
                 anim.SCALE = new Vector2(1.25f,0.75f);
                 anim.Load("hiss",true);
                 hissTimer = 2.25f;
-                a.IKK.STATS.AddTo(and.Stat.hurty_times, a.gameObject, 1);
+                a.IKK.STATS.AddTo(IkkStats.catsBopped, a.gameObject, 1);
                 SFXBrain.Play("sfx/itemBounce",this);
                 clerk.Mad();
             }

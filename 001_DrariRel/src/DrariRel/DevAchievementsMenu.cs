@@ -21,15 +21,15 @@ namespace DrariRel
         /// </summary>
         Dictionary<string, int> globalStats = new Dictionary<string, int>
         {
-            {"kills",           Stat.KILLS },
-            {"bullets Fired",   Stat.BULLETS_FIRED },
-            {"bullet Hits",     Stat.BULLET_HITS },
-            {"head bops",       Stat.HEAD_BOPS },
-            {"cats Bopped",     Stat.CATS_BOPPED },
-            {"levels Beat",       Stat.LEVELS_BEAT },
-            {"enemies Hurt",    Stat.ENEMIES_HURT },
-            {"ghosts",          Stat.GHOSTS },
-            {"chicken Legs",    Stat.CHICKEN_LEGS }
+            {"kills",           IkkStats.kills },
+            {"bullets Fired",   IkkStats.bulletsFired },
+            {"bullet Hits",     IkkStats.bulletHits },
+            {"head bops",       IkkStats.headbops },
+            {"cats Bopped",     IkkStats.catsBopped },
+            {"levels Beat",       IkkStats.levelsBeat },
+            {"enemies Hurt",    IkkStats.enemiesHurt },
+            {"ghosts",          IkkStats.ghosts },
+            {"chicken Legs",    IkkStats.chickenLegs }
         };
 
         List<DittoMenuItem> globalStatItems = new List<DittoMenuItem>();
@@ -112,7 +112,7 @@ namespace DrariRel
                     i.onClick += () =>
                     {
                         // The third argument is a random whole number between 60 and 300.
-                        Platform.Social.SetStat(stat.name, statValue, Mathf.RoundToInt(Random.Range(60f, 300f)));
+                        Platform.Social.SetStat(stat.name, statValue, new[] { Mathf.RoundToInt(Random.Range(60f, 300f)) });
                     };
                 }
 
