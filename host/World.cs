@@ -1,0 +1,61 @@
+using System.IO;
+using System.Linq;
+using System.Text;
+using I2.Loc;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Starts the game the way Unity would: the strings go to the localization library, the scene
+/// table is filled, the persistent root is loaded and woken in a boot frame, then the title screen.
+/// </summary>
+public static class World
+{
+    static bool booted;
+
+    public static void Boot()
+    {
+        if (booted) return;
+        booted = true;
+        LocalizationManager.Sources.Add(new LanguageSourceData(File.ReadAllText(Path.Combine(Application.streamingAssetsPath, "strings.tsv"))));
+        Scenes.Fill();
+        SceneManager.LoadScene(Scenes.Boot);
+        Engine.Step();
+        Engine.Step();
+        SceneManager.LoadScene("IntroScreen");
+        Engine.Step();
+    }
+
+    /// <summary>
+    /// Loads a scene through the game's own fade, keeping the players, as a level-load menu item
+    /// does. A scene whose script is not in the code goes on to the next scene of the chain.
+    /// </summary>
+    public static void Load(string scene)
+    {
+        if (!SceneManager.table.ContainsKey(scene))
+        {
+            string next = GameProgression.NextLevel();
+            System.Console.WriteLine($"no scene '{scene}' here (its script is not in the code); going on to '{next}'");
+            scene = next;
+        }
+        God.PrepareForSceneChange();
+        GameSettings.LoadLevel(scene);
+        for (int i = 0; i < 600 && GameSettings.LOADINGLEVEL; i++) Engine.Step();
+        Engine.Step();
+    }
+
+    /// <summary>One status line: scene, each player, combo and score, enemies.</summary>
+    public static string Status()
+    {
+        var line = new StringBuilder($"scene {SceneManager.GetActiveScene().name} | frame {Time.frameCount}");
+        foreach (Agent a in God.IKKS)
+        {
+            if (!a) continue;
+            Ikk ikk = a.IKK;
+            string gear = (ikk.HEAD ? ikk.HEAD.headType.ToString() : "-") + "/" + (ikk.GUN ? ikk.GUN.gunType.ToString() : "-") + "/" + (ikk.BACKPACK ? "backpack" : "-");
+            line.Append($" | player {ikk.controlid} at {a.POS} hp {a.HP} coins {(ikk.BACKPACK ? ikk.BACKPACK.COINS : 0)} gear {gear}{(ikk.dead ? " dead" : "")}");
+        }
+        line.Append($" | combo {God.COMBO.CUR_LEVEL} score {God.COMBO.score} | enemies {God.ENEMIES.Count(e => e && !e.DEAD)}");
+        return line.ToString();
+    }
+}
