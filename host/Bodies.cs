@@ -55,6 +55,7 @@ static class Bodies
         go.Sprite();
         go.Add<BoxCollider2D>(c => c.size = new Vector2(2, 2));
         go.Add<Solid>(s => s.breakable = breakable);
+        go.Add<SolidVisuals>(v => v.sprites.Add(Blank));
         if (layer == Layers.Platform) go.tag = "Platform";
         return go;
     }

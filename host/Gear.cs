@@ -12,7 +12,8 @@ static class Gear
     {
         GameObject go = Bodies.Agent(name);
         go.Resolver<Resolver>(new Vector2(0.4f, 0.4f));
-        go.Add<IkkGear>(g => { g.type = type; g.pickupMsg = message; });
+        go.Add<IkkGear>(g => { g.type = type; g.pickupMsg = message; g.hsvOffset = new Color(0, 1, 1, 1); });
+        go.AddComponent<TileLight>();
         return go;
     }
 
@@ -58,6 +59,7 @@ static class Gear
         GameObject go = Prefab(name);
         go.Sprite();
         go.AddComponent<Anim>();
+        go.AddComponent<TileLight>();
         go.Add<T>(set);
         return go;
     }

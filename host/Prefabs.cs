@@ -89,7 +89,7 @@ static partial class Prefabs
         go.GetComponent<Agent>().getsCollectibles = true;
         go.Resolver<ResolverWalker>(new Vector2(0.5f, 0.5f));
         go.AddComponent<IkkStats>();
-        go.Add<Ikk>(i => i.gearArrows = new Anim[0]);
+        go.Add<Ikk>(i => i.gearArrows = new[] { Part(go.transform, "head arrow"), Part(go.transform, "backpack arrow"), Part(go.transform, "gun arrow"), Part(go.transform, "special arrow") });
         go.Hitbox(Vector2.one);
         GameObject tail = Obj("tail", go.transform);
         tail.AddComponent<LineRenderer>();

@@ -84,6 +84,9 @@ static class Program
             case "status":
                 Console.WriteLine(World.Status());
                 break;
+            case "screen":
+                Console.WriteLine(World.Screen());
+                break;
             case "quit":
                 quit = true;
                 break;

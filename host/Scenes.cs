@@ -83,6 +83,7 @@ static partial class Scenes
         go.AddComponent<Agent>();
         go.AddComponent<WaddleMovement>();
         go.AddComponent<SnakeBody>();
+        go.AddComponent<TileLight>();
         return go.AddComponent<SnakeHead>();
     }
 

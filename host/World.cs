@@ -44,6 +44,16 @@ public static class World
         Engine.Step();
     }
 
+    /// <summary>The texts now on screen, top to bottom, one per line.</summary>
+    public static string Screen()
+    {
+        var shown = Object.FindObjectsOfType<SkrivaObject>()
+            .Where(t => t.GUI != null && t.GUI.color.a > 0.05f && !string.IsNullOrWhiteSpace(t.TEXT) && t.name != "menu_item_shadow")
+            .OrderByDescending(t => t.transform.position.y).ThenBy(t => t.transform.position.x)
+            .Select(t => "  " + t.TEXT.Replace("\n", " / "));
+        return "screen:\n" + string.Join("\n", shown);
+    }
+
     /// <summary>One status line: scene, each player, combo and score, enemies.</summary>
     public static string Status()
     {
@@ -53,7 +63,7 @@ public static class World
             if (!a) continue;
             Ikk ikk = a.IKK;
             string gear = (ikk.HEAD ? ikk.HEAD.headType.ToString() : "-") + "/" + (ikk.GUN ? ikk.GUN.gunType.ToString() : "-") + "/" + (ikk.BACKPACK ? "backpack" : "-");
-            line.Append($" | player {ikk.controlid} at {a.POS} hp {a.HP} coins {(ikk.BACKPACK ? ikk.BACKPACK.COINS : 0)} gear {gear}{(ikk.dead ? " dead" : "")}");
+            line.Append($" | player {ikk.controlid} at {a.POS} hp {(ikk.HEAD ? ikk.HEAD.HP : 0)} coins {(ikk.BACKPACK ? ikk.BACKPACK.COINS : 0)} gear {gear}{(ikk.dead ? " dead" : "")}");
         }
         line.Append($" | combo {God.COMBO.CUR_LEVEL} score {God.COMBO.score} | enemies {God.ENEMIES.Count(e => e && !e.DEAD)}");
         return line.ToString();
