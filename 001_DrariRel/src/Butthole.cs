@@ -57,7 +57,7 @@ public class Butthole : MonoBehaviour
     }
 
     /// <summary>
-    /// A Rewired player who presses jump and has no character yet gets a new one.
+    /// A Rewired player who presses jump and has no character yet gets a new one, with its HUD.
     /// </summary>
     void Join()
     {
@@ -68,6 +68,7 @@ public class Butthole : MonoBehaviour
                 Agent a = God.SpawnAgent(Spawner.IKKPREFAB, POS);
                 a.IKK.SetControlID(i);
                 a.AddToGodLists();
+                Spawner.GUI(a.IKK);
                 PutInside(a);
             }
         }
