@@ -1,34 +1,379 @@
+using System;
+using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using static Build;
+using Object = UnityEngine.Object;
 
 /// <summary>The death world's end: boss corridor, final boss, end climb, credits, party zone; the demo and the versus arena.</summary>
 static partial class Scenes
 {
     static void DeathBossCorridor()
     {
+        Finale.Row(-8, 100, -1);
+        Finale.Row(-8, 100, 15);
+        Finale.Column(-8, 1, 13);
+        Finale.Column(100, 1, 13);
+        Entrance(new Vector2(0, 1));
+        Exit(new Vector2(94, 1));
+        Finale.OnLevelStart(() => Finale.EyesFollow(new Vector2(0, 4)));
+        Obj("probe").AddComponent<EndingProbe>();
+
+        GameObject boss = Obj("death boss");
+        boss.transform.position = new Vector2(48, 9);
+        boss.AddComponent<DeathBoss>();
+        Finale.MaskPart(boss.transform, "mask", Vector2.zero, new Vector2(0.03f, 0.05f));
+        Finale.MaskPart(boss.transform, "left eye", new Vector2(-1.5f, 0.5f), new Vector2(0.1f, 0.1f));
+        Finale.MaskPart(boss.transform, "right eye", new Vector2(1.5f, 0.5f), new Vector2(0.1f, 0.1f));
+        Finale.MaskPart(boss.transform, "jaw", new Vector2(0, -2), new Vector2(0.05f, 0.15f));
+        Finale.MaskPart(boss.transform, "hood", new Vector2(0, 1.5f), new Vector2(0.02f, 0.02f));
+
+        for (int i = 0; i < 5; i++)
+        {
+            GameObject knife = Finale.Body("death knife", null, (Vector2)boss.transform.position + Uhh.VectorFromAngle(200 + i * 35) * 6);
+            knife.Resolver<Resolver>(new Vector2(0.4f, 0.4f), r => r.weight = 5);
+            knife.Hitbox(new Vector2(0.5f, 2));
+            knife.AddComponent<DeathBossPart>();
+            knife.Add<DeathKnife>(k => k.solid = 1 << Layers.Solid);
+        }
     }
 
     static void FinalBoss()
     {
+        Finale.Row(-36, 36, -1);
+        Finale.Column(-36, 1, 29);
+        Finale.Column(36, 1, 29);
+        Entrance(new Vector2(-28, 1));
+        // The arena's own script is not in the code: the camera zooms out as in the other boss
+        // levels, and the eyes that follow the players are spawned, which puts them in the sockets.
+        Finale.OnLevelStart(() =>
+        {
+            CurrentLevel.ZOOMLEVEL = 16;
+            Finale.EyesFollow(new Vector2(-28, 4));
+        });
+
+        GameObject go = Finale.Body("final boss", null, new Vector2(0, 16), 300);
+        Transform boss = go.transform;
+        Finale.BossPart(boss, "skull", Vector2.zero, new Vector2(0.3f, 0.3f));
+        FinalBossPart upperTeeth = Finale.BossPart(boss, "upper teeth", new Vector2(0, -2.5f), new Vector2(0.25f, 0.5f));
+        Obj("mouth", boss, new Vector2(0, -3)).Sprite().gameObject.AddComponent<FinalBossMouth>();
+        FinalBossPart lowerTeeth = Finale.BossPart(boss, "lower teeth", new Vector2(0, -3.5f), new Vector2(0.25f, 1));
+        lowerTeeth.parent = upperTeeth;
+        for (int i = 0; i < 4; i++)
+        {
+            Finale.Tooth(upperTeeth.transform, new Vector2(-1.5f + i, -0.5f));
+            Finale.Tooth(lowerTeeth.transform, new Vector2(-1.5f + i, 0.5f));
+        }
+        Transform chin = Obj("chin", boss, new Vector2(0, -5)).transform;
+
+        GameObject ball = Finale.Body("chin ball", boss, new Vector2(0, -8), 99999);
+        ball.Resolver<ResolverFloater>(new Vector2(1, 1), r => { r.weight = 0; r.solidLayer = 0; });
+        ball.Hitbox(new Vector2(2, 2));
+        ball.Add<FinalBossPart>(p => { p.movement = new Vector2(1.5f, 1); p.moveSpeed = 60; });
+        ball.Add<ChinBall>(c => { c.hurts = true; c.chinConnect = chin; });
+        GameObject wire = Obj("wire", ball.transform);
+        wire.AddComponent<LineRenderer>();
+        wire.AddComponent<Noodle>();
+        wire.Add<HangingWire>(w => { w.end = chin; w.length = 5; w.color = Color.white; });
+
+        for (int i = 0; i < 4; i++)
+        {
+            float side = i % 2 == 0 ? -1 : 1;
+            GameObject tentacle = Obj("tentacle " + i, boss, new Vector2(side * (3 + i), -1 - i));
+            tentacle.Sprite();
+            tentacle.AddComponent<ColorBrain>();
+            tentacle.Add<LineRenderer>(l => l.positionCount = 12);
+            tentacle.Add<Tentacle>(t => t.end = Obj("end", tentacle.transform, new Vector2(side * 4, -4)).transform);
+        }
+
+        go.Add<FinalBoss>(b =>
+        {
+            b.leftEye = Obj("left eye socket", boss, new Vector2(-4, 3)).transform;
+            b.centerEye = Obj("center eye socket", boss, new Vector2(0, 4.5f)).transform;
+            b.rightEye = Obj("right eye socket", boss, new Vector2(4, 3)).transform;
+            b.knifeSpawnPoint = Obj("knife spawn", boss, new Vector2(0, -3)).transform;
+            b.upperTeethRow = upperTeeth;
+            b.knifePrefabs = new List<GameObject> { Finale.Knife() };
+            b.healthBar = Obj("health bar", boss, new Vector2(0, 7)).Add<ProgressBar>(p => p.background = SpriteChild(p.transform, "background"));
+            // The boss's own shots fly past its chin ball.
+            b.eyeShooter = Obj("eye shooter", boss).Add<BulletShooter>(s => { s.prefab = Gear.Bullet<Bullet>("eye bullet", x => x.movespeed = 20); s.avoidList.Add(ball.GetComponent<Agent>()); });
+            b.tearShooter = Obj("tear shooter", boss).Add<BulletShooter>(s => { s.prefab = Gear.Bullet<Bullet>("tear", x => x.movespeed = 25); s.avoidList.Add(ball.GetComponent<Agent>()); });
+            b.skullEyeLeft = Finale.Body("left skull eye", boss, new Vector2(-2.5f, 0.5f)).GetComponent<Agent>();
+            b.skullEyeRight = Finale.Body("right skull eye", boss, new Vector2(2.5f, 0.5f)).GetComponent<Agent>();
+        });
+
+        GameObject outro = Obj("outro overlay");
+        outro.Sprite();
+        outro.Add<FinalBossDeath>(d => d.square = Blank);
+        Obj("probe").AddComponent<EndingProbe>();
     }
 
     static void EndClimb()
     {
+        Finale.Row(-56, 56, -1);
+        Finale.Column(-56, 1, 9);
+        Finale.Column(56, 1, 9);
+        Entrance(new Vector2(-12, 1));
+        GameObject climb = Obj("end climb");
+        climb.transform.position = new Vector2(0, 7);
+        climb.Add<EndClimb>(e =>
+        {
+            e.snake = Finale.Snake();
+            e.lantern = Finale.Lantern();
+            e.solid = Levels.Solid;
+            e.tree = Finale.Tree();
+            e.blueberry = Levels.Blueberry;
+            e.dashTarget = Finale.DashTarget();
+            e.forestPlatform = Levels.Platform;
+            e.deathPlatform = Levels.Platform;
+        });
+        Obj("probe").AddComponent<EndingProbe>();
     }
 
     static void Credits()
     {
+        Obj("probe").AddComponent<EndingProbe>();
+        // The list is 16 lines of 2 units; the camera zooms out to the game's reference size to
+        // show it. The blank last line lets the auto-scroll run past the end, which loads the next level.
+        Finale.OnLevelStart(() => CurrentLevel.ZOOMLEVEL = 18);
+        Obj("credits").Add<TextListDisplay>(t => t.lines = new List<string>
+        {
+            "#aih_game", "",
+            "#made_by", "alex mora", "sam reed", "kim lund", "eva novak", "tom berg", "",
+            "#music", "eva novak", "",
+            "#published_by", "Bright Harbor", "",
+            "!thank you for playing", "",
+        });
     }
 
     static void PartyZone()
     {
+        Finale.Row(-8, 90, -1);
+        Finale.Column(-8, 1, 21);
+        Finale.Column(90, 1, 21);
+        Entrance(new Vector2(0, 1));
+        GameObject zone = Obj("party zone");
+        zone.transform.position = new Vector2(55, 0);
+        PolygonCollider2D area = zone.Add<PolygonCollider2D>(c => c.points = new[] { new Vector2(-25, 0), new Vector2(35, 0), new Vector2(35, 22), new Vector2(-25, 22) });
+        zone.Add<PartyZone>(p => p.partyCollider = area);
+        Obj("probe").AddComponent<EndingProbe>();
+        for (int i = 0; i < 4; i++) Object.Instantiate(Finale.Lantern(), new Vector2(40 + i * 12, 10), Quaternion.identity);
     }
 
     static void SteamDemo()
     {
+        WorldPopulator populator = Obj("populator").AddComponent<WorldPopulator>();
+        populator.levelStart = Entrance(Vector2.zero).gameObject;
+        populator.levelEnd = Exit(Vector2.right * 20).gameObject;
+        Obj("level").Add<SteamDemoLevel>(l =>
+        {
+            l.solidBlock = Levels.Solid;
+            l.breakableBlock = Levels.Breakable;
+            l.platform = Levels.Platform;
+            l.blueberry = Levels.Blueberry;
+            l.airBaddies = new List<GameObject> { Finale.Baddy<ResolverFloater, Bat>("bat"), Finale.Baddy<ResolverFloater, Enemy>("floater") };
+            l.groundBaddies = new List<GameObject> { Finale.Baddy<Resolver, Blobber>("blobber"), Finale.Baddy<ResolverWalker, Enemy>("walker") };
+        });
     }
 
     static void Arena()
     {
+        Finale.Row(-30, 30, -1);
+        Finale.Column(-30, 1, 25);
+        Finale.Column(30, 1, 25);
+        for (int x = -16; x <= 16; x += 2) Object.Instantiate(Levels.Platform, new Vector2(x, 8), Quaternion.identity);
+        Entrance(new Vector2(0, 1));
+        Obj("arena").AddComponent<ArenaScript>();
+        Obj("probe").AddComponent<EndingProbe>();
+    }
+
+    /// <summary>The pieces and prefab templates these scenes share.</summary>
+    static class Finale
+    {
+        /// <summary>Runs once the scene has loaded and God has started the new level.</summary>
+        public static void OnLevelStart(Action start)
+        {
+            Action<Scene, LoadSceneMode> once = null;
+            once = (scene, mode) =>
+            {
+                SceneManager.sceneLoaded -= once;
+                start();
+            };
+            SceneManager.sceneLoaded += once;
+        }
+
+        /// <summary>
+        /// The eyes the bosses left follow the players into every level; nothing in the code brings
+        /// them along (KEY_GHOSTS is cleared every level), so they are spawned here.
+        /// </summary>
+        public static void EyesFollow(Vector2 pos)
+        {
+            for (int i = God.KEY_GHOSTS.Count; i < Mathf.Min(3, GameSettings.BOSS_EYES_FOLLOWING); i++)
+            {
+                // As Spawner.SpawnKeyGhost, with an eye that can be shot (see KeyGhost()).
+                KeyGhost ghost = God.SpawnAgent(KeyGhost(), pos).GetComponent<KeyGhost>();
+                ghost.Setup(God.KEY_GHOSTS.Count);
+                God.KEY_GHOSTS.Add(ghost);
+            }
+        }
+
+        static GameObject keyGhost;
+
+        /// <summary>
+        /// The key ghost with its hitbox (KeyGhost.GetHeld needs one; being shot in a socket is what
+        /// hurts the final boss), whose circle KeyGhost resizes.
+        /// </summary>
+        static GameObject KeyGhost()
+        {
+            if (keyGhost != null) return keyGhost;
+            GameObject go = keyGhost = Bodies.Agent("key ghost");
+            go.Resolver<Resolver>(new Vector2(0.5f, 0.5f), r => { r.collisionType = Resolver.CollisionType.ghost; r.weight = 0; });
+            GameObject box = Obj("hitbox", go.transform);
+            box.layer = Layers.Agent;
+            CircleCollider2D circle = box.Add<CircleCollider2D>(c => c.radius = 1.5f);
+            box.AddComponent<Hitbox>();
+            go.Add<KeyGhost>(k =>
+            {
+                k.circ = circle;
+                k.shine = Prefabs.Part(go.transform, "shine");
+                k.shine2 = Prefabs.Part(go.transform, "shine 2");
+                k.pupil = Prefabs.Part(go.transform, "pupil");
+                k.iris = Prefabs.Part(go.transform, "iris");
+                k.eyeWhite = SpriteChild(go.transform, "eye white");
+            });
+            return go;
+        }
+
+        public static void Row(float x0, float x1, float y)
+        {
+            for (float x = x0; x <= x1; x += 2) Object.Instantiate(Levels.Solid, new Vector2(x, y), Quaternion.identity);
+        }
+
+        public static void Column(float x, float y0, float y1)
+        {
+            for (float y = y0; y <= y1; y += 2) Object.Instantiate(Levels.Solid, new Vector2(x, y), Quaternion.identity);
+        }
+
+        /// <summary>A scene agent: sprite child, animator, colour and the Agent; no resolver unless added.</summary>
+        public static GameObject Body(string name, Transform parent, Vector2 localPos, float hp = 1)
+        {
+            GameObject go = Obj(name, parent, localPos);
+            go.layer = Layers.Agent;
+            SpriteChild(go.transform, "sprite");
+            go.AddComponent<Anim>();
+            go.AddComponent<ColorBrain>();
+            go.Add<Agent>(a => a.hp = Mathf.RoundToInt(hp));
+            return go;
+        }
+
+        public static void MaskPart(Transform boss, string name, Vector2 localPos, Vector2 scaliness)
+        {
+            GameObject part = Obj(name, boss, localPos);
+            part.Sprite();
+            part.Add<DeathMaskPart>(m => m.scaliness = scaliness);
+        }
+
+        public static FinalBossPart BossPart(Transform parent, string name, Vector2 localPos, Vector2 movement)
+        {
+            GameObject part = Obj(name, parent, localPos);
+            part.Sprite();
+            return part.Add<FinalBossPart>(p => { p.movement = movement; p.moveSpeed = 10; });
+        }
+
+        /// <summary>A tooth bites on touch; bullets glance off it.</summary>
+        public static void Tooth(Transform row, Vector2 localPos)
+        {
+            GameObject tooth = Obj("tooth", row, localPos);
+            tooth.layer = Layers.Agent;
+            tooth.Sprite();
+            tooth.Add<BoxCollider2D>(c => c.size = new Vector2(0.8f, 1));
+            tooth.Add<Hitbox>(h => { h.shootable = false; h.boppable = false; });
+            tooth.AddComponent<FinalBossTooth>();
+        }
+
+        public static GameObject Knife()
+        {
+            GameObject go = Bodies.Agent("final knife", 10);
+            go.Resolver<ResolverFloater>(new Vector2(0.4f, 0.4f), r => { r.weight = 0; r.solidLayer = 0; });
+            go.Hitbox(new Vector2(0.6f, 2.5f));
+            go.Add<FinalKnife>(k => { k.solidLayer = 1 << Layers.Solid; k.handle = SpriteChild(go.transform, "handle"); });
+            return go;
+        }
+
+        /// <summary>The exit snake as a prefab, for levels that place it themselves.</summary>
+        public static GameObject Snake()
+        {
+            GameObject go = Prefab("snake");
+            SpriteChild(go.transform, "sprite");
+            go.Add<Anim>(a => a.idleframes = 7);
+            go.AddComponent<Agent>();
+            go.AddComponent<WaddleMovement>();
+            go.AddComponent<SnakeBody>();
+            go.AddComponent<TileLight>();
+            go.AddComponent<SnakeHead>();
+            return go;
+        }
+
+        public static GameObject Lantern()
+        {
+            GameObject go = Prefab("lantern");
+            go.Sprite();
+            go.Add<ColorBrain>(c => c.value = ColorBrain.Value.lantern);
+            go.AddComponent<Anim>();
+            go.Add<Lightable>(l => { l.movement = new Vector2(0.1f, 0.25f); l.rotation = 5; });
+            go.AddComponent<TileLight>();
+            return go;
+        }
+
+        /// <summary>A pine: a still agent (for the offscreen check) holding a chain of swaying parts.</summary>
+        public static GameObject Tree()
+        {
+            GameObject go = Prefab("pine tree");
+            go.AddComponent<Agent>();
+            go.Resolver<Resolver>(new Vector2(1, 1), r => { r.weight = 0; r.collisionType = Resolver.CollisionType.disabled; });
+            go.AddComponent<PineTree>();
+            PinePart below = null;
+            for (int i = 0; i < 4; i++)
+            {
+                GameObject part = Obj("part " + i, go.transform, Vector2.up * (1 + i * 2));
+                part.Sprite();
+                PinePart parent = below;
+                below = part.Add<PinePart>(p => p.parent = parent);
+            }
+            return go;
+        }
+
+        /// <summary>
+        /// A floating ball that a dash bounces off, resetting the player's moves. It counts as an
+        /// enemy that drops coins, which is what the dash aims at (God.DashTarget); it never dies.
+        /// </summary>
+        public static GameObject DashTarget()
+        {
+            GameObject go = Bodies.Agent("dash target", 99999);
+            go.Resolver<Resolver>(new Vector2(0.5f, 0.5f), r => { r.weight = 0; r.solidLayer = 0; r.collisionType = Resolver.CollisionType.ballLike; });
+            go.Hitbox(new Vector2(1.5f, 1.5f));
+            go.AddComponent<Enemy>();
+            go.Add<DashTarget>(d => d.inside = SpriteChild(go.transform, "inside"));
+            return go;
+        }
+
+        public static GameObject Baddy<TResolver, TScript>(string name) where TResolver : Resolver where TScript : MonoBehaviour
+        {
+            GameObject go = Bodies.Enemy<TResolver>(name, 2, new Vector2(0.5f, 0.5f));
+            if (go.GetComponent<TScript>() == null) go.AddComponent<TScript>();
+            return go;
+        }
+    }
+}
+public class EndingProbe : MonoBehaviour
+{
+    void Awake() { GameSettings.BOSS_EYES_FOLLOWING = 3; }
+    System.Collections.Generic.HashSet<Agent> hooked = new System.Collections.Generic.HashSet<Agent>();
+    void LateUpdate() { foreach (Bullet b in FindObjectsOfType<Bullet>()) Debug.Log("PROBE bullet " + b.POS + " owner " + b.OWNER?.name + " ff " + GameSettings.FRIENDLYFIRE + " p1 " + string.Join(",", God.IKKS.ConvertAll(a => a.IKK.controlid + ":" + a.POS + ":" + a.IKK.CONTROLLABLE + ":" + a.IKK.DASHING + ":" + a.GetComponentInChildren<Hitbox>(true).gameObject.activeSelf))); if (Time.frameCount % 200 == 0 && FindObjectOfType<TextListDisplay>()) foreach (SkrivaObject t in FindObjectsOfType<SkrivaObject>()) Debug.Log("PROBE text '" + t.TEXT + "' a " + (t.GUI ? t.GUI.color.a : -1) + " at " + t.transform.position + " sel " + FindObjectOfType<TextListDisplay>().selected); foreach (Agent a in God.IKKS) if (hooked.Add(a)) { Agent me = a; a.onHurt += c => Debug.Log("PROBE hurt " + me.name + " by " + (c ? c.name + " at " + c.POS : "null") + " me at " + me.POS + " droplet " + me.IKK.DROPLET); a.onDeath += () => Debug.Log("PROBE died " + me.name + " at " + me.POS); } foreach (Agent a in God.IKKS) if (a.IKK.GUN) a.IKK.GUN.AMMO = 10; }
+    void Update()
+    {
+        if (Time.frameCount % 20 == 0 && FindObjectOfType<EndClimb>()) Debug.Log("PROBE climb dash " + FindObjectsOfType<DashTarget>().Length + " trees " + FindObjectsOfType<PineTree>().Length + " lanterns " + FindObjectsOfType<Lightable>().Length + " solids " + FindObjectsOfType<Solid>().Length + " snake " + FindObjectOfType<SnakeHead>().POS + " " + FindObjectOfType<SnakeHead>().AGENT.ANIM.CURANIMNAME + " off " + FindObjectOfType<SnakeHead>().AGENT.OFFSCREEN + " full " + FindObjectOfType<SnakeHead>().MOUTH_FULL + " food " + string.Join(",", God.IKKS.ConvertAll(a => a.SNAKEFOOD + "/" + a.POS + "/" + a.RESOLVER.GROUNDED + "/" + a.STUNNED + "/" + a.IKK.CONTROLLABLE)) + " canenter " + CurrentLevel.CANENTERSNAKES + " " + FindObjectOfType<SnakeHead>().customLevel + FindObjectOfType<SnakeHead>().loadCustomLevel);
+        if (Time.frameCount % 60 == 0 && FindObjectOfType<DeathBoss>()) Debug.Log("PROBE corridor knives " + string.Join(",", System.Array.ConvertAll(FindObjectsOfType<DeathKnife>(), k => k.POS.ToString())));
+        if (Time.frameCount % 60 == 0) Debug.Log("PROBE ortho " + CameraBrain.GetCurOrtho() + " cam " + CameraBrain.POS + " players " + string.Join(",", God.IKKS.ConvertAll(a => a.POS.ToString())) + " ts " + Time.timeScale + (FindObjectOfType<FinalBoss>() ? " boss " + FindObjectOfType<FinalBoss>().AGENT.HP + " at " + FindObjectOfType<FinalBoss>().POS + " chin " + FindObjectOfType<ChinBall>()?.POS + " knives " + FindObjectsOfType<FinalKnife>().Length + " eyes " + string.Join(",", God.KEY_GHOSTS.ConvertAll(k => k.POS + (k.BEING_HELD ? "H" : "") + (k.DISABLED ? "D" : "") + " v" + k.agent.RESOLVER.VEL + " s" + k.transform.localScale + " col" + k.agent.RESOLVER.COLTYPE + " sl" + k.agent.RESOLVER.sleeping + " aw" + typeof(MonoBehaviour).GetField("awoken", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(k) + " st" + typeof(MonoBehaviour).GetField("started", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(k) + " act" + k.isActiveAndEnabled + " root " + k.transform.root.name)) : ""));
     }
 }

@@ -28,7 +28,7 @@ static class Gear
     /// <summary>A head: the Head itself and, for special heads, the behaviour that makes them special.</summary>
     public static GameObject Head(string name, Head.HeadType type, params Type[] behaviours)
     {
-        GameObject go = Piece(name, IkkGear.GearType.head, "head_" + type);
+        GameObject go = Piece(name, IkkGear.GearType.head, "head_" + name.Replace(" head", "").Replace(' ', '_'));
         go.Add<Head>(h => { h.headType = type; h.hp = 2; });
         foreach (Type b in behaviours) go.AddComponent(b);
         return go;
@@ -48,7 +48,7 @@ static class Gear
         go.Add<T>(u =>
         {
             u.upgradeType = type;
-            u.pickup_message = "upgrade_" + type;
+            u.pickup_message = "upgrade_" + name.Replace(" upgrade", "").Replace(' ', '_');
             u.arrow = Prefabs.Part(go.transform, "arrow");
         });
         return go;
@@ -117,7 +117,7 @@ static class Gear
             Upgrade<JumpUpgrade>("jump upgrade", global::Upgrade.UpgradeType.jump),
             Upgrade<BulletBounceUpgrade>("bullet bounce upgrade", global::Upgrade.UpgradeType.bulletBounce),
             Upgrade<DashLengthUpgrade>("dash length upgrade", global::Upgrade.UpgradeType.dashLength),
-            Upgrade<ExplodeUpgrade>("explode upgrade", global::Upgrade.UpgradeType.enemyExplodes),
+            Upgrade<ExplodeUpgrade>("enemy explodes upgrade", global::Upgrade.UpgradeType.enemyExplodes),
             Upgrade<HeavyUpgrade>("heavy upgrade", global::Upgrade.UpgradeType.heavy),
         };
     }

@@ -52,6 +52,7 @@ static partial class Prefabs
         go.transform.position = God.NOWHERE;
         SpriteChild(go.transform, "sprite");
         go.AddComponent<Anim>();
+        go.AddComponent<ColorBrain>();
         go.AddComponent<Agent>();
         Obj("bar", go.transform, Vector2.down * 2).Add<ProgressBar>(b => b.background = SpriteChild(b.transform, "background"));
         return go.Add<CoinCollector>(c =>
@@ -114,7 +115,8 @@ static partial class Prefabs
 
     static GameObject Heart()
     {
-        GameObject go = Gear.Upgrade<HealthUpgrade>("heart", Upgrade.UpgradeType.hpIncrease);
+        GameObject go = Gear.Upgrade<HealthUpgrade>("health upgrade", Upgrade.UpgradeType.hpIncrease);
+        go.name = "heart";
         go.AddComponent<Heart>();
         return go;
     }
@@ -122,7 +124,8 @@ static partial class Prefabs
     static GameObject KeyGhost()
     {
         GameObject go = Bodies.Agent("key ghost");
-        go.Resolver<Resolver>(new Vector2(0.5f, 0.5f), r => r.collisionType = Resolver.CollisionType.ghost);
+        go.Resolver<Resolver>(new Vector2(0.5f, 0.5f), r => { r.collisionType = Resolver.CollisionType.ghost; r.weight = 0; });
+        go.Hitbox(Vector2.one, h => h.harmless = true);
         go.Add<KeyGhost>(k =>
         {
             k.circ = go.AddComponent<CircleCollider2D>();

@@ -13,8 +13,9 @@ static class Program
 {
     static bool quit;
 
-    static void Main()
+    static void Main(string[] args)
     {
+        if (args.Length == 2 && args[0] == "--data") Application.persistentDataPath = args[1];
         Application.quitting += () => quit = true;
         World.Boot();
         string line;

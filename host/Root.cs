@@ -54,6 +54,7 @@ static class Root
         root.AddComponent<ScoreSaver>();
         root.AddComponent<GameStats>();
         root.AddComponent<Achievements>();
+        root.AddComponent<DebugControls>();
         Combo(root.transform);
         Menus(root.transform);
         return root;

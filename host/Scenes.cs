@@ -136,7 +136,7 @@ static partial class Scenes
         Obj("main menu").Add<MainMenuScript>(m =>
         {
             m.inputPosition = Marker("input position", Vector2.down * 8);
-            m.pressJumpText = Text("press jump", "press_jump", new Vector2(960, 200));
+            m.pressJumpText = Text("press jump", "", new Vector2(960, 200));
             m.flavourtext = flavour;
         });
     }

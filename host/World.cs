@@ -48,11 +48,13 @@ public static class World
     public static string Screen()
     {
         var shown = Object.FindObjectsOfType<SkrivaObject>()
-            .Where(t => t.GUI != null && t.GUI.color.a > 0.05f && !string.IsNullOrWhiteSpace(t.TEXT) && t.name != "menu_item_shadow")
+            .Where(t => t.GUI != null && t.GUI.color.a > 0.05f && !string.IsNullOrWhiteSpace(t.TEXT) && OnScreen(t.transform.position))
             .OrderByDescending(t => t.transform.position.y).ThenBy(t => t.transform.position.x)
-            .Select(t => "  " + t.TEXT.Replace("\n", " / "));
+            .Select(t => "  " + t.TEXT.Replace("\n", " / ")).Distinct();
         return "screen:\n" + string.Join("\n", shown);
     }
+
+    static bool OnScreen(Vector3 p) => p.x > -200 && p.x < UnityEngine.Screen.width + 200 && p.y > -200 && p.y < UnityEngine.Screen.height + 200;
 
     /// <summary>One status line: scene, each player, combo and score, enemies.</summary>
     public static string Status()

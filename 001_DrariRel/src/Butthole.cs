@@ -30,6 +30,11 @@ public class Butthole : MonoBehaviour
         {
             if (!God.IKKS[i].IKK.dead) PutInside(God.IKKS[i]);
         }
+        // The key ghosts won from bosses are cleared with every level; they come in here again.
+        for (int i = 0; i < GameSettings.BOSS_EYES_FOLLOWING; i++)
+        {
+            Spawner.SpawnKeyGhost(POS);
+        }
         spawnCooldown = spawnDelay;
         GrabCamera();
         CameraBrain.SetPos(POS);

@@ -9,9 +9,17 @@ namespace UnityEngine
     {
         public static string version => "1.0";
 
-        /// <summary>Settable here so a host or a test can point the game's save files elsewhere.</summary>
-        public static string persistentDataPath { get; set; } =
-            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "DrariRel");
+        static string dataRoot = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "DrariRel");
+
+        /// <summary>
+        /// Exists whenever it is read, as Unity's does; settable here so a host or a test can point
+        /// the game's save files elsewhere.
+        /// </summary>
+        public static string persistentDataPath
+        {
+            get { Directory.CreateDirectory(dataRoot); return dataRoot; }
+            set { dataRoot = value; }
+        }
 
         public static string dataPath => AppContext.BaseDirectory;
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
