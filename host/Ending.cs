@@ -16,8 +16,6 @@ static partial class Scenes
         Finale.Column(100, 1, 13);
         Entrance(new Vector2(0, 1));
         Exit(new Vector2(94, 1));
-        Finale.OnLevelStart(() => Finale.EyesFollow(new Vector2(0, 4)));
-        Obj("probe").AddComponent<EndingProbe>();
 
         GameObject boss = Obj("death boss");
         boss.transform.position = new Vector2(48, 9);
@@ -45,12 +43,9 @@ static partial class Scenes
         Finale.Column(36, 1, 29);
         Entrance(new Vector2(-28, 1));
         // The arena's own script is not in the code: the camera zooms out as in the other boss
-        // levels, and the eyes that follow the players are spawned, which puts them in the sockets.
-        Finale.OnLevelStart(() =>
-        {
-            CurrentLevel.ZOOMLEVEL = 16;
-            Finale.EyesFollow(new Vector2(-28, 4));
-        });
+        // levels. The eyes that follow the players come in through the entrance (Butthole), and
+        // KeyGhost.Setup puts them in the sockets.
+        Finale.OnLevelStart(() => CurrentLevel.ZOOMLEVEL = 16);
 
         GameObject go = Finale.Body("final boss", null, new Vector2(0, 16), 300);
         Transform boss = go.transform;
@@ -96,8 +91,8 @@ static partial class Scenes
             b.knifePrefabs = new List<GameObject> { Finale.Knife() };
             b.healthBar = Obj("health bar", boss, new Vector2(0, 7)).Add<ProgressBar>(p => p.background = SpriteChild(p.transform, "background"));
             // The boss's own shots fly past its chin ball.
-            b.eyeShooter = Obj("eye shooter", boss).Add<BulletShooter>(s => { s.prefab = Gear.Bullet<Bullet>("eye bullet", x => x.movespeed = 20); s.avoidList.Add(ball.GetComponent<Agent>()); });
-            b.tearShooter = Obj("tear shooter", boss).Add<BulletShooter>(s => { s.prefab = Gear.Bullet<Bullet>("tear", x => x.movespeed = 25); s.avoidList.Add(ball.GetComponent<Agent>()); });
+            b.eyeShooter = Obj("eye shooter", boss).Add<BulletShooter>(s => { s.prefab = Finale.Once("eye bullet", () => Gear.Bullet<Bullet>("eye bullet", x => x.movespeed = 20)); s.avoidList.Add(ball.GetComponent<Agent>()); });
+            b.tearShooter = Obj("tear shooter", boss).Add<BulletShooter>(s => { s.prefab = Finale.Once("tear", () => Gear.Bullet<Bullet>("tear", x => x.movespeed = 25)); s.avoidList.Add(ball.GetComponent<Agent>()); });
             b.skullEyeLeft = Finale.Body("left skull eye", boss, new Vector2(-2.5f, 0.5f)).GetComponent<Agent>();
             b.skullEyeRight = Finale.Body("right skull eye", boss, new Vector2(2.5f, 0.5f)).GetComponent<Agent>();
         });
@@ -105,7 +100,6 @@ static partial class Scenes
         GameObject outro = Obj("outro overlay");
         outro.Sprite();
         outro.Add<FinalBossDeath>(d => d.square = Blank);
-        Obj("probe").AddComponent<EndingProbe>();
     }
 
     static void EndClimb()
@@ -127,12 +121,10 @@ static partial class Scenes
             e.forestPlatform = Levels.Platform;
             e.deathPlatform = Levels.Platform;
         });
-        Obj("probe").AddComponent<EndingProbe>();
     }
 
     static void Credits()
     {
-        Obj("probe").AddComponent<EndingProbe>();
         // The list is 16 lines of 2 units; the camera zooms out to the game's reference size to
         // show it. The blank last line lets the auto-scroll run past the end, which loads the next level.
         Finale.OnLevelStart(() => CurrentLevel.ZOOMLEVEL = 18);
@@ -156,7 +148,6 @@ static partial class Scenes
         zone.transform.position = new Vector2(55, 0);
         PolygonCollider2D area = zone.Add<PolygonCollider2D>(c => c.points = new[] { new Vector2(-25, 0), new Vector2(35, 0), new Vector2(35, 22), new Vector2(-25, 22) });
         zone.Add<PartyZone>(p => p.partyCollider = area);
-        Obj("probe").AddComponent<EndingProbe>();
         for (int i = 0; i < 4; i++) Object.Instantiate(Finale.Lantern(), new Vector2(40 + i * 12, 10), Quaternion.identity);
     }
 
@@ -184,12 +175,20 @@ static partial class Scenes
         for (int x = -16; x <= 16; x += 2) Object.Instantiate(Levels.Platform, new Vector2(x, 8), Quaternion.identity);
         Entrance(new Vector2(0, 1));
         Obj("arena").AddComponent<ArenaScript>();
-        Obj("probe").AddComponent<EndingProbe>();
     }
 
     /// <summary>The pieces and prefab templates these scenes share.</summary>
     static class Finale
     {
+        static readonly Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
+
+        /// <summary>A prefab template is made once and kept, as the scenes are loaded again and again.</summary>
+        public static GameObject Once(string name, Func<GameObject> make)
+        {
+            if (!made.TryGetValue(name, out GameObject go)) made[name] = go = make();
+            return go;
+        }
+
         /// <summary>Runs once the scene has loaded and God has started the new level.</summary>
         public static void OnLevelStart(Action start)
         {
@@ -200,48 +199,6 @@ static partial class Scenes
                 start();
             };
             SceneManager.sceneLoaded += once;
-        }
-
-        /// <summary>
-        /// The eyes the bosses left follow the players into every level; nothing in the code brings
-        /// them along (KEY_GHOSTS is cleared every level), so they are spawned here.
-        /// </summary>
-        public static void EyesFollow(Vector2 pos)
-        {
-            for (int i = God.KEY_GHOSTS.Count; i < Mathf.Min(3, GameSettings.BOSS_EYES_FOLLOWING); i++)
-            {
-                // As Spawner.SpawnKeyGhost, with an eye that can be shot (see KeyGhost()).
-                KeyGhost ghost = God.SpawnAgent(KeyGhost(), pos).GetComponent<KeyGhost>();
-                ghost.Setup(God.KEY_GHOSTS.Count);
-                God.KEY_GHOSTS.Add(ghost);
-            }
-        }
-
-        static GameObject keyGhost;
-
-        /// <summary>
-        /// The key ghost with its hitbox (KeyGhost.GetHeld needs one; being shot in a socket is what
-        /// hurts the final boss), whose circle KeyGhost resizes.
-        /// </summary>
-        static GameObject KeyGhost()
-        {
-            if (keyGhost != null) return keyGhost;
-            GameObject go = keyGhost = Bodies.Agent("key ghost");
-            go.Resolver<Resolver>(new Vector2(0.5f, 0.5f), r => { r.collisionType = Resolver.CollisionType.ghost; r.weight = 0; });
-            GameObject box = Obj("hitbox", go.transform);
-            box.layer = Layers.Agent;
-            CircleCollider2D circle = box.Add<CircleCollider2D>(c => c.radius = 1.5f);
-            box.AddComponent<Hitbox>();
-            go.Add<KeyGhost>(k =>
-            {
-                k.circ = circle;
-                k.shine = Prefabs.Part(go.transform, "shine");
-                k.shine2 = Prefabs.Part(go.transform, "shine 2");
-                k.pupil = Prefabs.Part(go.transform, "pupil");
-                k.iris = Prefabs.Part(go.transform, "iris");
-                k.eyeWhite = SpriteChild(go.transform, "eye white");
-            });
-            return go;
         }
 
         public static void Row(float x0, float x1, float y)
@@ -291,17 +248,17 @@ static partial class Scenes
             tooth.AddComponent<FinalBossTooth>();
         }
 
-        public static GameObject Knife()
+        public static GameObject Knife() => Once("final knife", () =>
         {
             GameObject go = Bodies.Agent("final knife", 10);
             go.Resolver<ResolverFloater>(new Vector2(0.4f, 0.4f), r => { r.weight = 0; r.solidLayer = 0; });
             go.Hitbox(new Vector2(0.6f, 2.5f));
             go.Add<FinalKnife>(k => { k.solidLayer = 1 << Layers.Solid; k.handle = SpriteChild(go.transform, "handle"); });
             return go;
-        }
+        });
 
         /// <summary>The exit snake as a prefab, for levels that place it themselves.</summary>
-        public static GameObject Snake()
+        public static GameObject Snake() => Once("snake", () =>
         {
             GameObject go = Prefab("snake");
             SpriteChild(go.transform, "sprite");
@@ -312,9 +269,9 @@ static partial class Scenes
             go.AddComponent<TileLight>();
             go.AddComponent<SnakeHead>();
             return go;
-        }
+        });
 
-        public static GameObject Lantern()
+        public static GameObject Lantern() => Once("lantern", () =>
         {
             GameObject go = Prefab("lantern");
             go.Sprite();
@@ -323,10 +280,10 @@ static partial class Scenes
             go.Add<Lightable>(l => { l.movement = new Vector2(0.1f, 0.25f); l.rotation = 5; });
             go.AddComponent<TileLight>();
             return go;
-        }
+        });
 
         /// <summary>A pine: a still agent (for the offscreen check) holding a chain of swaying parts.</summary>
-        public static GameObject Tree()
+        public static GameObject Tree() => Once("pine tree", () =>
         {
             GameObject go = Prefab("pine tree");
             go.AddComponent<Agent>();
@@ -341,13 +298,13 @@ static partial class Scenes
                 below = part.Add<PinePart>(p => p.parent = parent);
             }
             return go;
-        }
+        });
 
         /// <summary>
         /// A floating ball that a dash bounces off, resetting the player's moves. It counts as an
         /// enemy that drops coins, which is what the dash aims at (God.DashTarget); it never dies.
         /// </summary>
-        public static GameObject DashTarget()
+        public static GameObject DashTarget() => Once("dash target", () =>
         {
             GameObject go = Bodies.Agent("dash target", 99999);
             go.Resolver<Resolver>(new Vector2(0.5f, 0.5f), r => { r.weight = 0; r.solidLayer = 0; r.collisionType = Resolver.CollisionType.ballLike; });
@@ -355,25 +312,14 @@ static partial class Scenes
             go.AddComponent<Enemy>();
             go.Add<DashTarget>(d => d.inside = SpriteChild(go.transform, "inside"));
             return go;
-        }
+        });
 
-        public static GameObject Baddy<TResolver, TScript>(string name) where TResolver : Resolver where TScript : MonoBehaviour
+        /// <summary>An enemy body with the AI script that drives it (or the plain Enemy).</summary>
+        public static GameObject Baddy<TResolver, TScript>(string name) where TResolver : Resolver where TScript : MonoBehaviour => Once(name, () =>
         {
             GameObject go = Bodies.Enemy<TResolver>(name, 2, new Vector2(0.5f, 0.5f));
             if (go.GetComponent<TScript>() == null) go.AddComponent<TScript>();
             return go;
-        }
-    }
-}
-public class EndingProbe : MonoBehaviour
-{
-    void Awake() { GameSettings.BOSS_EYES_FOLLOWING = 3; }
-    System.Collections.Generic.HashSet<Agent> hooked = new System.Collections.Generic.HashSet<Agent>();
-    void LateUpdate() { foreach (Bullet b in FindObjectsOfType<Bullet>()) Debug.Log("PROBE bullet " + b.POS + " owner " + b.OWNER?.name + " ff " + GameSettings.FRIENDLYFIRE + " p1 " + string.Join(",", God.IKKS.ConvertAll(a => a.IKK.controlid + ":" + a.POS + ":" + a.IKK.CONTROLLABLE + ":" + a.IKK.DASHING + ":" + a.GetComponentInChildren<Hitbox>(true).gameObject.activeSelf))); if (Time.frameCount % 200 == 0 && FindObjectOfType<TextListDisplay>()) foreach (SkrivaObject t in FindObjectsOfType<SkrivaObject>()) Debug.Log("PROBE text '" + t.TEXT + "' a " + (t.GUI ? t.GUI.color.a : -1) + " at " + t.transform.position + " sel " + FindObjectOfType<TextListDisplay>().selected); foreach (Agent a in God.IKKS) if (hooked.Add(a)) { Agent me = a; a.onHurt += c => Debug.Log("PROBE hurt " + me.name + " by " + (c ? c.name + " at " + c.POS : "null") + " me at " + me.POS + " droplet " + me.IKK.DROPLET); a.onDeath += () => Debug.Log("PROBE died " + me.name + " at " + me.POS); } foreach (Agent a in God.IKKS) if (a.IKK.GUN) a.IKK.GUN.AMMO = 10; }
-    void Update()
-    {
-        if (Time.frameCount % 20 == 0 && FindObjectOfType<EndClimb>()) Debug.Log("PROBE climb dash " + FindObjectsOfType<DashTarget>().Length + " trees " + FindObjectsOfType<PineTree>().Length + " lanterns " + FindObjectsOfType<Lightable>().Length + " solids " + FindObjectsOfType<Solid>().Length + " snake " + FindObjectOfType<SnakeHead>().POS + " " + FindObjectOfType<SnakeHead>().AGENT.ANIM.CURANIMNAME + " off " + FindObjectOfType<SnakeHead>().AGENT.OFFSCREEN + " full " + FindObjectOfType<SnakeHead>().MOUTH_FULL + " food " + string.Join(",", God.IKKS.ConvertAll(a => a.SNAKEFOOD + "/" + a.POS + "/" + a.RESOLVER.GROUNDED + "/" + a.STUNNED + "/" + a.IKK.CONTROLLABLE)) + " canenter " + CurrentLevel.CANENTERSNAKES + " " + FindObjectOfType<SnakeHead>().customLevel + FindObjectOfType<SnakeHead>().loadCustomLevel);
-        if (Time.frameCount % 60 == 0 && FindObjectOfType<DeathBoss>()) Debug.Log("PROBE corridor knives " + string.Join(",", System.Array.ConvertAll(FindObjectsOfType<DeathKnife>(), k => k.POS.ToString())));
-        if (Time.frameCount % 60 == 0) Debug.Log("PROBE ortho " + CameraBrain.GetCurOrtho() + " cam " + CameraBrain.POS + " players " + string.Join(",", God.IKKS.ConvertAll(a => a.POS.ToString())) + " ts " + Time.timeScale + (FindObjectOfType<FinalBoss>() ? " boss " + FindObjectOfType<FinalBoss>().AGENT.HP + " at " + FindObjectOfType<FinalBoss>().POS + " chin " + FindObjectOfType<ChinBall>()?.POS + " knives " + FindObjectsOfType<FinalKnife>().Length + " eyes " + string.Join(",", God.KEY_GHOSTS.ConvertAll(k => k.POS + (k.BEING_HELD ? "H" : "") + (k.DISABLED ? "D" : "") + " v" + k.agent.RESOLVER.VEL + " s" + k.transform.localScale + " col" + k.agent.RESOLVER.COLTYPE + " sl" + k.agent.RESOLVER.sleeping + " aw" + typeof(MonoBehaviour).GetField("awoken", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(k) + " st" + typeof(MonoBehaviour).GetField("started", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(k) + " act" + k.isActiveAndEnabled + " root " + k.transform.root.name)) : ""));
+        });
     }
 }

@@ -16,7 +16,7 @@ static partial class Prefabs
         {
             GameObject p = Prefab("particle " + i);
             p.Sprite();
-            list.Add(p.Add<Particle>(x => x.sprites = new List<Sprite> { Blank }));
+            list.Add(p.Add<Particle>(x => { x.sprites = new List<Sprite> { Blank }; x.shrinkSpeed = 2.5f; }));
         }
         return list;
     }

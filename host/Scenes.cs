@@ -59,6 +59,7 @@ static partial class Scenes
             l.breakableBlock = Levels.Breakable;
             l.platform = Levels.Platform;
             l.blueberry = Levels.Blueberry;
+            if (l is WaterWorldGen w) WaterworldLevel(w);
         });
     }
 

@@ -7,7 +7,6 @@ static partial class Scenes
 {
     static void Gutsland(WorldPopulator p)
     {
-        Obj("probe").AddComponent<GutsProbe>();
         GameObject bacteria = GutsFloater("bacteria", 1, 0.4f, 6, 6);
         bacteria.AddComponent<Bacteria>();
 
@@ -34,7 +33,6 @@ static partial class Scenes
         p.wallEnemies.Add(roller);
         p.airEnemies.AddRange(new[] { bacteria, eye });
         p.airEnemiesHard.Add(tumor);
-        p.groundEnemiesHard.Add(tumor);
     }
 
     /// <summary>A weightless enemy that drifts and bounces through the guts.</summary>
@@ -55,11 +53,11 @@ static partial class Scenes
 
     /// <summary>
     /// The face boss in a walled arena: upper jaw (which the face moves), mouth and two eyes as
-    /// face parts around the shared health agent, whose death BossDeath plays out.
+    /// face parts around the shared health agent, whose death BossDeath plays out. The eyes are
+    /// enemies, so BossDeath's sweep of the enemies stops their fire; the jaws spin on.
     /// </summary>
     static void GutslandBoss()
     {
-        Obj("probe").AddComponent<GutsProbe>();
         const int halfWidth = 15, floorY = -7, roofY = 8;
         for (int x = -halfWidth; x <= halfWidth; x++)
         {
@@ -79,6 +77,7 @@ static partial class Scenes
         Exit(new Vector2(24, floorY * 2 + 2));
 
         GameObject boss = Obj("guts boss");
+        // The face's Agent has no Resolver: it only holds the boss's health and rides the upper jaw.
         GameObject faceObj = Obj("face", boss.transform, new Vector2(0, 4));
         Agent face = faceObj.Add<Agent>(a => a.hp = 60);
 
@@ -93,6 +92,7 @@ static partial class Scenes
         {
             GutsFacePart eye = FacePart(boss.transform, side < 0 ? "left eye" : "right eye", new Vector2(side * 5, 8), new Vector2(3, 3), face, 0, 0);
             eye.parent = upperJaw;
+            eye.gameObject.Add<Enemy>(e => e.dropCoins = false);
             eye.gameObject.Add<GutsBossEye>(e =>
             {
                 e.eyewhite = SpriteChild(eye.transform, "eye white");
@@ -138,22 +138,5 @@ static partial class Scenes
         for (int i = 0; i < teeth; i++)
             SpriteChild(go.transform, "tooth " + i, new Vector2((i - (teeth - 1) * 0.5f) * 1.5f, teethY)).gameObject.AddComponent<GutsFaceTooth>();
         return go.AddComponent<GutsFacePart>();
-    }
-}
-
-// TEMP probe
-class GutsProbe : MonoBehaviour
-{
-    void Update()
-    {
-        if (Time.frameCount % 10 != 0) return;
-        var sb = new System.Text.StringBuilder("probe f" + Time.frameCount + " coins " + FindObjectsOfType<Coin>().Length + " ammo " + FindObjectsOfType<Ammo>().Length + " ts " + Time.timeScale + $" cam {Camera.main.transform.position.x:F2} {Camera.main.transform.position.y:F2} {Camera.main.orthographicSize:F1}");
-        foreach (var a in God.IKKS) if (a) sb.Append($" ikk {a.POS.x:F2} {a.POS.y:F2} food {a.SNAKEFOOD} stat14 {a.IKK.STATS.Val(14)}");
-        sb.Append($" ghosts {God.KEY_GHOSTS.Count} eyes {GameSettings.BOSS_EYES_FOLLOWING} snakes {CurrentLevel.CANENTERSNAKES} bullets {FindObjectsOfType<Bullet>().Length}");
-        foreach (var e in God.ENEMIES) if (e && !e.DEAD) sb.Append($" | {e.name.Replace(" ", "_")} {e.POS.x:F2} {e.POS.y:F2} {e.HP} {e.ANIM.CURANIMNAME} {(e.OFFSCREEN ? "off" : "on")}");
-        foreach (var g in FindObjectsOfType<IkkGear>()) if (!g.HAS_OWNER && g.type == IkkGear.GearType.gun) sb.Append($" | GEAR {g.transform.position.x:F2} {g.transform.position.y:F2} gun off");
-        var face = FindObjectOfType<GutsFace>();
-        if (face) sb.Append($" | FACE {face.POS.x:F2} {face.POS.y:F2} {face.AGENT.HP} dmg {face.damageTaken}");
-        System.Console.WriteLine(sb);
     }
 }

@@ -226,7 +226,7 @@ class RobotDebugProbe : MonoBehaviour
         if (Time.frameCount % 60 != 0) return;
         var h = FindObjectOfType<RobotBossHandler>();
         var cam = Camera.main;
-        string s = $"[probe] cam {cam?.transform.position} ortho {cam?.orthographicSize} delay {CurrentLevel.DELAY_OVERLAY}";
+        string s = $"[probe] ghosts {God.KEY_GHOSTS.Count} eyes {GameSettings.BOSS_EYES_FOLLOWING} snakes {CurrentLevel.CANENTERSNAKES} timescale {Time.timeScale:0.00} stat14 {string.Join(",", System.Linq.Enumerable.Select(God.IKKS, a => a.IKK.STATS.Val(14)))} cam {cam?.transform.position} ortho {cam?.orthographicSize} delay {CurrentLevel.DELAY_OVERLAY}";
         if (h) s += $" boss {h.AGENT.POS} hp {h.AGENT.HP}/{h.AGENT.MAX_HP} onscreen {h.AGENT.ONSCREEN} stunned {h.AGENT.STUNNED}";
         foreach (var hatch in FindObjectsOfType<RobotBossHatch>()) s += $" | {hatch.name} {(hatch.subject ? hatch.subject.name + "@" + hatch.subject.POS : "-")}";
         foreach (var b in FindObjectsOfType<RobotBossBrain>()) s += $" | brain {b.POS} hp {b.AGENT.HP}";

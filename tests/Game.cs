@@ -48,9 +48,22 @@ static class Game
         Loop.Frames(1);
     }
 
+    /// <summary>Every menu closed and back on its first item, so each test starts alike.</summary>
+    public static void CloseMenus()
+    {
+        foreach (DittoMenuBrain menu in UnityEngine.Object.FindObjectsOfType<DittoMenuBrain>())
+        {
+            menu.HideMenu();
+            menu.ResetSelection();
+        }
+        if (GameSettings.IN_CONFIRMATION_MENU) ConfirmationMenu.Hide();
+        Loop.Frames(2);
+    }
+
     /// <summary>Loads a scene the way the host's load command does and waits until it runs.</summary>
     public static void Load(string scene)
     {
+        CloseMenus();
         World.Load(scene);
         Assert.Equal(scene, Scene);
     }

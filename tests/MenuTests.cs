@@ -12,16 +12,7 @@ public class MenuTests
         Reset();
     }
 
-    /// <summary>Every menu closed and back on its first item, so each test starts alike.</summary>
-    static void Reset()
-    {
-        foreach (DittoMenuBrain menu in Object.FindObjectsOfType<DittoMenuBrain>())
-        {
-            menu.HideMenu();
-            menu.ResetSelection();
-        }
-        Loop.Frames(2);
-    }
+    static void Reset() => Game.CloseMenus();
 
     /// <summary>Menus ignore input for a moment after they open, as a player sees.</summary>
     static void Menu(string action)
@@ -121,6 +112,7 @@ public class MenuTests
     public void DeveloperMenuTogglesAndDebugKeysWork()
     {
         Game.ToMainMenu();
+        GameSettings.DEBUGGING = false;
         Menu("pause");
         Down(4);
         Menu("select");

@@ -58,21 +58,21 @@ public class PlatformTests
     [Fact]
     public void PlayerPrefsComeBackFromTheirFile()
     {
-        Platform.PlayerPrefs.SetInt("music", 3);
-        Platform.PlayerPrefs.SetString("language", "Swedish");
-        Platform.PlayerPrefs.SetFloat("time0", 12.5f);
+        Platform.PlayerPrefs.SetInt("test.number", 3);
+        Platform.PlayerPrefs.SetString("test.text", "Swedish");
+        Platform.PlayerPrefs.SetFloat("test.float", 12.5f);
         Platform.PlayerPrefs.Save();
         Loop.Until(() => !Platform.Storage.IsBusy);
 
-        Platform.PlayerPrefs.SetInt("music", 0);
+        Platform.PlayerPrefs.SetInt("test.number", 0);
         Platform.PlayerPrefs.SetInt("unsaved", 1);
         bool loaded = false;
         Platform.PlayerPrefs.Load().ContinueWith(() => loaded = true);
         Loop.Until(() => loaded);
 
-        Assert.Equal(3, Platform.PlayerPrefs.GetInt("music", 0));
-        Assert.Equal("Swedish", Platform.PlayerPrefs.GetString("language", ""));
-        Assert.Equal(12.5f, Platform.PlayerPrefs.GetFloat("time0", 0));
+        Assert.Equal(3, Platform.PlayerPrefs.GetInt("test.number", 0));
+        Assert.Equal("Swedish", Platform.PlayerPrefs.GetString("test.text", ""));
+        Assert.Equal(12.5f, Platform.PlayerPrefs.GetFloat("test.float", 0));
         Assert.False(Platform.PlayerPrefs.HasKey("unsaved"));
     }
 
