@@ -7,8 +7,6 @@ static partial class Scenes
 {
     static void Robotlands(WorldPopulator p)
     {
-        Obj("probe").AddComponent<RobotDebugProbe>();
-        if (System.Environment.GetEnvironmentVariable("ROBOT_SEED") != null) Random.InitState(int.Parse(System.Environment.GetEnvironmentVariable("ROBOT_SEED")));
         p.groundEnemies.Add(RobotWorld.RollerBot);
         p.airEnemies.Add(RobotWorld.BoxBot);
         p.roofEnemies.Add(RobotWorld.EngineBot);
@@ -27,8 +25,6 @@ static partial class Scenes
     static void RobotlandsBoss()
     {
         Obj("level").Add<RobotBossLevel>(l => l.platform = Blank);
-        Obj("probe").AddComponent<RobotDebugProbe>();
-        if (System.Environment.GetEnvironmentVariable("ROBOT_SEED") != null) Random.InitState(int.Parse(System.Environment.GetEnvironmentVariable("ROBOT_SEED")));
         for (int x = -34; x <= 34; x += 2) RobotTile(Levels.Solid, new Vector2(x, 2));
         for (int y = 4; y <= 40; y += 2)
         {
@@ -60,7 +56,7 @@ static partial class Scenes
         {
             h.domePrefab = RobotWorld.Dome;
             h.brainPrefab = RobotWorld.Brain;
-            h.bat = RobotWorld.BoxBot;
+            // Only robots that do not shoot: a bullet hurts any hitbox it meets, the brain's too.
             h.enemies = new List<GameObject> { RobotWorld.BoxBot, RobotWorld.RollerBot };
         });
         boss.AddComponent<RobotBossLegUpdater>();
@@ -113,9 +109,9 @@ static partial class Scenes
         plate.Add<Hitbox>(h => { h.shootable = false; h.boppable = false; h.explodable = false; h.bleed = false; h.forceMitigation = 1; });
     }
 
-    static GameObject RobotTile(GameObject prefab, Vector2 pos)
+    static void RobotTile(GameObject prefab, Vector2 pos)
     {
-        return Object.Instantiate(prefab, pos, Quaternion.identity);
+        Object.Instantiate(prefab, pos, Quaternion.identity);
     }
 
     /// <summary>The robot world's prefab templates, made once.</summary>
@@ -167,12 +163,12 @@ static partial class Scenes
         });
 
         /// <summary>Holds a robot or the brain outside a hatch until it is shot open or its time runs out.</summary>
-        public static readonly GameObject Dome = Dome_();
+        public static readonly GameObject Dome = MakeDome();
 
         /// <summary>The boss's brain: hits on it hurt the boss (RobotBossBrain adds the boss to its hitbox).</summary>
-        public static readonly GameObject Brain = Brain_();
+        public static readonly GameObject Brain = MakeBrain();
 
-        /// <summary>A robot enemy: it smokes below 2 HP and blows up (RobotBase with its explosion).</summary>
+        /// <summary>A robot enemy: at 2 HP or less it smokes, then blows up (RobotBase with its explosion).</summary>
         static GameObject Robot<T>(string name, float hp, Vector2 size, System.Action<GameObject> parts) where T : Resolver
         {
             GameObject go = Bodies.Enemy<T>(name, hp, size);
@@ -181,7 +177,7 @@ static partial class Scenes
             return go;
         }
 
-        static GameObject Dome_()
+        static GameObject MakeDome()
         {
             GameObject go = Bodies.Agent("dome", 3, 1);
             go.Resolver<Resolver>(new Vector2(1, 1), r => r.collisionType = r.defaultColType = Resolver.CollisionType.disabled);
@@ -190,7 +186,7 @@ static partial class Scenes
             return go;
         }
 
-        static GameObject Brain_()
+        static GameObject MakeBrain()
         {
             GameObject go = Bodies.Agent("brain", 999, 1);
             go.Resolver<Resolver>(new Vector2(0.5f, 0.5f), r => { r.collisionType = r.defaultColType = Resolver.CollisionType.ghost; r.weight = 0; });
@@ -207,32 +203,3 @@ static partial class Scenes
     }
 }
 
-class RobotDebugProbe : MonoBehaviour
-{
-    System.Collections.Generic.HashSet<Agent> seen = new System.Collections.Generic.HashSet<Agent>();
-    int coins;
-    bool hooked;
-    void LateUpdate()
-    {
-        var hb = FindObjectOfType<RobotBossHandler>();
-        if (!hooked && hb && hb.AGENT) { hooked = true; hb.AGENT.onHurt += c => Debug.Log($"[probe] boss hurt by {(c ? c.name : "null")} hp {hb.AGENT.HP}"); hb.AGENT.onDeath += () => Debug.Log("[probe] boss died"); }
-        foreach (var e in God.ENEMIES) if (e && e.DEAD && seen.Add(e)) Debug.Log($"[probe] {e.name} died at {e.POS} hurter {(e.ENEMY && e.ENEMY.lastHurter ? e.ENEMY.lastHurter.name : "-")} off {e.OFFSCREEN} combo running {God.COMBO.RUNNING} level {God.COMBO.level}");
-        int c = System.Linq.Enumerable.Count(FindObjectsOfType<Coin>(), x => !God.IsNowhere(x.transform.position));
-        if (c != coins) Debug.Log($"[probe] coins lying {coins} -> {c}");
-        coins = c;
-    }
-    void Update()
-    {
-        if (Time.frameCount % 60 != 0) return;
-        var h = FindObjectOfType<RobotBossHandler>();
-        var cam = Camera.main;
-        string s = $"[probe] ghosts {God.KEY_GHOSTS.Count} eyes {GameSettings.BOSS_EYES_FOLLOWING} snakes {CurrentLevel.CANENTERSNAKES} timescale {Time.timeScale:0.00} stat14 {string.Join(",", System.Linq.Enumerable.Select(God.IKKS, a => a.IKK.STATS.Val(14)))} cam {cam?.transform.position} ortho {cam?.orthographicSize} delay {CurrentLevel.DELAY_OVERLAY}";
-        if (h) s += $" boss {h.AGENT.POS} hp {h.AGENT.HP}/{h.AGENT.MAX_HP} onscreen {h.AGENT.ONSCREEN} stunned {h.AGENT.STUNNED}";
-        foreach (var hatch in FindObjectsOfType<RobotBossHatch>()) s += $" | {hatch.name} {(hatch.subject ? hatch.subject.name + "@" + hatch.subject.POS : "-")}";
-        foreach (var b in FindObjectsOfType<RobotBossBrain>()) s += $" | brain {b.POS} hp {b.AGENT.HP}";
-        foreach (var a in God.IKKS) if (a) s += $" | ikk {a.POS} aim {a.IKK.AIMDIR} ammo {(a.IKK.GUN ? a.IKK.GUN.AMMO : -1)} bullets {FindObjectsOfType<Bullet>().Length} coins {System.Linq.Enumerable.Count(FindObjectsOfType<Coin>(), c => !God.IsNowhere(c.transform.position))}";
-        foreach (var g in FindObjectsOfType<IkkGear>()) if (!g.HAS_OWNER) s += $" | gear {g.name} {g.transform.position}";
-        if (God.IKKS.Count > 0 && God.IKKS[0]) foreach (var e in God.ENEMIES) if (e && (e.POS - God.IKKS[0].POS).magnitude < 25) s += $" | {e.name} {e.POS} hp {e.HP} stun {e.STUNNED} off {e.OFFSCREEN}";
-        Debug.Log(s);
-    }
-}

@@ -28,19 +28,33 @@ public static class World
 
     /// <summary>
     /// Loads a scene through the game's own fade, keeping the players, as a level-load menu item
-    /// does. A scene whose script is not in the code goes on to the next scene of the chain.
+    /// does (a request the game ignores while it is loading is made again; one still waiting after
+    /// ten seconds with no scene loaded, because the game keeps asking for a scene that is not
+    /// here, loads at once).
+    /// A scene whose script is not in the code goes on to the next scene of the chain.
     /// </summary>
     public static void Load(string scene)
     {
-        if (!SceneManager.table.ContainsKey(scene))
+        bool direct = false;
+        while (!SceneManager.table.ContainsKey(scene))
         {
             string next = GameProgression.NextLevel();
             System.Console.WriteLine($"no scene '{scene}' here (its script is not in the code); going on to '{next}'");
             scene = next;
+            direct = true;
         }
+        bool loaded = false, anyLoaded = false;
+        System.Action<Scene, LoadSceneMode> done = (s, m) => { loaded = s.name == scene; anyLoaded = true; };
+        SceneManager.sceneLoaded += done;
         God.PrepareForSceneChange();
-        GameSettings.LoadLevel(scene);
-        for (int i = 0; i < 600 && GameSettings.LOADINGLEVEL; i++) Engine.Step();
+        if (direct) SceneManager.LoadScene(scene);
+        for (int i = 0; i < 1800 && !loaded; i++)
+        {
+            if (!direct && !GameSettings.LOADINGLEVEL) GameSettings.LoadLevel(scene);
+            if (i == 600 && !anyLoaded) SceneManager.LoadScene(scene);
+            Engine.Step();
+        }
+        SceneManager.sceneLoaded -= done;
         Engine.Step();
     }
 

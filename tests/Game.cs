@@ -118,7 +118,8 @@ static class Game
     public static Agent Join(int player = 0)
     {
         Press(player, "jump");
-        Loop.Until(() => God.IKKS.Any(a => a.IKK.controlid == player && !a.SNAKEFOOD));
+        Loop.Until(() => God.IKKS.Any(a => a.IKK.controlid == player && !a.SNAKEFOOD), 600,
+            () => $"{Scene} gameover {GameSettings.GAMEOVER} loading {GameSettings.LOADINGLEVEL} paused {GameSettings.PAUSED} players {string.Join(",", God.IKKS.Select(a => a.IKK.controlid + (a.SNAKEFOOD ? " food" : "") + (a.IKK.dead ? " dead" : "")))}");
         return God.IKKS.First(a => a.IKK.controlid == player);
     }
 }

@@ -25,10 +25,10 @@ static class Loop
     }
 
     /// <summary>Steps frames until the condition holds; fails the test after max frames.</summary>
-    public static void Until(Func<bool> condition, int max = 600)
+    public static void Until(Func<bool> condition, int max = 600, Func<string> state = null)
     {
         for (int i = 0; i < max && !condition(); i++)
             Engine.Step();
-        Assert.True(condition(), "condition not reached in " + max + " frames");
+        Assert.True(condition(), "condition not reached in " + max + " frames " + state?.Invoke());
     }
 }

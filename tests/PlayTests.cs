@@ -137,7 +137,7 @@ public class PlayTests
     /// <summary>An enemy of the level placed in front of the player, as the level would spawn it.</summary>
     static Agent EnemyAhead(Agent player, float distance)
     {
-        GameObject prefab = Object.FindObjectOfType<WorldPopulator>().groundEnemies.Last();
+        GameObject prefab = Object.FindObjectOfType<WorldPopulator>().airEnemies[0];
         Agent enemy = God.SpawnAgent(prefab, player.POS + Vector2.right * distance);
         Loop.Frames(2);
         return enemy;
@@ -148,15 +148,21 @@ public class PlayTests
     {
         Agent player = Level("caves", 2);
         foreach (Enemy e in Object.FindObjectsOfType<Enemy>()) Object.Destroy(e.gameObject);
-        Loop.Frames(2);
+        Loop.Until(() => player.RESOLVER.GROUNDED);
         int kills = player.IKK.STATS.Val(IkkStats.kills);
         int score = God.COMBO.score;
-        Agent enemy = EnemyAhead(player, 4);
-        for (int i = 0; i < 10 && !enemy.DEAD; i++)
+        Agent enemy = EnemyAhead(player, 3);
+        Player pad = ReInput.players.GetPlayer(0);
+        for (int i = 0; i < 30 && !enemy.DEAD; i++)
         {
-            Game.Axis(0, "horiright", Mathf.Sign(enemy.POS.x - player.POS.x), 3);
+            Vector2 aim = (enemy.POS - player.POS).normalized;
+            pad.SetAxis("horiright", aim.x);
+            pad.SetAxis("vertright", aim.y);
             Game.Press(0, "shoot", 4);
+            Loop.Frames(10);
         }
+        pad.SetAxis("horiright", 0);
+        pad.SetAxis("vertright", 0);
         Assert.True(enemy.DEAD);
         Assert.Equal(kills + 1, player.IKK.STATS.Val(IkkStats.kills));
         Assert.True(God.COMBO.score > score || God.COMBO.exp > 0);

@@ -47,7 +47,7 @@ public class TentacleBoss : MonoBehaviour
 
 	public float HEALTH_VALUE
 	{
-		get => (1f - boss.HP) / boss.MAX_HP;
+		get => 1f - boss.HP / boss.MAX_HP;
 	}
 
     void Start()
