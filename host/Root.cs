@@ -122,7 +122,7 @@ static class Root
         devItem.requiredFeatures = FeatureMask.DevelopmentBuild;
         Item(pause, "quit", DittoMenuItem.ButtonType.quitgame).progressKiller = true;
 
-        G2Menu menu = pause.Add<G2Menu>(m =>
+        options.Add<G2Menu>(m =>
         {
             m.optionsBrain = optionsBrain;
             m.devBrain = devBrain;
