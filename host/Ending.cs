@@ -261,13 +261,7 @@ static partial class Scenes
         public static GameObject Snake() => Once("snake", () =>
         {
             GameObject go = Prefab("snake");
-            SpriteChild(go.transform, "sprite");
-            go.Add<Anim>(a => a.idleframes = 7);
-            go.AddComponent<Agent>();
-            go.AddComponent<WaddleMovement>();
-            go.AddComponent<SnakeBody>();
-            go.AddComponent<TileLight>();
-            go.AddComponent<SnakeHead>();
+            SnakeOn(go);
             return go;
         });
 

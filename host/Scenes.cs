@@ -79,6 +79,12 @@ static partial class Scenes
     {
         GameObject go = Obj("exit snake");
         go.transform.position = pos;
+        return SnakeOn(go);
+    }
+
+    /// <summary>The exit snake's parts, on a scene object or a prefab.</summary>
+    public static SnakeHead SnakeOn(GameObject go)
+    {
         SpriteChild(go.transform, "sprite");
         go.Add<Anim>(a => a.idleframes = 7);
         go.AddComponent<Agent>();

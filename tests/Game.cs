@@ -114,6 +114,21 @@ static class Game
         return output;
     }
 
+    /// <summary>Jumps at the snake until it has the player in its mouth, then shuts it with a jump.</summary>
+    public static void Feed(Agent player, SnakeHead snake)
+    {
+        Agent head = snake.GetComponent<Agent>();
+        Player pad = ReInput.players.GetPlayer(player.IKK.controlid);
+        for (int i = 0; i < 20 && !player.SNAKEFOOD; i++)
+        {
+            pad.SetAxis("hori", Mathf.Clamp(head.POS.x - player.POS.x, -1, 1));
+            Press(player.IKK.controlid, "jump", 12);
+            Loop.Frames(10);
+        }
+        pad.SetAxis("hori", 0);
+        Press(player.IKK.controlid, "jump", 5);
+    }
+
     /// <summary>Joins player 0 in a level with an entrance and waits until it is out.</summary>
     public static Agent Join(int player = 0)
     {

@@ -62,21 +62,13 @@ public class PlayTests
         Assert.Equal("caves_WORLD", Song);
     }
 
-    /// <summary>The exit snake: jump to it with the debug key, into its mouth, and close it.</summary>
+    /// <summary>The exit snake: to it with the debug key, into its mouth, and shut.</summary>
     static void Swallow()
     {
         int difficulty = CurrentLevel.DIFFICULTY;
         Agent player = God.IKKS[0];
         Game.Key(KeyCode.Backspace);
-        Agent snake = Object.FindObjectOfType<SnakeHead>().GetComponent<Agent>();
-        for (int i = 0; i < 20 && !player.SNAKEFOOD; i++)
-        {
-            ReInput.players.GetPlayer(0).SetAxis("hori", Mathf.Clamp(snake.POS.x - player.POS.x, -1, 1));
-            Game.Press(0, "jump", 12);
-            Loop.Frames(10);
-        }
-        ReInput.players.GetPlayer(0).SetAxis("hori", 0);
-        Game.Press(0, "jump", 5);
+        Game.Feed(player, Object.FindObjectOfType<SnakeHead>());
         Loop.Until(() => CurrentLevel.DIFFICULTY != difficulty && !God.IKKS[0].SNAKEFOOD, 900);
     }
 

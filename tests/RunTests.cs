@@ -27,21 +27,6 @@ public class RunTests
         return player;
     }
 
-    /// <summary>Into the snake's mouth by jumping at it, then shut it with another jump.</summary>
-    static void Feed(Agent player, SnakeHead snake)
-    {
-        Agent head = snake.GetComponent<Agent>();
-        player.POS = head.POS + Vector2.up;
-        for (int i = 0; i < 20 && !player.SNAKEFOOD; i++)
-        {
-            ReInput.players.GetPlayer(0).SetAxis("hori", Mathf.Clamp(head.POS.x - player.POS.x, -1, 1));
-            Game.Press(0, "jump", 12);
-            Loop.Frames(10);
-        }
-        ReInput.players.GetPlayer(0).SetAxis("hori", 0);
-        Game.Press(0, "jump", 5);
-    }
-
     [Fact]
     public void LevelSelectSnakeStartsTheWorldChain()
     {
@@ -49,7 +34,8 @@ public class RunTests
         SnakeHead caves = Object.FindObjectsOfType<SnakeHead>().First(s => s.customLevel == "caves");
         string log = Game.Log(() =>
         {
-            Feed(player, caves);
+            player.POS = caves.GetComponent<Agent>().POS + Vector2.up;
+            Game.Feed(player, caves);
             Loop.Until(() => Game.Scene == "caves", 900);
         });
         Assert.Contains("loading caves", log);

@@ -60,14 +60,6 @@ namespace Rewired
 
         Controller Pad() => owned.OfType<Joystick>().FirstOrDefault();
 
-        internal void Clear()
-        {
-            buttons.Clear();
-            axes.Clear();
-            owned.Clear();
-            lastActive = null;
-        }
-
         public sealed class ControllerHelper
         {
             readonly Player player;

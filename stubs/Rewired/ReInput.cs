@@ -49,16 +49,6 @@ namespace Rewired
                 joystick.isConnected = false;
         }
 
-        /// <summary>Host or tests: forgets all input, joysticks and activity; the Player objects stay.</summary>
-        public static void Reset()
-        {
-            foreach (Player player in all) player.Clear();
-            all[KeyboardMousePlayerId].owned.AddRange(new Controller[] { keyboard, mouse });
-            keyboard.lastActive = mouse.lastActive = 0;
-            controllers.lastActive = null;
-            nextJoystickId = 0;
-        }
-
         internal static void MarkActive(Player player, Controller controller)
         {
             if (controller == null || !controller.isConnected) return;

@@ -41,13 +41,5 @@ namespace UnityEngine
             mousePosition = position;
             Rewired.ReInput.MouseMoved();
         }
-
-        /// <summary>Host or tests: releases every key and puts the mouse at the origin.</summary>
-        public static void Reset()
-        {
-            keys.Clear();
-            resetFrame = -1;
-            mousePosition = Vector3.zero;
-        }
     }
 }
