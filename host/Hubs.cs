@@ -57,6 +57,8 @@ static partial class Scenes
             });
         }
 
+        // Back in the lair after a run, a failed online score is sent again.
+        Obj("score sender").AddComponent<ScoreSender>();
         SnakeHead exit = Exit(new Vector2(24, 1));
         exit.SetupCustomLevel(GameSettings.LEVELSELECT_NAME);
         exit.gameStarter = true;

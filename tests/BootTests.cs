@@ -47,6 +47,8 @@ public class BootTests
     public void MainMenuStartsTheTutorialThenTheLairOnceItIsDone()
     {
         Game.ToMainMenu();
+        Loop.Frames(480);
+        Assert.Contains(TextBank.Get("press_x"), Game.Screen);
         GameSettings.TUTORIAL_COMPLETED = false;
         Game.Press(0, "jump");
         Loop.Until(() => Game.Scene == "tutorial");
