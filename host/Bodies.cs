@@ -8,12 +8,17 @@ using static Build;
 /// </summary>
 static class Bodies
 {
-    public static GameObject Agent(string name, float hp = 1, int idleframes = 1)
+    public static GameObject Agent(string name, float hp = 1, int idleframes = 1) => AgentParts(Prefab(name), hp, idleframes);
+
+    /// <summary>The same parts on a scene object, its animator keeping its own idle length.</summary>
+    public static GameObject SceneAgent(string name, Transform parent, Vector2 localPos, float hp = 1) => AgentParts(Obj(name, parent, localPos), hp, null);
+
+    static GameObject AgentParts(GameObject go, float hp, int? idleframes)
     {
-        GameObject go = Prefab(name);
         go.layer = Layers.Agent;
         SpriteChild(go.transform, "sprite");
-        go.Add<Anim>(a => a.idleframes = idleframes);
+        Anim anim = go.AddComponent<Anim>();
+        if (idleframes.HasValue) anim.idleframes = idleframes.Value;
         go.AddComponent<ColorBrain>();
         go.Add<Agent>(a => a.hp = Mathf.RoundToInt(hp));
         return go;

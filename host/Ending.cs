@@ -10,10 +10,10 @@ static partial class Scenes
 {
     static void DeathBossCorridor()
     {
-        Finale.Row(-8, 100, -1);
-        Finale.Row(-8, 100, 15);
-        Finale.Column(-8, 1, 13);
-        Finale.Column(100, 1, 13);
+        Levels.Row(-8, 100, -1);
+        Levels.Row(-8, 100, 15);
+        Levels.Column(-8, 1, 13);
+        Levels.Column(100, 1, 13);
         Entrance(new Vector2(0, 1));
         Exit(new Vector2(94, 1));
 
@@ -28,7 +28,7 @@ static partial class Scenes
 
         for (int i = 0; i < 5; i++)
         {
-            GameObject knife = Finale.Body("death knife", null, (Vector2)boss.transform.position + Uhh.VectorFromAngle(200 + i * 35) * 6);
+            GameObject knife = Bodies.SceneAgent("death knife", null, (Vector2)boss.transform.position + Uhh.VectorFromAngle(200 + i * 35) * 6);
             knife.Resolver<Resolver>(new Vector2(0.4f, 0.4f), r => r.weight = 5);
             knife.Hitbox(new Vector2(0.5f, 2));
             knife.AddComponent<DeathBossPart>();
@@ -38,16 +38,16 @@ static partial class Scenes
 
     static void FinalBoss()
     {
-        Finale.Row(-36, 36, -1);
-        Finale.Column(-36, 1, 29);
-        Finale.Column(36, 1, 29);
+        Levels.Row(-36, 36, -1);
+        Levels.Column(-36, 1, 29);
+        Levels.Column(36, 1, 29);
         Entrance(new Vector2(-28, 1));
         // The arena's own script is not in the code: the camera zooms out as in the other boss
         // levels. The eyes that follow the players come in through the entrance (Butthole), and
         // KeyGhost.Setup puts them in the sockets.
         Finale.OnLevelStart(() => CurrentLevel.ZOOMLEVEL = 16);
 
-        GameObject go = Finale.Body("final boss", null, new Vector2(0, 16), 300);
+        GameObject go = Bodies.SceneAgent("final boss", null, new Vector2(0, 16), 300);
         Transform boss = go.transform;
         Finale.BossPart(boss, "skull", Vector2.zero, new Vector2(0.3f, 0.3f));
         FinalBossPart upperTeeth = Finale.BossPart(boss, "upper teeth", new Vector2(0, -2.5f), new Vector2(0.25f, 0.5f));
@@ -61,7 +61,7 @@ static partial class Scenes
         }
         Transform chin = Obj("chin", boss, new Vector2(0, -5)).transform;
 
-        GameObject ball = Finale.Body("chin ball", boss, new Vector2(0, -8), 99999);
+        GameObject ball = Bodies.SceneAgent("chin ball", boss, new Vector2(0, -8), 99999);
         ball.Resolver<ResolverFloater>(new Vector2(1, 1), r => { r.weight = 0; r.solidLayer = 0; });
         ball.Hitbox(new Vector2(2, 2));
         ball.Add<FinalBossPart>(p => { p.movement = new Vector2(1.5f, 1); p.moveSpeed = 60; });
@@ -93,8 +93,8 @@ static partial class Scenes
             // The boss's own shots fly past its chin ball.
             b.eyeShooter = Obj("eye shooter", boss).Add<BulletShooter>(s => { s.prefab = Finale.Once("eye bullet", () => Gear.Bullet<Bullet>("eye bullet", x => x.movespeed = 20)); s.avoidList.Add(ball.GetComponent<Agent>()); });
             b.tearShooter = Obj("tear shooter", boss).Add<BulletShooter>(s => { s.prefab = Finale.Once("tear", () => Gear.Bullet<Bullet>("tear", x => x.movespeed = 25)); s.avoidList.Add(ball.GetComponent<Agent>()); });
-            b.skullEyeLeft = Finale.Body("left skull eye", boss, new Vector2(-2.5f, 0.5f)).GetComponent<Agent>();
-            b.skullEyeRight = Finale.Body("right skull eye", boss, new Vector2(2.5f, 0.5f)).GetComponent<Agent>();
+            b.skullEyeLeft = Bodies.SceneAgent("left skull eye", boss, new Vector2(-2.5f, 0.5f)).GetComponent<Agent>();
+            b.skullEyeRight = Bodies.SceneAgent("right skull eye", boss, new Vector2(2.5f, 0.5f)).GetComponent<Agent>();
         });
 
         GameObject outro = Obj("outro overlay");
@@ -104,9 +104,9 @@ static partial class Scenes
 
     static void EndClimb()
     {
-        Finale.Row(-56, 56, -1);
-        Finale.Column(-56, 1, 9);
-        Finale.Column(56, 1, 9);
+        Levels.Row(-56, 56, -1);
+        Levels.Column(-56, 1, 9);
+        Levels.Column(56, 1, 9);
         Entrance(new Vector2(-12, 1));
         GameObject climb = Obj("end climb");
         climb.transform.position = new Vector2(0, 7);
@@ -140,9 +140,9 @@ static partial class Scenes
 
     static void PartyZone()
     {
-        Finale.Row(-8, 90, -1);
-        Finale.Column(-8, 1, 21);
-        Finale.Column(90, 1, 21);
+        Levels.Row(-8, 90, -1);
+        Levels.Column(-8, 1, 21);
+        Levels.Column(90, 1, 21);
         Entrance(new Vector2(0, 1));
         GameObject zone = Obj("party zone");
         zone.transform.position = new Vector2(55, 0);
@@ -169,9 +169,9 @@ static partial class Scenes
 
     static void Arena()
     {
-        Finale.Row(-30, 30, -1);
-        Finale.Column(-30, 1, 25);
-        Finale.Column(30, 1, 25);
+        Levels.Row(-30, 30, -1);
+        Levels.Column(-30, 1, 25);
+        Levels.Column(30, 1, 25);
         for (int x = -16; x <= 16; x += 2) Object.Instantiate(Levels.Platform, new Vector2(x, 8), Quaternion.identity);
         Entrance(new Vector2(0, 1));
         Obj("arena").AddComponent<ArenaScript>();
@@ -199,28 +199,6 @@ static partial class Scenes
                 start();
             };
             SceneManager.sceneLoaded += once;
-        }
-
-        public static void Row(float x0, float x1, float y)
-        {
-            for (float x = x0; x <= x1; x += 2) Object.Instantiate(Levels.Solid, new Vector2(x, y), Quaternion.identity);
-        }
-
-        public static void Column(float x, float y0, float y1)
-        {
-            for (float y = y0; y <= y1; y += 2) Object.Instantiate(Levels.Solid, new Vector2(x, y), Quaternion.identity);
-        }
-
-        /// <summary>A scene agent: sprite child, animator, colour and the Agent; no resolver unless added.</summary>
-        public static GameObject Body(string name, Transform parent, Vector2 localPos, float hp = 1)
-        {
-            GameObject go = Obj(name, parent, localPos);
-            go.layer = Layers.Agent;
-            SpriteChild(go.transform, "sprite");
-            go.AddComponent<Anim>();
-            go.AddComponent<ColorBrain>();
-            go.Add<Agent>(a => a.hp = Mathf.RoundToInt(hp));
-            return go;
         }
 
         public static void MaskPart(Transform boss, string name, Vector2 localPos, Vector2 scaliness)

@@ -11,13 +11,13 @@ static partial class Scenes
     /// </summary>
     static void DeathsLair()
     {
-        HubFloor(-30, 30, 0);
-        HubWall(-32, 0, 20);
-        HubWall(32, 0, 20);
+        Levels.Row(-30, 30, -1);
+        Levels.Column(-32, 1, 20);
+        Levels.Column(32, 1, 20);
         Entrance(new Vector2(-22, 1));
 
         SpriteChild(null, "door background", new Vector2(0, 5)).gameObject.AddComponent<DeathDoorBG>();
-        GameObject door = HubBody("skull door", new Vector2(0, 5));
+        GameObject door = Bodies.SceneAgent("skull door", null, new Vector2(0, 5));
         door.Resolver<ResolverWalker>(new Vector2(2.5f, 5));
         door.Add<SkullDoor>(d =>
         {
@@ -48,7 +48,7 @@ static partial class Scenes
         // A hand for each eye, on the floor by the door, reaching up for the ghosts.
         foreach (float x in new[] { -9f, -5f, 5f })
         {
-            GameObject hand = HubBody("key hand", new Vector2(x, 1));
+            GameObject hand = Bodies.SceneAgent("key hand", null, new Vector2(x, 1));
             hand.Resolver<ResolverWalker>(new Vector2(0.5f, 0.5f));
             hand.Add<KeyHand>(k =>
             {
@@ -74,9 +74,9 @@ static partial class Scenes
     /// </summary>
     static void LevelSelect()
     {
-        HubFloor(-36, 36, 0);
-        HubWall(-38, 0, 20);
-        HubWall(38, 0, 20);
+        Levels.Row(-36, 36, -1);
+        Levels.Column(-38, 1, 20);
+        Levels.Column(38, 1, 20);
         Entrance(new Vector2(-30, 1));
 
         Transform hide = Obj("map hide position", null, new Vector2(0, 2)).transform;
@@ -124,9 +124,9 @@ static partial class Scenes
     /// </summary>
     static void ExtraLevel(string world)
     {
-        HubFloor(-32, 32, 0);
-        HubWall(-34, 0, 80);
-        HubWall(34, 0, 80);
+        Levels.Row(-32, 32, -1);
+        Levels.Column(-34, 1, 80);
+        Levels.Column(34, 1, 80);
         Entrance(new Vector2(-26, 1));
         SnakeHead snake = Exit(new Vector2(26, 1));
 
@@ -154,7 +154,7 @@ static partial class Scenes
     /// </summary>
     static void CoinTunnel()
     {
-        HubFloor(-46, 46, 0);
+        Levels.Row(-46, 46, -1);
         Butthole entrance = Entrance(new Vector2(0, 60));
         entrance.ROT = 180;
         SnakeHead snake = Exit(new Vector2(0, 1));
@@ -172,9 +172,9 @@ static partial class Scenes
     /// </summary>
     static void Shop()
     {
-        HubFloor(-24, 24, 0);
-        HubWall(-26, 0, 16);
-        HubWall(26, 0, 16);
+        Levels.Row(-24, 24, -1);
+        Levels.Column(-26, 1, 16);
+        Levels.Column(26, 1, 16);
         Entrance(new Vector2(-18, 1));
         Exit(new Vector2(18, 1));
         Obj("shop").AddComponent<ShopLevel>();
@@ -194,7 +194,7 @@ static partial class Scenes
             });
         }
 
-        GameObject clerk = HubBody("shop clerk", new Vector2(10, 2));
+        GameObject clerk = Bodies.SceneAgent("shop clerk", null, new Vector2(10, 2));
         clerk.Add<ShopClerk>(c =>
         {
             c.body = ClerkPart(clerk.transform, "body", Vector2.zero);
@@ -208,7 +208,7 @@ static partial class Scenes
         var cats = new List<Agent>();
         foreach (float x in new[] { -12f, 7f, 13f })
         {
-            GameObject cat = HubBody("shop cat", new Vector2(x, 1));
+            GameObject cat = Bodies.SceneAgent("shop cat", null, new Vector2(x, 1));
             cat.Resolver<Resolver>(new Vector2(0.4f, 0.3f));
             cat.Hitbox(new Vector2(0.8f, 0.6f), h => h.harmless = true);
             cat.AddComponent<ShopCat>();
@@ -230,9 +230,9 @@ static partial class Scenes
     /// </summary>
     static void FriendLevel()
     {
-        HubFloor(-36, 36, 0);
-        HubWall(-38, 0, 20);
-        HubWall(38, 0, 20);
+        Levels.Row(-36, 36, -1);
+        Levels.Column(-38, 1, 20);
+        Levels.Column(38, 1, 20);
         Entrance(new Vector2(-30, 1));
         Exit(new Vector2(30, 1));
         Obj("friend level").AddComponent<FriendLevelScript>();
@@ -246,7 +246,7 @@ static partial class Scenes
         SpriteChild(skele.transform, "bone", Vector2.up).gameObject.AddComponent<SallyBone>();
         SpriteChild(skele.transform, "skull", Vector2.up * 2).gameObject.AddComponent<SallyBone>();
 
-        GameObject ghost = HubBody("madz ghost", new Vector2(6, 5));
+        GameObject ghost = Bodies.SceneAgent("madz ghost", null, new Vector2(6, 5));
         ghost.Resolver<ResolverFloater>(new Vector2(0.5f, 0.5f), r => { r.collisionType = Resolver.CollisionType.ghost; r.weight = 0; });
         ghost.Add<MadzGhost>(m =>
         {
@@ -256,7 +256,7 @@ static partial class Scenes
             m.bodyScars = SpriteChild(ghost.transform, "body scars");
         });
 
-        GameObject changer = HubBody("color changer", new Vector2(-10, 4));
+        GameObject changer = Bodies.SceneAgent("color changer", null, new Vector2(-10, 4));
         changer.Resolver<ResolverFloater>(new Vector2(0.4f, 0.4f), r => r.weight = 0);
         changer.Add<ColorChanger>(c =>
         {
@@ -265,7 +265,7 @@ static partial class Scenes
             c.circleBrain = c.circle.GetComponent<ColorBrain>();
         });
 
-        GameObject hotdog = HubBody("hotdog", new Vector2(0, 2));
+        GameObject hotdog = Bodies.SceneAgent("hotdog", null, new Vector2(0, 2));
         hotdog.AddComponent<Hotdog>();
         for (int i = 0; i < 2; i++)
         {
@@ -275,7 +275,7 @@ static partial class Scenes
 
         foreach (float x in new[] { -22f, -20f, 22f })
         {
-            GameObject pigeon = HubBody("pigeon", new Vector2(x, 1));
+            GameObject pigeon = Bodies.SceneAgent("pigeon", null, new Vector2(x, 1));
             pigeon.Resolver<ResolverWalker>(new Vector2(0.3f, 0.3f));
             pigeon.Hitbox(new Vector2(0.6f, 0.6f), h => h.harmless = true);
             pigeon.AddComponent<Pigeon>();
@@ -285,7 +285,7 @@ static partial class Scenes
     /// <summary>The friend: a head on a noodle neck, and two noodle arms that pick players up.</summary>
     static void FriendDude(Vector2 pos)
     {
-        GameObject head = HubBody("dude", pos);
+        GameObject head = Bodies.SceneAgent("dude", null, pos);
         Dude dude = head.AddComponent<Dude>();
         GameObject body = Obj("dude body", null, pos + Vector2.down * 6);
         body.Sprite();
@@ -315,7 +315,7 @@ static partial class Scenes
 
     static void FriendGranny(Vector2 pos)
     {
-        GameObject granny = HubBody("granny", pos);
+        GameObject granny = Bodies.SceneAgent("granny", null, pos);
         granny.Resolver<ResolverFloater>(new Vector2(1, 1), r => { r.collisionType = Resolver.CollisionType.ghost; r.weight = 0; });
         granny.Add<Granny>(g =>
         {
@@ -332,30 +332,6 @@ static partial class Scenes
     }
 
     /// <summary>A scene agent: a sprite child for its animator, the Agent, on the agent layer.</summary>
-    static GameObject HubBody(string name, Vector2 pos)
-    {
-        GameObject go = Obj(name, null, pos);
-        go.layer = Layers.Agent;
-        SpriteChild(go.transform, "sprite");
-        go.AddComponent<Anim>();
-        go.AddComponent<ColorBrain>();
-        go.AddComponent<Agent>();
-        return go;
-    }
-
-    /// <summary>A row of solid tiles whose top is at y.</summary>
-    static void HubFloor(float x0, float x1, float y)
-    {
-        for (float x = x0; x <= x1; x += 2)
-            Object.Instantiate(Levels.Solid, new Vector2(x, y - 1), Quaternion.identity);
-    }
-
-    static void HubWall(float x, float y0, float y1)
-    {
-        for (float y = y0 + 1; y <= y1; y += 2)
-            Object.Instantiate(Levels.Solid, new Vector2(x, y), Quaternion.identity);
-    }
-
     /// <summary>The prefab templates these scenes' scripts spawn.</summary>
     static class HubParts
     {

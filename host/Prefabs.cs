@@ -58,12 +58,7 @@ static partial class Prefabs
         return go.Add<CoinCollector>(c =>
         {
             for (int i = 0; i < 2; i++)
-            {
-                GameObject eye = Obj("eye " + i, go.transform, new Vector2(i - 0.5f, 0.5f));
-                eye.Sprite();
-                eye.AddComponent<ColorBrain>();
-                c.eyes.Add(eye.AddComponent<Anim>());
-            }
+                c.eyes.Add(Part(go.transform, "eye " + i, new Vector2(i - 0.5f, 0.5f)));
         });
     }
 

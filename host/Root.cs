@@ -85,19 +85,11 @@ static class Root
         skull.AddComponent<ColorBrain>();
         gui.scoreHolder = skull.Add<ScoreHolderSkull>(s =>
         {
-            s.leftEye = Eye(skull.transform, "left eye");
-            s.rightEye = Eye(skull.transform, "right eye");
+            s.leftEye = Prefabs.Part(skull.transform, "left eye");
+            s.rightEye = Prefabs.Part(skull.transform, "right eye");
             s.nostrilLeft = SpriteChild(skull.transform, "left nostril");
             s.nostrilRight = SpriteChild(skull.transform, "right nostril");
         });
-    }
-
-    static Anim Eye(Transform parent, string name)
-    {
-        GameObject eye = Obj(name, parent);
-        eye.Sprite();
-        eye.AddComponent<ColorBrain>();
-        return eye.AddComponent<Anim>();
     }
 
     /// <summary>

@@ -98,16 +98,10 @@ static partial class Scenes
     /// </summary>
     static void CavesBoss()
     {
-        for (float x = -32; x <= 32; x += 2)
-        {
-            CaveTile(x, -1);
-            CaveTile(x, 37);
-        }
-        for (float y = 1; y <= 35; y += 2)
-        {
-            CaveTile(-32, y);
-            CaveTile(32, y);
-        }
+        Levels.Row(-32, 32, -1);
+        Levels.Row(-32, 32, 37);
+        Levels.Column(-32, 1, 35);
+        Levels.Column(32, 1, 35);
         Entrance(new Vector2(-25, 3)).ROT = -45;
         Exit(new Vector2(26, 2));
         Obj("caves boss level").Add<CavesBossLevel>(l => l.platform = Blank);
@@ -120,11 +114,6 @@ static partial class Scenes
             d.ghostIndex = 0;
             d.bloodTransforms = blood;
         });
-    }
-
-    static void CaveTile(float x, float y)
-    {
-        Object.Instantiate(Levels.Solid, new Vector2(x, y), Quaternion.identity);
     }
 
     /// <summary>

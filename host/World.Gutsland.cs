@@ -117,7 +117,7 @@ static partial class Scenes
 
     static void GutsTile(int x, int y, GameObject prefab = null)
     {
-        GameObject tile = Object.Instantiate(prefab ?? Levels.Solid, new Vector2(x * 2, y * 2), Quaternion.identity);
+        GameObject tile = Levels.Place(prefab ?? Levels.Solid, new Vector2(x * 2, y * 2));
         tile.GetComponent<SolidVisuals>().tileType = SolidVisuals.TileType.guts;
     }
 

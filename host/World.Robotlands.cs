@@ -25,13 +25,10 @@ static partial class Scenes
     static void RobotlandsBoss()
     {
         Obj("level").Add<RobotBossLevel>(l => l.platform = Blank);
-        for (int x = -34; x <= 34; x += 2) RobotTile(Levels.Solid, new Vector2(x, 2));
-        for (int y = 4; y <= 40; y += 2)
-        {
-            RobotTile(Levels.Solid, new Vector2(-34, y));
-            RobotTile(Levels.Solid, new Vector2(34, y));
-        }
-        foreach (int x in new[] { -20, -18, -16, 16, 18, 20 }) RobotTile(Levels.Platform, new Vector2(x, 9));
+        Levels.Row(-34, 34, 2);
+        Levels.Column(-34, 4, 40);
+        Levels.Column(34, 4, 40);
+        foreach (int x in new[] { -20, -18, -16, 16, 18, 20 }) Levels.Place(Levels.Platform, new Vector2(x, 9));
         Entrance(new Vector2(-14, 5));
         Exit(new Vector2(22, 4));
 
@@ -68,11 +65,8 @@ static partial class Scenes
         foreach (float angle in new[] { 0f, 60f, -60f, 120f, -120f })
         {
             Vector2 dir = Uhh.VectorFromAngle(angle);
-            GameObject hatch = Obj("hatch " + angle, boss.transform, new Vector2(dir.x * 4.5f, dir.y * 3));
+            GameObject hatch = Prefabs.Part(boss.transform, "hatch " + angle, new Vector2(dir.x * 4.5f, dir.y * 3)).gameObject;
             hatch.transform.rotation = Uhh.Rotation(angle);
-            hatch.Sprite();
-            hatch.AddComponent<ColorBrain>();
-            hatch.AddComponent<Anim>();
             hatch.Add<BulletShooter>(s => s.prefab = RobotWorld.Shot);
             hatch.AddComponent<RobotBossHatch>();
             blood.Add(hatch.transform);
@@ -107,11 +101,6 @@ static partial class Scenes
         plate.Add<MovingRobotPart>(m => { m.parent = body; m.movement = new Vector2(0.3f, 0.3f); });
         plate.Add<BoxCollider2D>(c => c.size = size);
         plate.Add<Hitbox>(h => { h.shootable = false; h.boppable = false; h.explodable = false; h.bleed = false; h.forceMitigation = 1; });
-    }
-
-    static void RobotTile(GameObject prefab, Vector2 pos)
-    {
-        Object.Instantiate(prefab, pos, Quaternion.identity);
     }
 
     /// <summary>The robot world's prefab templates, made once.</summary>

@@ -32,16 +32,10 @@ static partial class Scenes
     static void WaterworldBoss()
     {
         Obj("level").Add<WaterWorldBossLevel>(l => l.platform = Blank);
-        for (int x = -26; x <= 26; x += 2)
-        {
-            Sea.Tile(x, -14);
-            Sea.Tile(x, 18);
-        }
-        for (int y = -12; y <= 16; y += 2)
-        {
-            Sea.Tile(-26, y);
-            Sea.Tile(26, y);
-        }
+        Levels.Row(-26, 26, -14);
+        Levels.Row(-26, 26, 18);
+        Levels.Column(-26, -12, 16);
+        Levels.Column(26, -12, 16);
         GameObject water = Sea.WaterBody(Obj("water"));
         water.transform.position = new Vector2(0, 13);
         water.transform.localScale = new Vector3(56, 30, 1);
@@ -174,11 +168,6 @@ static partial class Scenes
             claw.Hitbox(Vector2.one, h => h.agents.Add(go.GetComponent<Agent>()));
             go.Add<global::Crab>(c => { c.claw = clawAgent; c.armConnect = arm.transform; });
             return go;
-        }
-
-        public static void Tile(float x, float y)
-        {
-            Object.Instantiate(Levels.Solid, new Vector2(x, y), Quaternion.identity);
         }
 
         /// <summary>The boss: head agent with eyes (hitboxes hurting it) and mouth.</summary>
