@@ -162,6 +162,22 @@ public class PlayTests
     }
 
     [Fact]
+    public void AnEnemyHurtsAPlayerInsideItsBodyByTouch()
+    {
+        Agent player = Level("caves", 2);
+        Agent enemy = EnemyAhead(player, 3);
+        enemy.GetComponentInChildren<BoxCollider2D>().size = new Vector2(4, 4);
+        int hurts = 0;
+        player.onHurt += a => hurts++;
+        for (int i = 0; i < 3; i++)
+        {
+            player.POS = enemy.POS + Vector2.right * 1.2f;
+            Loop.Frames(1);
+        }
+        Assert.NotEqual(0, hurts);
+    }
+
+    [Fact]
     public void FriendlyFireDecidesWhetherPlayersHurtEachOther()
     {
         Agent player = Level("tutorial", 3);

@@ -98,12 +98,19 @@ public class RunTests
     }
 
     [Fact]
-    public void ExtraArenaOpensItsSnakeOnceEveryEnemyIsDead()
+    public void ExtraArenaRefillsWhenTheComboDropsAndOpensItsSnakeOnceEveryEnemyIsDead()
     {
+        God.COMBO.score = 100;
         Agent player = Enter("cavesExtraLevel");
         Loop.Frames(60);
         Assert.False(CurrentLevel.CANENTERSNAKES);
-        Assert.NotEmpty(Object.FindObjectsOfType<Enemy>());
+        int enemies = Object.FindObjectsOfType<Enemy>().Length;
+        Assert.NotEqual(0, enemies);
+        God.COMBO.score = 0;
+        Loop.Frames(120);
+        Enemy[] refilled = Object.FindObjectsOfType<Enemy>();
+        Assert.True(refilled.Length > enemies);
+        Assert.DoesNotContain(refilled, e => e.agent.POS.y < -1); // the floor's top is at 0
         for (int round = 0; round < 10 && !CurrentLevel.CANENTERSNAKES; round++)
         {
             foreach (Enemy e in Object.FindObjectsOfType<Enemy>()) e.agent.Hurt(player, 999);

@@ -57,8 +57,6 @@ public class CryingEye : MonoBehaviour
 		startpos = POS;
 		agent.ANIM.AddAnim(16, 3, "hurt");
 		agent.onHurt += OnHurt;
-		// The handler is subscribed twice, so each hurt plays the hurt sound twice.
-		agent.onHurt += OnHurt;
 		agent.onDeath += OnDeath;
 	}
 	

@@ -384,6 +384,6 @@ public class G2Menu : MonoBehaviour
     string Scaling(float value)
     {
         // Rounds to one decimal, so 1.6666 shows as "X 1.7".
-        return "X " + (Mathf.Round(value * 10f) * 0.1f);
+        return "X " + (Mathf.Round(value * 10f) * 0.1f).ToString("0.0");
     }
 }

@@ -71,8 +71,7 @@ public class Hitbox : MonoBehaviour {
     }
 
     /// <summary>
-    /// Starts from the pivot, then takes any collider's closest point to p. The candidates are
-    /// measured from the pivot, not from p.
+    /// Starts from the pivot, then takes any collider's closest point to p that is nearer to p.
     /// </summary>
     public Vector2 ClosestPos(Vector2 p) {
         Vector2 res = POS;
@@ -80,7 +79,7 @@ public class Hitbox : MonoBehaviour {
 
         for (var i = 0; i < cols.Count; i++) {
             Vector2 c = cols[i].ClosestPoint(p);
-            var m = (POS - c).magnitude;
+            var m = (p - c).magnitude;
             if (m < mag) {
                 mag = m;
                 res = c;

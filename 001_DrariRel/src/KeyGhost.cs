@@ -414,9 +414,7 @@ public class KeyGhost : MonoBehaviour
         }
         openess = Mathf.Lerp(openess, Mathf.Clamp01(opennessTarget + Mathf.Sin(dsine.sine1) * 0.05f), 0.1f);
         pupil.TARSCALE = Vector2.Lerp(pupil.TARSCALE, Vector2.one * (1.1f - openess * .4f) * 4 * ghostmod, 0.2f);
-        // Lerps from the pupil target scale, not the iris one, so the iris follows the pupil each
-        // frame.
-        iris.TARSCALE = Vector2.Lerp(pupil.TARSCALE, Vector2.one * (1.6f - openess * .1f) * 4 * ghostmod, 0.2f);
+        iris.TARSCALE = Vector2.Lerp(iris.TARSCALE, Vector2.one * (1.6f - openess * .1f) * 4 * ghostmod, 0.2f);
         agent.ANIM.TARSCALE = Vector2.Lerp(agent.ANIM.TARSCALE, new Vector2(1.05f - openess * 0.05f, .96f + openess * 0.04f) * ghostmod, 0.2f);
         eyeWhite.transform.localScale = Vector2.Lerp(eyeWhite.transform.localScale, new Vector2(1, openess) * 0.9f * ghostmod, 0.2f);
         eyeWhite.transform.localPosition = dsine.Dir() * 0.05f;

@@ -109,9 +109,8 @@ public class Pigeon : MonoBehaviour {
 
 	void OnDeath () {
 		float rads = Random.Range(0f,360f);
-		// Works out to 1/3 (360 / 3 = 120, then / 360), so the three bursts are spaced a third of
-		// a unit apart from a random start.
-		float increment = 360.0f/3.0f/360.0f;
+		// Three bursts 120 degrees apart from a random start.
+		float increment = 360.0f/3.0f;
 		for (int i = 0; i < 3; i++) {
 			Vector2 offsetDir = Uhh.VectorFromAngle(rads);
 			rads += increment;

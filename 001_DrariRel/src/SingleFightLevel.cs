@@ -88,8 +88,7 @@ public class SingleFightLevel : MonoBehaviour
 	private void Update()
 	{
 		bool flag = true;
-		// Any live enemy returns at once, so refills below only run while no tracked enemy remains
-		// and are then cut off by the flag branch.
+		// The first live tracked enemy holds the fight open; refills below run meanwhile.
 		for (int i = 0; i < enemies.Count; i++)
 		{
 			if (enemies[i] == null)
@@ -100,7 +99,7 @@ public class SingleFightLevel : MonoBehaviour
 			else
 			{
 				flag = false;
-				return;
+				break;
 			}
 		}
 		if (flag)
@@ -128,7 +127,7 @@ public class SingleFightLevel : MonoBehaviour
 		refillTimer = Random.Range(0.5f, 1.5f);
 		points = God.COMBO.score;
 		refills--;
-		Vector2 vector = BR - TL;
+		Vector2 vector = BR - BL;
 		int index = Random.Range(0, config.enemies.Count);
 		// Height ranges from the bottom to 12 units above the highest platform; refill spawns are
 		// not added to the tracked list.
