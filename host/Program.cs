@@ -31,6 +31,7 @@ static class Program
 
     static int Int(string[] a, int i, int fallback) => a.Length > i ? int.Parse(a[i]) : fallback;
     static float Float(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+    static Player Pad(string id) => ReInput.players.GetPlayer(int.Parse(id)) ?? throw new ArgumentException("no player " + id);
 
     static void Frames(int n)
     {
@@ -44,14 +45,14 @@ static class Program
         switch (a[0])
         {
             case "press":
-                Player p = ReInput.players.GetPlayer(int.Parse(a[1]));
+                Player p = Pad(a[1]);
                 p.SetButton(a[2], true);
                 Frames(Int(a, 3, 1));
                 p.SetButton(a[2], false);
                 Frames(1);
                 break;
             case "axis":
-                Player q = ReInput.players.GetPlayer(int.Parse(a[1]));
+                Player q = Pad(a[1]);
                 q.SetAxis(a[2], Float(a[3]));
                 Frames(Int(a, 4, 1));
                 q.SetAxis(a[2], 0);

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using I2.Loc;
 using UnityEngine;
@@ -31,7 +32,8 @@ public static class World
     /// does (a request the game ignores while it is loading is made again; one still waiting after
     /// ten seconds with no scene loaded, because the game keeps asking for a scene that is not
     /// here, loads at once).
-    /// A scene whose script is not in the code goes on to the next scene of the chain.
+    /// A scene whose script is not in the code goes on to the next scene of the chain. Once the
+    /// scene is loaded, a request the game still holds is dropped, so that it does not fire afterwards.
     /// </summary>
     public static void Load(string scene)
     {
@@ -44,7 +46,7 @@ public static class World
             direct = true;
         }
         bool loaded = false, anyLoaded = false;
-        System.Action<Scene, LoadSceneMode> done = (s, m) => { loaded = s.name == scene; anyLoaded = true; };
+        System.Action<Scene, LoadSceneMode> done = (s, m) => { loaded = s.name == scene; anyLoaded = true; DropPendingLoad(); };
         SceneManager.sceneLoaded += done;
         God.PrepareForSceneChange();
         if (direct) SceneManager.LoadScene(scene);
@@ -58,6 +60,9 @@ public static class World
         Engine.Step();
     }
 
+    static void DropPendingLoad() =>
+        typeof(GameSettings).GetField("loadingLevel", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Object.FindObjectOfType<GameSettings>(), false);
+
     /// <summary>The texts now on screen, top to bottom, one per line.</summary>
     public static string Screen()
     {
@@ -70,7 +75,7 @@ public static class World
 
     static bool OnScreen(Vector3 p) => p.x > -200 && p.x < UnityEngine.Screen.width + 200 && p.y > -200 && p.y < UnityEngine.Screen.height + 200;
 
-    /// <summary>One status line: scene, each player, combo and score, enemies.</summary>
+    /// <summary>One status line: scene, each player, combo and score, enemies, the mouse cursor.</summary>
     public static string Status()
     {
         var line = new StringBuilder($"scene {SceneManager.GetActiveScene().name} | frame {Time.frameCount}");
@@ -81,7 +86,7 @@ public static class World
             string gear = (ikk.HEAD ? ikk.HEAD.headType.ToString() : "-") + "/" + (ikk.GUN ? ikk.GUN.gunType.ToString() : "-") + "/" + (ikk.BACKPACK ? "backpack" : "-");
             line.Append($" | player {ikk.controlid} at {a.POS} hp {(ikk.HEAD ? ikk.HEAD.HP : 0)} coins {(ikk.BACKPACK ? ikk.BACKPACK.COINS : 0)} gear {gear}{(ikk.dead ? " dead" : "")}");
         }
-        line.Append($" | combo {God.COMBO.CUR_LEVEL} score {God.COMBO.score} | enemies {God.ENEMIES.Count(e => e && !e.DEAD)}");
+        line.Append($" | combo {God.COMBO.CUR_LEVEL} score {God.COMBO.score} | enemies {God.ENEMIES.Count(e => e && !e.DEAD)} | cursor {(Cursor.visible ? "shown" : "hidden")}");
         return line.ToString();
     }
 }

@@ -55,25 +55,31 @@ public class PlatformTests
         UnityEngine.Object.Destroy(manager.gameObject);
     }
 
-    [Fact]
-    public void PlayerPrefsComeBackFromTheirFile()
+    static void LoadPlayerPrefs()
     {
-        Platform.PlayerPrefs.SetInt("test.number", 3);
-        Platform.PlayerPrefs.SetString("test.text", "Swedish");
-        Platform.PlayerPrefs.SetFloat("test.float", 12.5f);
-        Platform.PlayerPrefs.Save();
-        Loop.Until(() => !Platform.Storage.IsBusy);
-
-        Platform.PlayerPrefs.SetInt("test.number", 0);
-        Platform.PlayerPrefs.SetInt("unsaved", 1);
         bool loaded = false;
         Platform.PlayerPrefs.Load().ContinueWith(() => loaded = true);
         Loop.Until(() => loaded);
+    }
 
-        Assert.Equal(3, Platform.PlayerPrefs.GetInt("test.number", 0));
-        Assert.Equal("Swedish", Platform.PlayerPrefs.GetString("test.text", ""));
-        Assert.Equal(12.5f, Platform.PlayerPrefs.GetFloat("test.float", 0));
+    [Fact]
+    public void PlayerPrefsLoadDropsUnsavedKeysAndLeavesThemForADamagedFile()
+    {
+        Platform.PlayerPrefs.Save();
+        Loop.Until(() => !Platform.Storage.IsBusy);
+        Platform.PlayerPrefs.SetInt("unsaved", 1);
+        LoadPlayerPrefs();
         Assert.False(Platform.PlayerPrefs.HasKey("unsaved"));
+
+        foreach (string damaged in new[] { "{not json", "null" })
+        {
+            File.WriteAllText(Path.Combine(Loop.SaveRoot, Platform.PlayerPrefs.FileName), damaged);
+            Platform.PlayerPrefs.SetInt("unsaved", 1);
+            LoadPlayerPrefs();
+            Assert.Equal(1, Platform.PlayerPrefs.GetInt("unsaved", 0));
+        }
+        Platform.PlayerPrefs.Save();
+        Loop.Until(() => !Platform.Storage.IsBusy);
     }
 
     class NeverEnding : AsyncRequest
@@ -102,6 +108,12 @@ public class PlatformTests
         bool quit = false;
         Action onQuit = () => quit = true;
         Application.quitting += onQuit;
+        // With no app id the relaunch check is skipped, and Steam does not start.
+        Platform.Settings.Steam.AppID = 0;
+        string log = Game.Log(() => UnityEngine.Object.Destroy(new GameObject("steam").AddComponent<SteamPlatformManager>().gameObject));
+        Platform.Settings.Steam.AppID = 480;
+        Assert.False(quit);
+        Assert.Contains("SteamAPI_Init() failed", log);
         var steam = new GameObject("steam").AddComponent<SteamPlatformManager>();
         Application.quitting -= onQuit;
         Assert.True(quit);

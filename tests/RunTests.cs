@@ -94,6 +94,7 @@ public class RunTests
         log = Game.Log(() => World.Load("deathworld"));
         Assert.Contains("going on to 'deathbosscorridor'", log);
         Assert.Equal("deathbosscorridor", Game.Scene);
+        Assert.False(GameSettings.LOADINGLEVEL);
         GameSettings.BOSS_EYES_FOLLOWING = 0;
     }
 

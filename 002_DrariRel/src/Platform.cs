@@ -104,7 +104,8 @@ namespace DrariRel
             }
 
             /// <summary>
-            /// The keys are replaced by the file's when the load succeeds; a missing file leaves them.
+            /// The keys are replaced by the file's when the load succeeds; a missing or unreadable file
+            /// leaves them.
             /// </summary>
             public static AsyncRequest Load()
             {
@@ -114,7 +115,11 @@ namespace DrariRel
                     if (request.IsFail)
                         return;
 
-                    var data = JsonSerializer.Deserialize<Data>(request.Text);
+                    Data data;
+                    try { data = JsonSerializer.Deserialize<Data>(request.Text); }
+                    catch (JsonException) { return; }
+                    if (data == null)
+                        return;
                     ints = data.Ints ?? new Dictionary<string, int>();
                     floats = data.Floats ?? new Dictionary<string, float>();
                     strings = data.Strings ?? new Dictionary<string, string>();

@@ -4,9 +4,12 @@ namespace Steamworks
 {
     public static class SteamAPI
     {
-        // Creates the one local user (first time only) and marks the API initialised.
+        // Fails until an app id was given, as Steam does; then creates the one local user (first
+        // time only) and marks the API initialised.
         public static bool Init()
         {
+            if (SteamBackend.AppId == 0)
+                return false;
             SteamBackend.Init();
             return true;
         }
