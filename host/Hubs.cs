@@ -7,7 +7,7 @@ static partial class Scenes
 {
     /// <summary>
     /// Death's lair: the skull door with its three eyes and the hands that take the key ghosts,
-    /// and the snake to the level select. The hub's own script is not in the code.
+    /// the snake to the level select, and the lair's own script.
     /// </summary>
     static void DeathsLair()
     {
@@ -15,6 +15,7 @@ static partial class Scenes
         Levels.Column(-32, 1, 20);
         Levels.Column(32, 1, 20);
         Entrance(new Vector2(-22, 1));
+        Obj("deaths lair").AddComponent<DeathsLairLevel>();
 
         SpriteChild(null, "door background", new Vector2(0, 5)).gameObject.AddComponent<DeathDoorBG>();
         GameObject door = Bodies.SceneAgent("skull door", null, new Vector2(0, 5));

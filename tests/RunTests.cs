@@ -199,10 +199,17 @@ public class RunTests
         });
         Assert.Matches("you died|new highscore!!", Game.Screen);
         Assert.Contains("saved highscore list", log);
-        Game.Press(0, "jump");
-        Loop.Until(() => Game.Scene == "deathslair", 900);
+        log = Game.Log(() =>
+        {
+            Game.Press(0, "jump");
+            Loop.Until(() => Game.Scene == "deathslair", 900);
+            Loop.Frames(120);
+        });
+        Assert.DoesNotContain("saved highscore list", log);
+        Assert.DoesNotMatch("you died|new highscore!!", Game.Screen);
+        Assert.True(ColorScheme.IN_DEATHSLAIR);
+        Game.Join();
         GameSettings.CANT_DIE = true;
-        GameSettings.NewGame();
     }
 
     [Fact]
