@@ -332,7 +332,6 @@ static partial class Scenes
         }
     }
 
-    /// <summary>A scene agent: a sprite child for its animator, the Agent, on the agent layer.</summary>
     /// <summary>The prefab templates these scenes' scripts spawn.</summary>
     static class HubParts
     {

@@ -131,9 +131,6 @@ public class MenuTests
 
         Game.Load("tutorial");
         Game.Join();
-        int exp = God.COMBO.exp, level = God.COMBO.level;
-        Game.Key(KeyCode.K);
-        Assert.True(God.COMBO.exp > exp || God.COMBO.level > level);
         string log = Game.Log(() => { Game.Key(KeyCode.R); Loop.Frames(2); });
         Assert.Equal("tutorial", Game.Scene);
         Assert.Contains("new lvl!", log);

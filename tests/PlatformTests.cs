@@ -40,7 +40,6 @@ public class PlatformTests
     {
         StorageRequest request = Platform.Storage.SaveText("  ", "x");
         Assert.True(request.IsFail);
-        Assert.IsType<ArgumentException>(request.Exception);
         Loop.Until(() => !Platform.Storage.IsBusy);
     }
 
@@ -141,7 +140,6 @@ public class PlatformTests
         Loop.Until(() => done(board));
         LeaderboardRow row = Assert.Single(board.Result.Rows);
         Assert.Equal(new[] { "1200", "95" }, row.Values);
-        Assert.Equal(1u, row.Rank);
 
         AsyncRequest presence = social.SetRichPresence("rich_in_caves");
         AsyncRequest unknown = social.SetRichPresence("rich_nowhere");

@@ -16,7 +16,6 @@ namespace DrariRel
         public AsyncRequestState State { get; private set; }
         public float Timeout { get; protected set; }
         public string Error { get; private set; }
-        public Exception Exception { get; private set; }
 
         public bool IsStarted => State.HasFlag(AsyncRequestState.Started);
         public bool IsSuccess => State.HasFlag(AsyncRequestState.Success);
@@ -65,12 +64,7 @@ namespace DrariRel
 
         public void Fail(Exception exception)
         {
-            if (IsCompleted)
-                return;
-
-            Exception = exception;
-            Error = exception.Message;
-            Complete(AsyncRequestState.Fail);
+            Fail(exception.Message);
         }
 
         private void Complete(AsyncRequestState outcome)

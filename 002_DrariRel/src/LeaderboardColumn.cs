@@ -3,17 +3,12 @@ using System;
 namespace DrariRel
 {
     /// <summary>
-    /// A leaderboard column header and the type of its values.
+    /// A leaderboard column header and the type of its values; nothing reads them yet.
     /// </summary>
     public class LeaderboardColumn
     {
-        public string Name { get; }
-        public Type Type { get; }
-
         public LeaderboardColumn(string name, Type type)
         {
-            Name = name;
-            Type = type;
         }
     }
 }

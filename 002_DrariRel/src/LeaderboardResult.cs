@@ -3,16 +3,14 @@ using System.Collections.Generic;
 namespace DrariRel
 {
     /// <summary>
-    /// A downloaded leaderboard table: its columns, then one row per entry.
+    /// A downloaded leaderboard table: one row per entry (the columns are not kept).
     /// </summary>
     public class LeaderboardResult
     {
-        public List<LeaderboardColumn> Columns { get; }
         public List<LeaderboardRow> Rows { get; }
 
         public LeaderboardResult(List<LeaderboardColumn> columns, List<LeaderboardRow> rows)
         {
-            Columns = columns;
             Rows = rows;
         }
     }

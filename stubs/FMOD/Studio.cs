@@ -15,8 +15,7 @@ namespace FMOD.Studio
 
     public enum STOP_MODE
     {
-        ALLOWFADEOUT,
-        IMMEDIATE
+        ALLOWFADEOUT
     }
 
     internal sealed class EventRecord
@@ -61,35 +60,15 @@ namespace FMOD.Studio
             return Result(record != null);
         }
 
-        public RESULT getPaused(out bool paused)
-        {
-            paused = record != null && record.paused;
-            return Result(record != null);
-        }
-
         public RESULT setVolume(float volume)
         {
             if (record != null) record.volume = volume;
             return Result(record != null);
         }
 
-        public RESULT getVolume(out float volume)
-        {
-            volume = record != null ? record.volume : 0f;
-            return Result(record != null);
-        }
-
         public RESULT setParameterByName(string name, float value, bool ignoreseekspeed = false)
         {
             if (record != null) record.parameters[name] = value;
-            return Result(record != null);
-        }
-
-        /// <summary>A parameter never set reads as its default, 0.</summary>
-        public RESULT getParameterByName(string name, out float value)
-        {
-            value = 0f;
-            record?.parameters.TryGetValue(name, out value);
             return Result(record != null);
         }
 
@@ -117,14 +96,6 @@ namespace FMOD.Studio
         public RESULT setParameterByName(string name, float value, bool ignoreseekspeed = false)
         {
             if (parameters != null) parameters[name] = value;
-            return parameters != null ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
-        }
-
-        /// <summary>A parameter never set reads as its default, 0.</summary>
-        public RESULT getParameterByName(string name, out float value)
-        {
-            value = 0f;
-            parameters?.TryGetValue(name, out value);
             return parameters != null ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
         }
     }

@@ -1,5 +1,5 @@
 // Stand-in for the Rewired input library (not available here): controllers with their
-// connection state, last active time and, for a DualShock 4 joystick, the light-bar extension.
+// connection state and last active time; none has an extension.
 using UnityEngine;
 
 namespace Rewired
@@ -7,13 +7,11 @@ namespace Rewired
     public class Controller
     {
         internal double lastActive;
-        readonly object extension;
 
-        internal Controller(ControllerType type, int id, object extension = null)
+        internal Controller(ControllerType type, int id)
         {
             this.type = type;
             this.id = id;
-            this.extension = extension;
         }
 
         public ControllerType type { get; }
@@ -23,8 +21,8 @@ namespace Rewired
         /// <summary>ReInput.time.unscaledTime of the last use; 0 if never used.</summary>
         public double GetLastTimeActive() => lastActive;
 
-        /// <summary>The extension of that kind, or null if this controller has none.</summary>
-        public T GetExtension<T>() where T : class => extension as T;
+        /// <summary>The extension of that kind: null, as no controller here has one.</summary>
+        public T GetExtension<T>() where T : class => null;
     }
 
     public sealed class Keyboard : Controller
@@ -39,8 +37,7 @@ namespace Rewired
 
     public sealed class Joystick : Controller
     {
-        internal Joystick(int id, bool dualShock4)
-            : base(ControllerType.Joystick, id, dualShock4 ? new ControllerExtensions.DualShock4Extension() : null) { }
+        internal Joystick(int id) : base(ControllerType.Joystick, id) { }
     }
 }
 
@@ -49,15 +46,5 @@ namespace Rewired.ControllerExtensions
     public interface IDualShock4Extension
     {
         void SetLightColor(Color color);
-    }
-
-    public sealed class DualShock4Extension : IDualShock4Extension
-    {
-        internal DualShock4Extension() { }
-
-        /// <summary>The colour last sent to the light bar (black until set).</summary>
-        public Color lightColor { get; private set; } = new Color(0f, 0f, 0f, 1f);
-
-        public void SetLightColor(Color color) => lightColor = color;
     }
 }

@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace Rewired
 {
-    public enum ControllerType { Keyboard, Mouse, Joystick, Custom }
+    public enum ControllerType { Keyboard, Mouse, Joystick }
 
     public static class ReInput
     {
@@ -28,14 +28,14 @@ namespace Rewired
         public static ControllerHelper controllers { get; } = new ControllerHelper();
         public static TimeHelper time { get; } = new TimeHelper();
 
-        /// <summary>Host: gives player 0-3 a joystick, or reconnects its old one; dualShock4 gives it a light bar.</summary>
-        public static Joystick ConnectJoystick(int playerId, bool dualShock4 = false)
+        /// <summary>Host: gives player 0-3 a joystick, or reconnects its old one.</summary>
+        public static Joystick ConnectJoystick(int playerId)
         {
             Player player = all[playerId];
             Joystick joystick = player.owned.OfType<Joystick>().FirstOrDefault();
             if (joystick == null)
             {
-                joystick = new Joystick(nextJoystickId++, dualShock4);
+                joystick = new Joystick(nextJoystickId++);
                 player.owned.Add(joystick);
             }
             joystick.isConnected = true;

@@ -4,16 +4,11 @@ namespace Steamworks
 {
     public enum ELeaderboardDataRequest
     {
-        k_ELeaderboardDataRequestGlobal,
-        k_ELeaderboardDataRequestGlobalAroundUser,
-        k_ELeaderboardDataRequestFriends,
-        k_ELeaderboardDataRequestUsers
+        k_ELeaderboardDataRequestGlobalAroundUser
     }
 
     public enum ELeaderboardUploadScoreMethod
     {
-        k_ELeaderboardUploadScoreMethodNone,
-        k_ELeaderboardUploadScoreMethodKeepBest,
-        k_ELeaderboardUploadScoreMethodForceUpdate
+        k_ELeaderboardUploadScoreMethodKeepBest
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Steam leaderboard backend behind Steamworks.NET (the real library is not available here).
-// One in-memory board: each user's best or latest score with its details, ranked by score.
+// One in-memory board: each user's best score with its details, ranked by score.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,27 +42,11 @@ namespace Steamworks
             return Ranked().FindIndex(r => r.User == user) + 1;
         }
 
-        internal LeaderboardScoreUploaded_t Upload(ulong user, ELeaderboardUploadScoreMethod method, int score, int[] details, int detailCount)
+        // Keeps the best score: a lower one leaves the stored row alone.
+        internal LeaderboardScoreUploaded_t Upload(ulong user, int score, int[] details, int detailCount)
         {
-            var result = new LeaderboardScoreUploaded_t
-            {
-                m_hSteamLeaderboard = new SteamLeaderboard_t { m_Handle = Handle },
-                m_nScore = score,
-                m_nGlobalRankPrevious = RankOf(user)
-            };
-            // Method None stores nothing and reports failure.
-            if (method != ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodKeepBest
-                && method != ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodForceUpdate)
-            {
-                result.m_nGlobalRankNew = result.m_nGlobalRankPrevious;
-                return result;
-            }
-
             rows.TryGetValue(user, out var row);
-            bool replace = row == null
-                || method == ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodForceUpdate
-                || score > row.Score;
-            if (replace)
+            if (row == null || score > row.Score)
             {
                 int count = details == null ? 0 : Math.Clamp(detailCount, 0, details.Length);
                 var kept = new int[count];
@@ -73,46 +57,21 @@ namespace Steamworks
                 rows[user] = new LeaderboardRow { User = user, Score = score, Details = kept, Order = ++lastOrder };
             }
 
-            result.m_bSuccess = 1;
-            result.m_bScoreChanged = (byte)(replace ? 1 : 0);
-            result.m_nGlobalRankNew = RankOf(user);
-            return result;
+            return new LeaderboardScoreUploaded_t { m_bSuccess = 1 };
         }
 
-        // Rows for a download request, copied so later uploads do not change them.
-        internal LeaderboardRow[] Select(ulong user, ELeaderboardDataRequest request, int rangeStart, int rangeEnd)
+        // Rows around the user's rank for a download, copied so later uploads do not change them.
+        internal LeaderboardRow[] Select(ulong user, int rangeStart, int rangeEnd)
         {
             var ranked = Ranked();
-            // long, so a range such as (-5, int.MaxValue) cannot overflow.
-            long first;
-            long last;
-            switch (request)
+            int userRank = RankOf(user);
+            if (userRank == 0)
             {
-                case ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal:
-                    first = rangeStart;
-                    last = rangeEnd;
-                    break;
-                case ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobalAroundUser:
-                    int userRank = RankOf(user);
-                    if (userRank == 0)
-                    {
-                        return Array.Empty<LeaderboardRow>();
-                    }
-                    first = (long)userRank + rangeStart;
-                    last = (long)userRank + rangeEnd;
-                    break;
-                case ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends:
-                    // No friends in the stand-in: only the user's own row.
-                    first = RankOf(user);
-                    last = first;
-                    break;
-                default:
-                    // Asking for given users needs a user list this call does not take.
-                    return Array.Empty<LeaderboardRow>();
+                return Array.Empty<LeaderboardRow>();
             }
-
-            first = Math.Max(first, 1L);
-            last = Math.Min(last, ranked.Count);
+            // long, so a range such as (-5, int.MaxValue) cannot overflow.
+            long first = Math.Max((long)userRank + rangeStart, 1L);
+            long last = Math.Min((long)userRank + rangeEnd, ranked.Count);
             var selected = new List<LeaderboardRow>();
             for (int rank = (int)first; rank <= last; rank++)
             {

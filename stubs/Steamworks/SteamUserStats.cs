@@ -73,10 +73,10 @@ namespace Steamworks
                 return default(SteamAPICall_t);
             }
 
-            var result = new LeaderboardScoreUploaded_t { m_hSteamLeaderboard = hSteamLeaderboard, m_nScore = nScore };
+            var result = new LeaderboardScoreUploaded_t();
             if (boardsByHandle.TryGetValue(hSteamLeaderboard.m_Handle, out var board))
             {
-                result = board.Upload(SteamBackend.UserId, eLeaderboardUploadScoreMethod, nScore, pScoreDetails, cScoreDetailsCount);
+                result = board.Upload(SteamBackend.UserId, nScore, pScoreDetails, cScoreDetailsCount);
             }
             return SteamBackend.Complete(result);
         }
@@ -92,7 +92,7 @@ namespace Steamworks
             var result = new LeaderboardScoresDownloaded_t();
             if (boardsByHandle.TryGetValue(hSteamLeaderboard.m_Handle, out var board))
             {
-                var rows = board.Select(SteamBackend.UserId, eLeaderboardDataRequest, nRangeStart, nRangeEnd);
+                var rows = board.Select(SteamBackend.UserId, nRangeStart, nRangeEnd);
                 ulong handle = SteamBackend.NewHandle();
                 downloads.Add(handle, rows);
                 result.m_hSteamLeaderboardEntries = new SteamLeaderboardEntries_t { m_Handle = handle };

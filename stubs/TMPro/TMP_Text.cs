@@ -11,7 +11,7 @@ namespace TMPro
         const float CharacterWidth = 0.55f;
 
         public string text { get; set; } = "";
-        public TextAlignmentOptions alignment { get; set; } = TextAlignmentOptions.TopLeft;
+        public TextAlignmentOptions alignment { get; set; }
         public float fontSize { get; set; } = 36f;
         public float fontSizeMin { get; set; } = 18f;
         public float fontSizeMax { get; set; } = 72f;

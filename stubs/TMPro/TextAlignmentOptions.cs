@@ -4,13 +4,10 @@ namespace TMPro
 {
     public enum TextAlignmentOptions
     {
-        TopLeft,
         Top,
-        TopRight,
         Left,
         Center,
         Right,
-        BottomLeft,
         Bottom,
         BottomRight
     }

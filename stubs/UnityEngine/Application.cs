@@ -9,7 +9,9 @@ namespace UnityEngine
     {
         public static string version => "1.0";
 
-        static string dataRoot = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "DrariRel");
+        static readonly string localData = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+        // A machine with no local data folder keeps the saves in the temp folder, not in the working folder.
+        static string dataRoot = Path.Combine(localData.Length > 0 ? localData : Path.GetTempPath(), "DrariRel");
 
         /// <summary>
         /// Exists whenever it is read, as Unity's does; settable here so a host or a test can point

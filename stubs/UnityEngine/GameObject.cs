@@ -29,7 +29,6 @@ namespace UnityEngine
 
         public Transform transform => tr;
         public GameObject gameObject => this;
-        public bool activeSelf => activeSelfFlag;
 
         /// <summary>Prefab templates made by the host never run and are never found in the scene.</summary>
         internal bool IsPrefab => tr.root.gameObject.prefab;

@@ -1,11 +1,9 @@
-// Stand-in for UnityEngine.Random (Unity is not available here): seedable uniform numbers.
+// Stand-in for UnityEngine.Random (Unity is not available here): uniform numbers.
 namespace UnityEngine
 {
     public static class Random
     {
         static System.Random rng = new System.Random();
-
-        public static void InitState(int seed) { rng = new System.Random(seed); }
 
         /// <summary>Both ends inclusive, as in Unity.</summary>
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
