@@ -98,6 +98,14 @@ public class RunTests
     }
 
     [Fact]
+    public void DeathBossFiresAKnifeThatReachesThePlayer()
+    {
+        Agent player = Enter("deathbosscorridor");
+        DeathKnife[] knives = Object.FindObjectsOfType<DeathKnife>();
+        Loop.Until(() => knives.Any(k => k && k.SHOOTING && (k.POS - player.POS).magnitude < 1.5f), 900);
+    }
+
+    [Fact]
     public void ExtraArenaOpensItsSnakeOnceEveryEnemyIsDead()
     {
         Agent player = Enter("cavesExtraLevel");
