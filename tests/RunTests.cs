@@ -99,6 +99,14 @@ public class RunTests
     }
 
     [Fact]
+    public void DeathBossFiresAKnifeThatReachesThePlayer()
+    {
+        Agent player = Enter("deathbosscorridor");
+        DeathKnife[] knives = Object.FindObjectsOfType<DeathKnife>();
+        Loop.Until(() => knives.Any(k => k && k.SHOOTING && (k.POS - player.POS).magnitude < 1.5f), 900);
+    }
+
+    [Fact]
     public void ExtraArenaRefillsWhenTheComboDropsAndOpensItsSnakeOnceEveryEnemyIsDead()
     {
         God.COMBO.score = 100;
