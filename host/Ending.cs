@@ -162,6 +162,8 @@ static partial class Scenes
             l.breakableBlock = Levels.Breakable;
             l.platform = Levels.Platform;
             l.blueberry = Levels.Blueberry;
+            l.groundDressing.Add(Levels.Dressing);
+            l.roofDressing.Add(Levels.Dressing);
             l.airBaddies = new List<GameObject> { Finale.Baddy<ResolverFloater, Bat>("bat"), Finale.Baddy<ResolverFloater, Enemy>("floater") };
             l.groundBaddies = new List<GameObject> { Finale.Baddy<Resolver, Blobber>("blobber"), Finale.Baddy<ResolverWalker, Enemy>("walker") };
         });

@@ -1,13 +1,14 @@
 using UnityEngine;
 using static Build;
 
-/// <summary>The level pieces the level scripts place: tiles, platforms, blueberries.</summary>
+/// <summary>The level pieces the level scripts place: tiles, platforms, blueberries, dressing.</summary>
 static class Levels
 {
     public static readonly GameObject Solid = Bodies.Tile("solid", Layers.Solid);
     public static readonly GameObject Breakable = Bodies.Tile("breakable", Layers.Solid, true);
     public static readonly GameObject Platform = Bodies.Tile("platform", Layers.Platform);
     public static readonly GameObject Blueberry = Blueberries();
+    public static readonly GameObject Dressing = Prefab("dressing").Sprite().gameObject;
 
     /// <summary>A piece placed in a hand-built scene.</summary>
     public static GameObject Place(GameObject prefab, Vector2 pos) => Object.Instantiate(prefab, pos, Quaternion.identity);

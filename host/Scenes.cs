@@ -44,8 +44,8 @@ static partial class Scenes
     }
 
     /// <summary>
-    /// A generated level: its script with the tile prefabs, the populator with the world's
-    /// enemies, and the entrance and exit snake it moves into place.
+    /// A generated level: its script with the tile and dressing prefabs, the populator with the
+    /// world's enemies, and the entrance and exit snake it moves into place.
     /// </summary>
     static void Generated<T>(System.Action<WorldPopulator> enemies) where T : LegoAssembler
     {
@@ -59,6 +59,8 @@ static partial class Scenes
             l.breakableBlock = Levels.Breakable;
             l.platform = Levels.Platform;
             l.blueberry = Levels.Blueberry;
+            l.groundDressing.Add(Levels.Dressing);
+            l.roofDressing.Add(Levels.Dressing);
             if (l is WaterWorldGen w) WaterworldLevel(w);
         });
     }

@@ -58,13 +58,20 @@ public static class World
         Engine.Step();
     }
 
-    /// <summary>The texts now on screen, top to bottom, one per line.</summary>
+    /// <summary>
+    /// The texts now on screen, top to bottom, one line a text; the shadows the game keeps under
+    /// texts (in its fields named for them) are left out.
+    /// </summary>
     public static string Screen()
     {
+        var fields = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+        var shadows = Object.FindObjectsOfType<MonoBehaviour>()
+            .SelectMany(m => m.GetType().GetFields(fields).Where(f => f.Name.ToLower().Contains("shadow")).Select(f => f.GetValue(m) as SkrivaObject))
+            .ToHashSet();
         var shown = Object.FindObjectsOfType<SkrivaObject>()
-            .Where(t => t.GUI != null && t.GUI.color.a > 0.05f && !string.IsNullOrWhiteSpace(t.TEXT) && OnScreen(t.transform.position))
+            .Where(t => t.GUI != null && t.GUI.color.a > 0.05f && !string.IsNullOrWhiteSpace(t.TEXT) && OnScreen(t.transform.position) && !shadows.Contains(t))
             .OrderByDescending(t => t.transform.position.y).ThenBy(t => t.transform.position.x)
-            .Select(t => "  " + t.TEXT.Replace("\n", " / ")).Distinct();
+            .Select(t => "  " + t.TEXT.Replace("\n", " / "));
         return "screen:\n" + string.Join("\n", shown);
     }
 

@@ -43,7 +43,7 @@ public class PlayTests
         .GetValue(Object.FindObjectOfType<MusicBrain>());
 
     [Fact]
-    public void GeneratedLevelHasGroundUnderTheEntranceAnExitAndThePopulatorsEnemies()
+    public void GeneratedLevelHasGroundUnderTheEntranceAnExitDressingAndThePopulatorsEnemies()
     {
         Level("caves", 3);
         Butthole entrance = Object.FindObjectOfType<Butthole>();
@@ -59,6 +59,7 @@ public class PlayTests
         Enemy[] enemies = Object.FindObjectsOfType<Enemy>();
         Assert.True(enemies.Length >= 5);
         Assert.All(enemies, e => Assert.Contains(e.name, kinds));
+        Assert.Contains(Object.FindObjectsOfType<SpriteRenderer>(), r => r.name == "dressing(Clone)");
         Assert.Equal("caves_WORLD", Song);
     }
 
@@ -73,13 +74,14 @@ public class PlayTests
     }
 
     [Fact]
-    public void TutorialChainEndsInTheLairWithTheFlagSaved()
+    public void TutorialChainEndsInTheLairWithTheFlagSavedAndOneHud()
     {
         Game.ToMainMenu();
         GameSettings.TUTORIAL_COMPLETED = false;
         Game.Press(0, "jump");
         Loop.Until(() => Game.Scene == "tutorial");
         Game.Join();
+        Assert.Single(Object.FindObjectsOfType<GonnerGUI>());
         string log = Game.Log(() =>
         {
             for (int level = 1; level <= 4; level++)
@@ -90,6 +92,8 @@ public class PlayTests
             }
         });
         Assert.Equal("deathslair", Game.Scene);
+        Loop.Frames(60);
+        Assert.Single(Object.FindObjectsOfType<SkrivaObject>(), t => t.TEXT == God.IKKS[0].IKK.GUN.ammo.ToString());
         Assert.Contains("[PROGRESS] Tutorial completed.", log);
         Assert.True(GameSettings.TUTORIAL_COMPLETED);
         Assert.Equal(1, Platform.PlayerPrefs.GetInt("tutorialCompleted", 0));

@@ -62,7 +62,7 @@ public class Butthole : MonoBehaviour
     }
 
     /// <summary>
-    /// A Rewired player who presses jump and has no character yet gets a new one, with its HUD.
+    /// A Rewired player who presses jump and has no character yet gets a new one.
     /// </summary>
     void Join()
     {
@@ -73,7 +73,6 @@ public class Butthole : MonoBehaviour
                 Agent a = God.SpawnAgent(Spawner.IKKPREFAB, POS);
                 a.IKK.SetControlID(i);
                 a.AddToGodLists();
-                Spawner.GUI(a.IKK);
                 PutInside(a);
             }
         }

@@ -255,6 +255,7 @@ public static class Uhh
 
     public static void LoadLevel(string name)
     {
+        Skriva.Reset();
         SceneManager.LoadScene(name);
     }
 
