@@ -31,7 +31,7 @@ public static class World
     /// Loads a scene through the game's own fade, keeping the players, as a level-load menu item
     /// does (a request the game ignores while it is loading is made again; one still waiting after
     /// ten seconds with no scene loaded, because the game keeps asking for a scene that is not
-    /// here, loads at once).
+    /// here, loads at once through the game's Uhh.LoadLevel).
     /// A scene whose script is not in the code goes on to the next scene of the chain. Once the
     /// scene is loaded, a request the game still holds is dropped, so that it does not fire afterwards.
     /// </summary>
@@ -49,11 +49,11 @@ public static class World
         System.Action<Scene, LoadSceneMode> done = (s, m) => { loaded = s.name == scene; anyLoaded = true; DropPendingLoad(); };
         SceneManager.sceneLoaded += done;
         God.PrepareForSceneChange();
-        if (direct) SceneManager.LoadScene(scene);
+        if (direct) Uhh.LoadLevel(scene);
         for (int i = 0; i < 1800 && !loaded; i++)
         {
             if (!direct && !GameSettings.LOADINGLEVEL) GameSettings.LoadLevel(scene);
-            if (i == 600 && !anyLoaded) SceneManager.LoadScene(scene);
+            if (i == 600 && !anyLoaded) Uhh.LoadLevel(scene);
             Engine.Step();
         }
         SceneManager.sceneLoaded -= done;
@@ -63,13 +63,20 @@ public static class World
     static void DropPendingLoad() =>
         typeof(GameSettings).GetField("loadingLevel", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Object.FindObjectOfType<GameSettings>(), false);
 
-    /// <summary>The texts now on screen, top to bottom, one per line.</summary>
+    /// <summary>
+    /// The texts now on screen, top to bottom, one line a text; the shadows the game keeps under
+    /// texts (in its fields named for them) are left out.
+    /// </summary>
     public static string Screen()
     {
+        var fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        var shadows = Object.FindObjectsOfType<MonoBehaviour>()
+            .SelectMany(m => m.GetType().GetFields(fields).Where(f => f.Name.ToLower().Contains("shadow")).Select(f => f.GetValue(m) as SkrivaObject))
+            .ToHashSet();
         var shown = Object.FindObjectsOfType<SkrivaObject>()
-            .Where(t => t.GUI != null && t.GUI.color.a > 0.05f && !string.IsNullOrWhiteSpace(t.TEXT) && OnScreen(t.transform.position))
+            .Where(t => t.GUI != null && t.GUI.color.a > 0.05f && !string.IsNullOrWhiteSpace(t.TEXT) && OnScreen(t.transform.position) && !shadows.Contains(t))
             .OrderByDescending(t => t.transform.position.y).ThenBy(t => t.transform.position.x)
-            .Select(t => "  " + t.TEXT.Replace("\n", " / ")).Distinct();
+            .Select(t => "  " + t.TEXT.Replace("\n", " / "));
         return "screen:\n" + string.Join("\n", shown);
     }
 
