@@ -88,9 +88,8 @@ public class DeathScreen : MonoBehaviour {
         }
 
 
-        // Outside game over, the texts are parked off screen.
+        // Outside game over, the score and time texts are parked off screen.
         if (!GameSettings.GAMEOVER) {
-            text.POS = God.NOWHERE;
             timeText.POS = God.NOWHERE;
             scoreText.POS= God.NOWHERE;
             return;
