@@ -153,17 +153,8 @@ static partial class Scenes
 
     static void SteamDemo()
     {
-        WorldPopulator populator = Obj("populator").AddComponent<WorldPopulator>();
-        populator.levelStart = Entrance(Vector2.zero).gameObject;
-        populator.levelEnd = Exit(Vector2.right * 20).gameObject;
-        Obj("level").Add<SteamDemoLevel>(l =>
+        Generated<SteamDemoLevel>(p => { }, l =>
         {
-            l.solidBlock = Levels.Solid;
-            l.breakableBlock = Levels.Breakable;
-            l.platform = Levels.Platform;
-            l.blueberry = Levels.Blueberry;
-            l.groundDressing.Add(Levels.Dressing);
-            l.roofDressing.Add(Levels.Dressing);
             l.airBaddies = new List<GameObject> { Finale.Baddy<ResolverFloater, Bat>("bat"), Finale.Baddy<ResolverFloater, Enemy>("floater") };
             l.groundBaddies = new List<GameObject> { Finale.Baddy<Resolver, Blobber>("blobber"), Finale.Baddy<ResolverWalker, Enemy>("walker") };
         });

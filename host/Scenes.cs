@@ -45,9 +45,10 @@ static partial class Scenes
 
     /// <summary>
     /// A generated level: its script with the tile and dressing prefabs, the populator with the
-    /// world's enemies, and the entrance and exit snake it moves into place.
+    /// world's enemies, and the entrance and exit snake it moves into place; set fills in what
+    /// else the script asks for.
     /// </summary>
-    static void Generated<T>(System.Action<WorldPopulator> enemies) where T : LegoAssembler
+    static void Generated<T>(System.Action<WorldPopulator> enemies, System.Action<T> set = null) where T : LegoAssembler
     {
         WorldPopulator populator = Obj("populator").AddComponent<WorldPopulator>();
         populator.levelStart = Entrance(Vector2.zero).gameObject;
@@ -62,6 +63,7 @@ static partial class Scenes
             l.groundDressing.Add(Levels.Dressing);
             l.roofDressing.Add(Levels.Dressing);
             if (l is WaterWorldGen w) WaterworldLevel(w);
+            set?.Invoke(l);
         });
     }
 

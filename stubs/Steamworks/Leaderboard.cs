@@ -36,12 +36,6 @@ namespace Steamworks
             return rows.Values.OrderByDescending(r => r.Score).ThenBy(r => r.Order).ToList();
         }
 
-        // 1-based rank of the user's row, 0 when the user has none.
-        internal int RankOf(ulong user)
-        {
-            return Ranked().FindIndex(r => r.User == user) + 1;
-        }
-
         // Keeps the best score: a lower one leaves the stored row alone.
         internal LeaderboardScoreUploaded_t Upload(ulong user, int score, int[] details, int detailCount)
         {
@@ -64,7 +58,8 @@ namespace Steamworks
         internal LeaderboardRow[] Select(ulong user, int rangeStart, int rangeEnd)
         {
             var ranked = Ranked();
-            int userRank = RankOf(user);
+            // 1-based rank of the user's row, 0 when the user has none.
+            int userRank = ranked.FindIndex(r => r.User == user) + 1;
             if (userRank == 0)
             {
                 return Array.Empty<LeaderboardRow>();
