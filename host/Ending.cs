@@ -125,8 +125,8 @@ static partial class Scenes
 
     static void Credits()
     {
-        // The list is 16 lines of 2 units; the camera zooms out to the game's reference size to
-        // show it. The blank last line lets the auto-scroll run past the end, which loads the next level.
+        // The list is 15 lines of 2 units; the camera zooms out to the game's reference size to
+        // show it. The auto-scroll runs past the last line, which loads the next level.
         Finale.OnLevelStart(() => CurrentLevel.ZOOMLEVEL = 18);
         Obj("credits").Add<TextListDisplay>(t => t.lines = new List<string>
         {
@@ -134,7 +134,7 @@ static partial class Scenes
             "#made_by", "alex mora", "sam reed", "kim lund", "eva novak", "tom berg", "",
             "#music", "eva novak", "",
             "#published_by", "Bright Harbor", "",
-            "!thank you for playing", "",
+            "!thank you for playing",
         });
     }
 

@@ -422,7 +422,7 @@ public class Agent : MonoBehaviour {
         if (resolver.COLTYPE == Resolver.CollisionType.disabled) return;
 
         float added = Mathf.Abs(resolver.VEL.y);
-        if (resolver.weight < 1 && added < Mathf.Abs(resolver.VEL.x)) added = resolver.VEL.x;
+        if (resolver.weight < 1 && added < Mathf.Abs(resolver.VEL.x)) added = Mathf.Abs(resolver.VEL.x);
 
         if (anim.handleRotation) ROT += added * resolver.LOOKDIR * Time.deltaTime * speed;
         else {

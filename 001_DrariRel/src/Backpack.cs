@@ -166,7 +166,7 @@ public class Backpack : MonoBehaviour {
         // Coin particles are limited to one burst per 0.24 s. Coins and stats still count on every
         // call.
         if(coinParticleCooldown <= 0) {
-            Vector2 dir = (POS - gear.owner.POS).normalized;
+            Vector2 dir = gear.HAS_OWNER ? (POS - gear.owner.POS).normalized : Vector2.up;
             ParticleBrain.CoinBling(POS, dir * UnityEngine.Random.Range(15, 25), AGENT.ANIM.COLOR);
             coinParticleCooldown = 0.24f;
         }

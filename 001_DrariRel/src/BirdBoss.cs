@@ -50,8 +50,9 @@ public class BirdBoss : MonoBehaviour
         Vector2 middleFootPos = rightFoot.POS + (leftFoot.POS - rightFoot.POS) * 0.5f;
         Vector2 targetTorsoPos = middleFootPos + Vector2.up * 6;
         Vector2 torsoDiff = targetTorsoPos - torso.POS;
-        // Added every frame without deltaTime, so the torso pull depends on frame rate.
-        torso.resolver.VEL += torsoDiff * 2;
+        // Scaled to 2 per frame at 60 frames per second, so the torso pull does not depend on
+        // frame rate.
+        torso.resolver.VEL += torsoDiff * (2 * 60 * Time.deltaTime);
 
         Vector2 headDiff = headTarget - head.POS;
         // The head pull is capped at 10 units of distance.

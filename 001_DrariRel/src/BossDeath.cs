@@ -213,10 +213,9 @@ public class BossDeath : MonoBehaviour {
 
         int scoreshit = Mathf.RoundToInt(scoreworth);
         for (int i = 0; i < God.IKKS.Count; i++) {
-            // scoreshit carries over between players, so each later player's reward builds on the
-            // previous one.
-            scoreshit += God.IKKS[i].IKK.STATS.ValList(16).Count * scoreshit;
-            God.IKKS[i].IKK.STATS.AddTo(14, scoreshit);
+            // Each player's reward is the boss's worth plus that worth for each entry in its list.
+            int reward = scoreshit + God.IKKS[i].IKK.STATS.ValList(16).Count * scoreshit;
+            God.IKKS[i].IKK.STATS.AddTo(14, reward);
 
             if (God.IKKS[i].IKK.STATS._headsPickedUp == 0)
             {

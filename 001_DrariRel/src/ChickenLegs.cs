@@ -76,9 +76,9 @@ public class ChickenLegs : MonoBehaviour
                 caller.IKK.STATS.AddTo(IkkStats.chickenLegs, 1);
                 int legKilled = GameStats.Val(IkkStats.chickenLegs);
 
-                // A count above 100 unlocks the achievement. Otherwise progress is count/100, so
+                // A count of 100 unlocks the achievement. Otherwise progress is count/100, so
                 // 37 kills reports 0.37.
-                if (legKilled > 100)
+                if (legKilled >= 100)
                 {
                     Achievements.Unlock("hundredChickenLegs");
                 }

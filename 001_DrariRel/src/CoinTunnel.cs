@@ -126,6 +126,7 @@ public class CoinTunnel : MonoBehaviour {
                     target.y = closest.POS.y;
                 }
             }
+            curSnakePos = target;
             if (!snakeHead.MOUTH_FULL) {
                 snakeHead.MoveTo(target);
             }

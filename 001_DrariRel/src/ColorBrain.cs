@@ -161,16 +161,16 @@ public class ColorBrain : MonoBehaviour {
     }
 
     /// <summary>
-    /// Order matters: blessed tint, then the lerp target is stored before lightness and combo
+    /// Order matters: the lerp target is stored before the blessed tint, lightness and combo
     /// inversion, so those are reapplied on every lerp step rather than compounded.
     /// </summary>
     public void SetColor(Color c) {
-        if (blessed) {
-            c = Color.Lerp(c, ColorScheme.COIN, 0.75f);
-        }
-
         if (lerp) {
             colorTarget = c;
+        }
+
+        if (blessed) {
+            c = Color.Lerp(c, ColorScheme.COIN, 0.75f);
         }
 
         // Lightness 1 leaves the colour as is; 1.5 moves halfway to HIGHLIGHT and 0.5 halfway to

@@ -406,9 +406,8 @@ public class ColorScheme : MonoBehaviour
 		// Wraps the jittered hue back into 0 to 1; a hue of -0.05 becomes 0.95.
 		h = (h + 1f) % 1f;
 		s += Random.Range(-1f, 1f) * 0.1f;
-		// Saturation wraps rather than clamps, so 1.05 becomes 0.05 and a saturated water colour
-		// can turn almost grey.
-		s = (s + 1f) % 1f;
+		// Saturation is clamped, so a saturated water colour stays saturated.
+		s = Mathf.Clamp01(s);
 		Color nwec = Color.HSVToRGB(h, s * (0.75f + (lightness * 0.25f)), v * (0.1f + (lightness * 0.9f)));
 		// lightness 0 returns the jittered colour fully; lightness 1 keeps a quarter of the
 		// background and tile-modifier mix.

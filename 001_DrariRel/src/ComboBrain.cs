@@ -30,7 +30,7 @@ public class ComboBrain : MonoBehaviour
 		get
 		{
 			// Timer shrinks as currentTopLevel rises, e.g. 5 s at 0 and 2.5 s at 9; Update adds 2
-			// per decay, so above 18 TIMERMAX goes negative.
+			// per decay, up to 9.
 			return timeMax * (1f - ((float)currentTopLevel / (float)maxlevel * 0.5f));
 		}
 	}
@@ -95,8 +95,8 @@ public class ComboBrain : MonoBehaviour
 			if (timer <= 0f && level > 0)
 			{
 				level -= 1;
-				// Each decay shortens the next timer window.
-				currentTopLevel += 2;
+				// Each decay shortens the next timer window, down to the 2.5 s of maxlevel.
+				currentTopLevel = Mathf.Min(currentTopLevel + 2, maxlevel);
 				if (level < maxlevel)
 				{
 					if (!ColorScheme.DONTRESET)

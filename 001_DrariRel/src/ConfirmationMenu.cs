@@ -90,6 +90,10 @@ public class ConfirmationMenu : MonoBehaviour {
 			option1.SetFontsize(opt1selected ? defaultOptionTextSize : defaultOptionTextSize * 0.75f);
 			option2.SetFontsize(opt1selected ? defaultOptionTextSize * 0.75f : defaultOptionTextSize);
 		}
+		// A splash given a callback is dismissed by select like a confirmation.
+		if(menuType == MenuType.splashOverlay && confirmCallback != null){
+			CheckInputs();
+		}
 	}
 
 	Vector2 PosWobble(DoubleSine dsine, float cz){
@@ -97,7 +101,7 @@ public class ConfirmationMenu : MonoBehaviour {
 	}
 
 	void PressedConfirm(){
-		if(menuType == MenuType.confirmation){
+		if(menuType == MenuType.confirmation || menuType == MenuType.splashOverlay){
 			SFXBrain.Play("ui/pauseSelect", this);
 			if(confirmCallback!=null) confirmCallback.Invoke();
 		}

@@ -165,9 +165,9 @@ public class CurrentLevel : MonoBehaviour
 			CameraBrain.SetOrthoTarget(zoomlevel);
 			updateZoom = false;
 		}
-		// Overwritten every frame from the combo level, so values given to ReportCombo or
-		// HIGHESTCOMBO do not persist past the next Update.
-		highestCombo = God.COMBO.level * 0.1f;
+		// Raised to the combo level every frame; values given to ReportCombo or HIGHESTCOMBO
+		// stay until the decay in LateUpdate brings them below it.
+		highestCombo = Mathf.Max(highestCombo, God.COMBO.level * 0.1f);
 	}
 
 	private void LateUpdate()

@@ -109,8 +109,8 @@ public class DeathKnife : MonoBehaviour
                     dbp.Rotate(rotDif * 20 * Time.deltaTime);
                 }
 
-                // A knife off screen for more than offscreencooldown seconds returns to orbit; the
-                // same timer counts stuck time.
+                // A knife off screen for more than offscreencooldown seconds in a row returns to
+                // orbit; the same timer counts stuck time.
                 if (agent.OFFSCREEN)
                 {
                     cooldowntimer += Time.deltaTime;
@@ -120,6 +120,7 @@ public class DeathKnife : MonoBehaviour
                         return;
                     }
                 }
+                else cooldowntimer = 0;
             }
         }
         else

@@ -70,11 +70,16 @@ public class DittoMenuItem : MonoBehaviour {
 		brain.onHide += Deselected;
 		brain.onHide += Hide;
 		brain.onShow += SetTitle;
-		TextBank.onLanguageChange += SetTitle;
+		TextBank.onLanguageChange += OnLanguageChange;
 	}
 
 	void OnDestroy(){
-		TextBank.onLanguageChange -= SetTitle;
+		TextBank.onLanguageChange -= OnLanguageChange;
+	}
+
+	// The texts are shared by every menu, so only the shown menu's items retitle them.
+	void OnLanguageChange(){
+		if(brain.showMenu) SetTitle();
 	}
 	
 	void SetTitle(){

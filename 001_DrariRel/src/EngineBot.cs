@@ -148,7 +148,7 @@ public class EngineBot : MonoBehaviour
             shootTimer = 0;
             recoiled = false;
         }
-        else if (!recoiled && shootTimer > 0.25f)
+        else if (!recoiled && shootTimer > shootDelay * 0.25f)
         {
             recoiled = true;
 

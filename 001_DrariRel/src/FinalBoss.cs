@@ -242,7 +242,7 @@ public class FinalBoss : MonoBehaviour
 
             for (int i = 0; i < God.KEY_GHOSTS.Count; i++)
             {
-                int ikkID = (shootID + i) % God.KEY_GHOSTS.Count;
+                int ikkID = shootID % God.KEY_GHOSTS.Count;
 
                 if (!God.KEY_GHOSTS[ikkID].CAN_SHOOT)
                 {

@@ -148,7 +148,7 @@ public class FinalKnife : MonoBehaviour
                 agent.ANIM.SORTINGORDER = -401;
                 handle.sortingOrder = -400;
 
-                groundAngle = ROT;
+                if (!resolver.DISABLED) groundAngle = ROT;
 
                 if (!resolver.DISABLED) SFXBrain.Play("sfx/Friendemies/grannyBoss/swordhitground", this);
                 resolver.DISABLED = true;

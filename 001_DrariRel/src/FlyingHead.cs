@@ -25,13 +25,13 @@ public class FlyingHead : MonoBehaviour
     }
     private void OnPickup()
     {
-        // Pickup makes the owner weightless, but dropping only sets weight to 55 and never clears
-        // WEIGHTLESS.
+        // Pickup makes the owner weightless; dropping clears it and sets weight to 55.
         gear.owner.resolver.WEIGHTLESS = true;
         sign = 0;
     }
     private void OnDrop()
     {
+        gear.owner.resolver.WEIGHTLESS = false;
         gear.owner.resolver.weight = 55;
     }
 }

@@ -40,9 +40,10 @@ public class G2MenuSounds : MonoBehaviour {
     }
 
     void OnSelect(DittoMenuItem item) {
-        // A custom click sound always plays and leaves the suppress flag as it is.
+        // A custom click sound always plays and clears the suppress flag.
         if (!string.IsNullOrEmpty(item.customClickSound)) {
             SFXBrain.Play(item.customClickSound, this, "", 0, "", 0);
+            suppressClick = false;
         }
         else if (suppressClick) {
             suppressClick = false; // Don't play click SFX, only clear flag

@@ -93,7 +93,7 @@ public class G2PlatformManager : MonoBehaviour
             pausingWhileConstrained = true;
             God.SetPaused(true);
         }
-        else if(!Platform.IsGameConstrained && GameSettings.GAMEPAUSED && pausingWhileConstrained)
+        else if(!Platform.IsGameConstrained && pausingWhileConstrained)
         {
             pausingWhileConstrained = false;
             God.SetPaused(false);
@@ -247,7 +247,7 @@ public class G2PlatformManager : MonoBehaviour
         playerId = -1;
 
         if (God.IKKS.Count == 0)
-            return Platform.Features.IsActiveControllerConnected();
+            return (ignoreList != null && ignoreList.Contains(playerId)) || Platform.Features.IsActiveControllerConnected();
 
         for (int i = 0; i < God.IKKS.Count; i++)
         {

@@ -449,6 +449,8 @@ public class God : MonoBehaviour
         for (int i = list.Count - 1; i >= 0; i--) {
             if (list[i] == null) {
                 list.RemoveAt(i);
+                // The best found so far sits above i and has shifted down one.
+                if (best > i) best--;
                 continue;
             }
             if (caller == list[i]) continue;

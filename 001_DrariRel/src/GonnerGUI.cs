@@ -93,12 +93,16 @@ public class GonnerGUI : MonoBehaviour
         if (coinText == null || ammoText == null) return;
 
         // A panel without a player removes its own text objects too, because GUIText creates them
-        // outside this hierarchy. helpText, hudText and pickupText are not removed here.
+        // outside this hierarchy.
         if (ikk == null)
         {
             Destroy(coinText.gameObject);
             Destroy(ammoText.gameObject);
             Destroy(ammoModText.gameObject);
+            Destroy(helpText.gameObject);
+            Destroy(hudText.gameObject);
+            Destroy(pickupText.gameObject);
+            if (pickupTextPosition != null) Destroy(pickupTextPosition.gameObject);
             Destroy(gameObject);
             return;
         }

@@ -110,7 +110,7 @@ public class GutsBossEye : MonoBehaviour
 		{
 			cryingTimer -= Time.deltaTime;
 			UpdateShooting();
-			hurtCryingDuration -= Time.deltaTime;
+			hurtCryingDuration = Mathf.Max(0f, hurtCryingDuration - Time.deltaTime);
 			if (hurtCryingDuration > 0f)
 			{
 				hurtCryingTimer -= Time.deltaTime;

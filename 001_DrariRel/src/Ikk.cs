@@ -1155,16 +1155,14 @@ public class Ikk : MonoBehaviour
             Time.timeScale = 0.1f;
             SetUncontrollable(1);
 
-            // caller is dereferenced without a null check here and in the else branch, so a null
-            // caller only works when it is not reached.
-            if (caller.IsIKK)
+            if (caller != null && caller.IsIKK)
                 God.COMBO.DamageHappened();
 
             TurnDroplet();
         }
         else
         {
-            if (caller.IsIKK)
+            if (caller != null && caller.IsIKK)
                 God.COMBO.Dong(caller.IKK);
 
             Die();

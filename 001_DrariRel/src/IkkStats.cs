@@ -176,9 +176,9 @@ public class IkkStats : MonoBehaviour {
             ids[IkkStats.upgrades].Clear();
             if (owner.BACKPACK != null) {
                 foreach (var u in owner.BACKPACK.UPGRADES) {
-                    // Uses the type as the id, so two items of one type count once, and re-adding
-                    // them raises the counters and saved totals again.
-                    AddToList(IkkStats.upgrades, (int)u.upgradeType);
+                    // Uses the type as the id, so two items of one type count once. The ids are
+                    // added with a value of 0, so the counters and saved totals stay.
+                    AddTo(IkkStats.upgrades, (int)u.upgradeType, 0);
                 }
             }
         }
@@ -186,14 +186,14 @@ public class IkkStats : MonoBehaviour {
         if (ids.ContainsKey(IkkStats.headsPickedUp)) {
             ids[IkkStats.headsPickedUp].Clear();
             if (owner.HEAD != null) {
-                AddToList(IkkStats.headsPickedUp, (int)owner.HEAD.headType);
+                AddTo(IkkStats.headsPickedUp, (int)owner.HEAD.headType, 0);
             }
         }
 
         if (ids.ContainsKey(IkkStats.gunsPickedUp)) {
             ids[IkkStats.gunsPickedUp].Clear();
             if (owner.GUN != null) {
-                AddToList(IkkStats.gunsPickedUp, (int)owner.GUN.gunType);
+                AddTo(IkkStats.gunsPickedUp, (int)owner.GUN.gunType, 0);
             }
         }
     }

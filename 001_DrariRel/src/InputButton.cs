@@ -57,13 +57,13 @@ public class InputButton : MonoBehaviour
         bool wasPressed = pressed;
         pressed = false;
 
-        if (string.IsNullOrEmpty(buttonName) == false)
+        if (string.IsNullOrEmpty(rewiredAction) == false)
         {
-            // Checks all five Rewired players, so a press by anyone counts. A name that no action
-            // matches simply never registers.
+            // Checks all five Rewired players, so a press by anyone counts. An action that no
+            // input matches simply never registers.
             for (int i=0;i<5;i++)
             {
-                if (Rewired.ReInput.players.GetPlayer(i).GetButton(buttonName))
+                if (Rewired.ReInput.players.GetPlayer(i).GetButton(rewiredAction))
                 {
                     pressed = true;
                 }

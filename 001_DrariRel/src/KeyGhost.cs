@@ -156,9 +156,10 @@ public class KeyGhost : MonoBehaviour
         if (finalboss != null)
         {
             // Hooks the boss hurt handler only when not already held; Setup is called again from
-            // FindPlayer, and this guard keeps a held eye from subscribing repeatedly.
+            // FindPlayer, so the handler is taken off first and is never hooked twice.
             if (!BEING_HELD)
             {
+                agent.onHurt -= finalboss.ShotInEye;
                 agent.onHurt += finalboss.ShotInEye;
             }
             GetHeld(finalboss.GetFreeEyeSocket(index));
@@ -253,6 +254,7 @@ public class KeyGhost : MonoBehaviour
             iris.SORTINGORDER = agent.ANIM.SORTINGORDER + 2;
             pupil.SORTINGORDER = agent.ANIM.SORTINGORDER + 3;
             shine.SORTINGORDER = agent.ANIM.SORTINGORDER + 4;
+            shine2.SORTINGORDER = agent.ANIM.SORTINGORDER + 4;
             Vector2 target = Uhh.ScreenBottom() + Vector2.up * 6;
             float spacing = 8;
             target += Vector2.left * spacing + Vector2.right * index * spacing;

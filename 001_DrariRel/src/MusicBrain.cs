@@ -60,6 +60,7 @@ public class MusicBrain : MonoBehaviour
 		if (inst.songname != songname || !IsPlaying())
 		{
 			inst.clip.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);
+			inst.clip.release();
 			{
 				inst.songname = songname;
 				inst.clip = FMODUnity.RuntimeManager.CreateInstance(musicFolderFull + songname);

@@ -76,11 +76,10 @@ public class Pushable : MonoBehaviour
 		float maxRotDif = 45f;
 		float anglediff = Mathf.DeltaAngle(angle, targetAngle);
 
-		// Past 45 degrees from target, the angle is clamped to ±45 absolute, which matches the
-		// target only when the target is angle zero.
+		// Past 45 degrees from target, the angle is clamped to within 45 of the target.
 		if(Mathf.Abs(anglediff) > maxRotDif)
 		{
-			angle = (Mathf.Sign(-anglediff) * maxRotDif);
+			angle = targetAngle + (Mathf.Sign(-anglediff) * maxRotDif);
 		}
 
 		ROT = Mathf.LerpAngle(ROT, angle, 0.25f);

@@ -183,7 +183,7 @@ public class Resolver : MonoBehaviour
         walled = false;
 
         // A body with any velocity resets raycaststep to -1, so every probe runs this step. A body
-        // at rest gets raycaststep++ at the end of each step, so it runs one probe index per step
+        // at rest steps raycaststep at the end of each step, so it runs one probe index per step
         // instead of all of them.
         if (vel.sqrMagnitude > 0) raycaststep = -1;
 
@@ -195,7 +195,8 @@ public class Resolver : MonoBehaviour
 
         // Each moving Solid touched during the pass adds its VEL. The sum is averaged here, e.g.
         // two solids moving at (2,0) and (4,0) give (3,0), and that is added as carry for this
-        // step only.
+        // step only. A carried body does not sleep.
+        int solidHits = movingSolidHits;
         if (movingSolidHits > 0)
         {
             Vector2 solidVelocity = movingSolidDir * (1f / movingSolidHits);
@@ -210,7 +211,7 @@ public class Resolver : MonoBehaviour
         {
             framesAlive++;
         }
-        else if (!neverSleeps && grounded && movingSolidHits == 0 && vel.magnitude < 0.001f)
+        else if (!neverSleeps && grounded && solidHits == 0 && vel.magnitude < 0.001f)
         {
             sleeping = true;
             vel = Vector2.zero;
@@ -231,7 +232,8 @@ public class Resolver : MonoBehaviour
             freezeTimer -= Time.deltaTime;
         }
 
-        raycaststep++;
+        // Wraps after the last probe index, so a body at rest keeps cycling through the probes.
+        raycaststep = (raycaststep + 1) % 10;
     }
 
     int raycaststep;

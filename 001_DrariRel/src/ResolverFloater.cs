@@ -102,7 +102,7 @@ public class ResolverFloater : Resolver
                     idleTimer = Random.Range(3f, 5f);
                     idleDelay = Random.Range(3f, 5f);
                 }
-                Move(idleDir.normalized * 0.2f * movespeed);
+                Move(idleDir.normalized * 0.2f);
             }
         }
     }

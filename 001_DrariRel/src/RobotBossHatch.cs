@@ -124,7 +124,7 @@ public class RobotBossHatch : MonoBehaviour
         if (!hiding) {
             hiding = true;
             anim.SCALE = new Vector2(0.9f, 1.2f);
-            if (subject.RESOLVER != null) {
+            if (subject != null && subject.RESOLVER != null) {
                 subject.RESOLVER.DISABLED = true;
             }
             hideTime = 0;

@@ -99,6 +99,8 @@ public class SaleItem : MonoBehaviour
         }
 
         HoldItem();
+        // HoldItem lets go of gear that another owner picked up this frame.
+        hassubject = subject != null;
 
         bool coined = false;
         bool something = false;

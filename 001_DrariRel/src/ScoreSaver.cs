@@ -71,8 +71,8 @@ public class ScoreSaver : MonoBehaviour
 			return;
 		}
 		ScoreSaver.UpdateLocalHighscore(stats);
-		// The online update runs before SaveHighscore, but its failure flag is set later in a
-		// callback, so the saved flag may reflect the previous attempt.
+		// The online update runs before SaveHighscore; its failure flag is set later in a
+		// callback, which saves it again.
 		ScoreSaver.UpdateOnlineHighscore();
 		ScoreSaver.SaveHighscore();
 	}
@@ -101,6 +101,8 @@ public class ScoreSaver : MonoBehaviour
 		request.ContinueWith(delegate
 		{
 			ScoreSaver.ONLINE_SCORE_FAILED = request.IsFail;
+			Platform.PlayerPrefs.SetInt("online_score_failed", ScoreSaver.ONLINE_SCORE_FAILED ? 1 : 0);
+			Platform.PlayerPrefs.Save();
 		});
 	}
 
@@ -167,7 +169,8 @@ public class ScoreSaver : MonoBehaviour
 	public static void SaveHighscore()
 	{
 		// Keys are score{i}, time{i} and head{i}_{j} and so on. Sub-lists stop at the first
-		// missing key on load, so stale higher indices left from a longer list would be read back.
+		// missing key on load, so the key after each sub-list is deleted and a longer list saved
+		// there before is not read back.
 		for (int i = 0; i < ScoreSaver.inst.highscore.Count; i++)
 		{
 			Platform.PlayerPrefs.SetInt("score" + i.ToString(), ScoreSaver.inst.highscore[i].score);
@@ -182,6 +185,7 @@ public class ScoreSaver : MonoBehaviour
 					j
 				}), ScoreSaver.inst.highscore[i].heads[j]);
 			}
+			Platform.PlayerPrefs.DeleteKey("head" + i + "_" + ScoreSaver.inst.highscore[i].heads.Count);
 			for (int k = 0; k < ScoreSaver.inst.highscore[i].guns.Count; k++)
 			{
 				Platform.PlayerPrefs.SetInt(string.Concat(new object[]
@@ -192,6 +196,7 @@ public class ScoreSaver : MonoBehaviour
 					k
 				}), ScoreSaver.inst.highscore[i].guns[k]);
 			}
+			Platform.PlayerPrefs.DeleteKey("gun" + i + "_" + ScoreSaver.inst.highscore[i].guns.Count);
 			for (int l = 0; l < ScoreSaver.inst.highscore[i].upgrades.Count; l++)
 			{
 				Platform.PlayerPrefs.SetInt(string.Concat(new object[]
@@ -202,6 +207,7 @@ public class ScoreSaver : MonoBehaviour
 					l
 				}), ScoreSaver.inst.highscore[i].upgrades[l]);
 			}
+			Platform.PlayerPrefs.DeleteKey("upgrade" + i + "_" + ScoreSaver.inst.highscore[i].upgrades.Count);
 		}
 		Platform.PlayerPrefs.SetInt("online_score_failed", ScoreSaver.ONLINE_SCORE_FAILED ? 1 : 0);
 		Platform.PlayerPrefs.Save();

@@ -72,7 +72,7 @@ public class SetPiece : MonoBehaviour
 		{
             // Detection reach grows with the piece's original height.
             Agent closestIkk = God.ClosestIkk(agent,0.5f + baseHeight);
-            if(closestIkk!=null && (closestIkk.RESOLVER.IS_MOVING || closestIkk.RESOLVER.GROUNDED==false))
+            if(closestIkk!=null && gluedToGround && (closestIkk.RESOLVER.IS_MOVING || closestIkk.RESOLVER.GROUNDED==false))
             {
                 Vector2 hitNormal = POS - closestIkk.POS;
                 wasHit = true;

@@ -528,6 +528,7 @@ public class SnakeHead : MonoBehaviour
         agent.ANIM.SCALE = new Vector2(1.2f, 0.8f);
 
         SFXBrain.Play("sfx/snakeOpen", this);
+        tileLight.enabled = true;
 
         if (MOUTH_FULL)
         {

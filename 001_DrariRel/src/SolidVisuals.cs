@@ -209,9 +209,9 @@ public class SolidVisuals : MonoBehaviour {
       
       var cbonus = Vector2.zero;
       if (combobonus > 0) {
-        if (isBreakable) combobonus *= 0.25f;
+        var cb = isBreakable ? combobonus * 0.25f : combobonus;
         cbonus = new Vector2(Mathf.Sin(i * 1.68f + dsine.sine1), Mathf.Cos(i * 1.68f + dsine.sine2)) *
-                 (combobonus * (1f - scale) * 0.25f);
+                 (cb * (1f - scale) * 0.25f);
         targetposition += cbonus;
       }
 

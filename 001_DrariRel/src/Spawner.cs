@@ -396,11 +396,11 @@ public class Spawner : MonoBehaviour
 			}
 			else if (God.AGENTS[i].IsCOLLECTABLE)
 			{
-				// A dead collectable is reused instead of spawning a new one. The match is any
-				// collectable, not only ammo.
-				if (God.AGENTS[i].DEAD)
+				// A dead ammo is reused and revived instead of spawning a new one.
+				if (God.AGENTS[i].DEAD && God.AGENTS[i].COLLECTABLE is Ammo)
 				{
 					Ammo a = God.AGENTS[i].GetComponent<Ammo>();
+					a.AGENT.DEAD = false;
 					a.POS = pos;
 					a.AGENT.RESOLVER.VEL = dir;
 					return a.AGENT;
@@ -432,8 +432,8 @@ public class Spawner : MonoBehaviour
 			}
 			else if (God.AGENTS[i].IsCOLLECTABLE)
 			{
-				// Reuse revives the agent by clearing DEAD, unlike Ammo above.
-				if (God.AGENTS[i].DEAD)
+				// A dead coin, not a combo coin, is reused and revived by clearing DEAD.
+				if (God.AGENTS[i].DEAD && God.AGENTS[i].COLLECTABLE is Coin c && !c.comboCoin)
 				{
 					God.AGENTS[i].POS = pos;
 					God.AGENTS[i].RESOLVER.VEL = dir;
@@ -461,7 +461,7 @@ public class Spawner : MonoBehaviour
 			}
 			else if (God.AGENTS[i].IsCOLLECTABLE)
 			{
-				if (God.AGENTS[i].DEAD)
+				if (God.AGENTS[i].DEAD && God.AGENTS[i].COLLECTABLE is Coin c && c.comboCoin)
 				{
 					God.AGENTS[i].POS = pos;
 					God.AGENTS[i].RESOLVER.VEL = dir;
@@ -528,7 +528,9 @@ public class Spawner : MonoBehaviour
 		}
 		else
 		{
-			return God.SpawnAgent(inst.curUpgradeList[r], pos);
+			Agent g = God.SpawnAgent(inst.curUpgradeList[r], pos);
+			g.RESOLVER.VEL = dir;
+			return g;
 		}
 	}
 

@@ -111,7 +111,8 @@ public class TextListDisplay : MonoBehaviour {
 
 
         if (autoScroll) {
-            if (selected < lines.Count - 1) {
+            // Steps past the last line too, which ends the scrolling.
+            if (!doneScrolling) {
                 scrollDelay -= Time.deltaTime;
                 if (scrollDelay < 0) {
                     scrollDelay = autoScrollDelay;

@@ -62,8 +62,9 @@ public class WallTurret : MonoBehaviour
     void OnHurt(Agent caller)
     {
         SFXBrain.Play("sfx/Friendemies/turretBot/turretBotHurt", this);
-        // Being hit restarts the shot timer.
+        // Being hit restarts the shot timer and its warning.
         shootTimer = 0;
+        telegraphed = false;
     }
 
     private void Update()

@@ -40,7 +40,7 @@ public class InvisibleWall : MonoBehaviour
                         // the wall line, and adds 0.01 outward so the next frame does not count it
                         // as crossed.
                         ikk.POS = POS - Uhh.Project(playerdif, Uhh.Perp(blockDirection)) + blockDirection * 0.01f;
-                        if(Math.Sign(ikk.RESOLVER.LOOKDIR) != Math.Sign(blockDirection.x)) ikk.RESOLVER.LOOKDIR *= -1;
+                        if(blockDirection.x != 0 && Math.Sign(ikk.RESOLVER.LOOKDIR) != Math.Sign(blockDirection.x)) ikk.RESOLVER.LOOKDIR *= -1;
                         if(bouncy)
                         {
                             ikk.RESOLVER.VEL = blockDirection * 35;

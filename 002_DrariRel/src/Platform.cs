@@ -97,6 +97,8 @@ namespace DrariRel
             public static void SetFloat(string key, float value) => floats[key] = value;
             public static void SetString(string key, string value) => strings[key] = value;
 
+            public static void DeleteKey(string key) { ints.Remove(key); floats.Remove(key); strings.Remove(key); }
+
             public static void Save()
             {
                 var data = new Data { Ints = ints, Floats = floats, Strings = strings };

@@ -142,7 +142,11 @@ namespace DrariRel
                 return;
             }
 
-            SteamUserStats.SetAchievement(steamKey);
+            if (!SteamUserStats.SetAchievement(steamKey))
+            {
+                Fail($"Achievement ({key}) could not be set.");
+                return;
+            }
             // Storing right after setting sends the unlock to Steam now, not at a later save.
             SteamUserStats.StoreStats();
             Success();

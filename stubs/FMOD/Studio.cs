@@ -78,6 +78,9 @@ namespace FMOD.Studio
             return Result(record != null);
         }
 
+        /// <summary>Frees the handle; nothing is held here.</summary>
+        public RESULT release() => Result(record != null);
+
         /// <summary>PLAYING from start until stop, STOPPED otherwise (pausing does not change it).</summary>
         public RESULT getPlaybackState(out PLAYBACK_STATE state)
         {
