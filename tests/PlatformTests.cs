@@ -148,6 +148,9 @@ public class PlatformTests
         Assert.True(unknown.IsFail);
 
         SteamAPI.Shutdown();
+        AsyncRequest closed = social.SetAchievementProgress("beatCaveBoss", 1);
+        Loop.Until(() => closed.IsCompleted);
+        Assert.True(closed.IsFail);
         UnityEngine.Object.Destroy(steam.gameObject);
         Loop.Frames(1);
     }

@@ -177,6 +177,21 @@ public class RunTests
     }
 
     [Fact]
+    public void GutsBossEyesCryTearsAfterEachHit()
+    {
+        Agent player = Enter("gutslandboss");
+        Agent face = Object.FindObjectOfType<GutsFace>().AGENT;
+        int[] Tears() => Object.FindObjectsOfType<Bullet>().Where(b => b.name.StartsWith("tear")).Select(b => b.GetInstanceID()).ToArray();
+        face.Hurt(player);
+        Loop.Until(() => Tears().Length > 0, 90);
+        // Hit again while the eyes still cry from the first hit: the tear spiral starts over.
+        Loop.Frames(240);
+        int[] before = Tears();
+        face.Hurt(player);
+        Loop.Until(() => Tears().Except(before).Any(), 90);
+    }
+
+    [Fact]
     public void FriendLevelIsCalm()
     {
         Enter("friendLevel");

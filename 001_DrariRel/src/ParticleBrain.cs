@@ -208,7 +208,8 @@ public class ParticleBrain : MonoBehaviour {
     public static void Droplet(Vector2 pos, Vector2 dir, Color color, int sortingOrder = -1) {
         var p = inst.SetupParticle(17, pos, dir, color);
         if (p == null) return;
-        if (sortingOrder != -1) p.REN.sortingOrder = sortingOrder;
+        // A reused droplet keeps the last order it was given, so the default is set back too.
+        p.REN.sortingOrder = sortingOrder != -1 ? sortingOrder : inst.prefabs[17].REN.sortingOrder;
     }
     public static void Bloop(Vector2 pos, Vector2 dir, Color color) {
         inst.SetupParticle(18, pos + dir.normalized * 3, dir.normalized * 0.01f, color);
