@@ -98,6 +98,8 @@ public class MenuTests
         string second = TextBank.CUR_LANGUAGE;
         Assert.NotEqual(first, second);
         Assert.Equal(second, Platform.PlayerPrefs.GetString("language", ""));
+        Assert.Contains(TextBank.Get("change_profile"), Game.Screen);
+        Assert.Contains(TextBank.Get("back"), Game.Screen);
         Menu("cancel");
         Assert.Contains(second == "Swedish" ? "fortsätt" : "resume", Game.Screen);
 
@@ -106,6 +108,19 @@ public class MenuTests
         Menu("select");
         Assert.Equal(first, TextBank.CUR_LANGUAGE);
         CloseMenus();
+    }
+
+    [Fact]
+    public void SplashWithACallbackIsDismissedBySelect()
+    {
+        Game.ToMainMenu();
+        bool called = false;
+        ConfirmationMenu.SplashOverlay(() => called = true);
+        Loop.Frames(15);
+        Game.Press(0, "select");
+        Assert.True(called);
+        Assert.Equal(ConfirmationMenu.MenuType.hidden, ConfirmationMenu.MENU_TYPE);
+        Assert.False(GameSettings.IN_CONFIRMATION_MENU);
     }
 
     [Fact]

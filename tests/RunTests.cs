@@ -229,6 +229,49 @@ public class RunTests
     }
 
     [Fact]
+    public void BetterRunWithLessGearTakesTheTopHighscoreSlotWithOnlyItsOwnGear()
+    {
+        Game.ToMainMenu();
+        int top = ScoreSaver.HIGHSCORE.Count > 0 ? ScoreSaver.HIGHSCORE[0].score : 0;
+        void Run(int score, params int[] heads)
+        {
+            IkkStats stats = new GameObject("run").AddComponent<IkkStats>();
+            stats.AddTo(IkkStats.score, score);
+            foreach (int head in heads) stats.AddToList(IkkStats.headsPickedUp, head, 0);
+            Loop.Frames(1);
+            ScoreSaver.UpdateHighscore(stats);
+            Object.Destroy(stats.gameObject);
+        }
+
+        Run(top + 1, 1, 2);
+        Run(top + 2, 3);
+        G2PlatformManager.Instance.LoadSaveData();
+        Loop.Until(() => !Platform.Storage.IsBusy);
+        Assert.Equal(new[] { 3 }, ScoreSaver.HIGHSCORE[0].heads);
+    }
+
+    [Fact]
+    public void OneShotInTheEyeHurtsTheFinalBossOnceAndTheNextOpenEyeFires()
+    {
+        GameSettings.BOSS_EYES_FOLLOWING = 2;
+        Agent player = Enter("deathboss2");
+        FinalBoss boss = Object.FindObjectOfType<FinalBoss>();
+        KeyGhost first = God.KEY_GHOSTS[0], second = God.KEY_GHOSTS[1];
+        Loop.Until(() => first.CAN_SHOOT && second.CAN_SHOOT, 900);
+        first.ReleaseHolding();
+        Loop.Until(() => first.BEING_HELD, 120); // FindPlayer runs Setup, which hooks the eye again
+
+        float hp = boss.AGENT.HP;
+        first.agent.Hurt(player);
+        Assert.Equal(hp - 42, boss.AGENT.HP);
+        // The hit eye is disabled and cannot shoot, so the boss's first eye shot comes from the other.
+        Bullet Shot() => Object.FindObjectsOfType<Bullet>().FirstOrDefault(b => b.OWNER == first.agent || b.OWNER == second.agent);
+        Loop.Until(() => Shot() != null, 300);
+        Assert.Equal(second.agent, Shot().OWNER);
+        GameSettings.BOSS_EYES_FOLLOWING = 0;
+    }
+
+    [Fact]
     public void FinalBossDeathLeadsToTheEndClimbCreditsAndPartyZone()
     {
         Agent player = Enter("deathboss2");
