@@ -25,13 +25,12 @@ public class FlyingHead : MonoBehaviour
     }
     private void OnPickup()
     {
-        // Pickup makes the owner weightless; dropping clears it and sets weight to 55.
+        // Pickup makes the owner weightless; dropping sets its weight to 55, which ends that.
         gear.owner.resolver.WEIGHTLESS = true;
         sign = 0;
     }
     private void OnDrop()
     {
-        gear.owner.resolver.WEIGHTLESS = false;
         gear.owner.resolver.weight = 55;
     }
 }

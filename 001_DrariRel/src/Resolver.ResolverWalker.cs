@@ -7,7 +7,7 @@ public class ResolverWalker : Resolver
 	protected override void InAwake()
 	{
 		// Keeps the inspector friction so it can be restored; Move zeroes friction whenever the
-		// body is moving and restores it when the input stops.
+		// body is moving.
 		this.baseFriction = this.friction;
 		this.SetColType(Resolver.CollisionType.megamanLike);
 	}
@@ -49,7 +49,6 @@ public class ResolverWalker : Resolver
 		if (!this.IsMoving)
 		{
 			dir = Vector2.zero;
-			this.friction = this.baseFriction;
 			return;
 		}
 		if (!this.WALLED)
