@@ -182,6 +182,66 @@ public class PlayTests
     }
 
     [Fact]
+    public void AHeadlessPlayerHurtByNoOneDies()
+    {
+        Game.ToMainMenu();
+        Game.Load("tutorial");
+        Agent player = Game.Join();
+        Loop.Frames(30);
+        Assert.False(player.IKK.HasGear(IkkGear.GearType.head));
+        GameSettings.CANT_DIE = false;
+        try { player.Hurt(null); }
+        finally { GameSettings.CANT_DIE = true; }
+        Assert.True(player.IKK.dead);
+    }
+
+    [Fact]
+    public void AnIdleBatDriftsAtAFifthOfItsSpeedAndTheNearestIsFoundPastDestroyedOnes()
+    {
+        Agent player = Level("caves", 2);
+        GameObject prefab = Object.FindObjectOfType<WorldPopulator>().airEnemies[0];
+        // The level select is open and flat: the bat is on screen, beyond the 20 units at which it gives chase.
+        Game.Load("MiniLevelSelect");
+        Loop.Until(() => player.RESOLVER.GROUNDED);
+        Agent bat = God.SpawnAgent(prefab, player.POS + new Vector2(24, 8));
+        Loop.Frames(20);
+        float fastest = 0;
+        for (int i = 0; i < 600; i++)
+        {
+            Loop.Frames(1);
+            fastest = Mathf.Max(fastest, bat.RESOLVER.VEL.magnitude);
+        }
+        Assert.InRange(fastest, 0.1f, 0.2f * ((ResolverFloater)bat.RESOLVER).movespeed);
+
+        // A destroyed agent below the nearest in the list does not turn the search to another.
+        Agent gone = God.SpawnAgent(prefab, player.POS + Vector2.up * 2);
+        Agent near = God.SpawnAgent(prefab, player.POS + Vector2.up * 4);
+        Object.Destroy(gone.gameObject);
+        Loop.Frames(1);
+        Assert.Same(near, God.Closest(new List<Agent> { gone, near, bat }, player, 100));
+    }
+
+    [Fact]
+    public void TheCoinTunnelSnakeKeepsToTheFloorWhileASecondPlayerDropsIn()
+    {
+        Game.ToMainMenu();
+        Game.Load("coinTunnel");
+        Agent first = Game.Join();
+        Loop.Until(() => first.RESOLVER.GROUNDED, 600);
+        Game.Axis(0, "hori", 1, 60);
+        // The snake has come down to the first player's height and never rises again.
+        WaddleMovement snake = Object.FindObjectOfType<SnakeHead>().WADDLE;
+        float floor = snake.POS.y, highest = floor;
+        Game.Join(1);
+        for (int i = 0; i < 240; i++)
+        {
+            Loop.Frames(1);
+            highest = Mathf.Max(highest, snake.POS.y);
+        }
+        Assert.Equal(floor, highest, 2);
+    }
+
+    [Fact]
     public void FriendlyFireDecidesWhetherPlayersHurtEachOther()
     {
         Agent player = Level("tutorial", 3);
@@ -221,11 +281,14 @@ public class PlayTests
         Agent player = Level("caves", 1);
         God.COMBO.Reset();
         Loop.Frames(2);
-        for (int i = 0; i < 5; i++) Game.Key(KeyCode.K);
-        Assert.True(God.COMBO.level >= 1);
+        for (int i = 0; i < 50; i++) Game.Key(KeyCode.K);
+        Assert.True(God.COMBO.level >= 10);
         Assert.True(God.COMBO.score > 0);
         Assert.Contains("x" + God.COMBO.CUR_LEVEL, Game.Screen);
-        Loop.Until(() => God.COMBO.level == 0, 3000);
+        // Each drop shortens the next window, but never below the 2.5 s of the top level.
+        float shortest = float.MaxValue;
+        Loop.Until(() => { shortest = Mathf.Min(shortest, God.COMBO.TIMERMAX); return God.COMBO.level == 0; }, 3000);
+        Assert.True(shortest >= 2.5f, "timer window shrank to " + shortest);
     }
 
     [Fact]
