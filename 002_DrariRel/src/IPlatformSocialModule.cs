@@ -6,8 +6,8 @@ namespace DrariRel {
 		/// </summary>
 		AsyncRequest SetAchievementProgress(string achievementKey, float progress);
 		AsyncRequest<bool> IsAchievementUnlocked(string achievementKey);
-		AsyncRequest<bool> AreAchievementsUnlocked(IEnumerable<string> achievementKey);
-		AsyncRequest SetStat(string statKey, float progress, int[] metaData = null);
+		AsyncRequest<bool> AreAchievementsUnlocked(IEnumerable<string> achievementKeys);
+		AsyncRequest SetStat(string statKey, float value, int[] metaData = null);
 		AsyncRequest SetRichPresence(string richPresenceId, params string[] tokens);
 		AsyncRequest<LeaderboardResult> RefreshLeaderboard(string leaderboardId);
 	}

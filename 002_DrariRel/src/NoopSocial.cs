@@ -26,7 +26,7 @@ namespace DrariRel
             return new NoopTypedSocialRequest<bool>();
         }
 
-        public AsyncRequest<bool> AreAchievementsUnlocked(IEnumerable<string> achievementKey)
+        public AsyncRequest<bool> AreAchievementsUnlocked(IEnumerable<string> achievementKeys)
         {
             return new NoopTypedSocialRequest<bool>();
         }
@@ -36,7 +36,7 @@ namespace DrariRel
             return new NoopSocialRequest();
         }
 
-        public AsyncRequest SetStat(string statKey, float progress, int[] metaData = null)
+        public AsyncRequest SetStat(string statKey, float value, int[] metaData = null)
         {
             return new NoopSocialRequest();
         }

@@ -56,9 +56,9 @@ namespace DrariRel
             return AreAchievementsUnlocked(new string[] { achievementKey });
         }
 
-        public AsyncRequest<bool> AreAchievementsUnlocked(IEnumerable<string> achievementKey)
+        public AsyncRequest<bool> AreAchievementsUnlocked(IEnumerable<string> achievementKeys)
         {
-            var request = new SteamAchievementUnlockedCheck(achievementKey);
+            var request = new SteamAchievementUnlockedCheck(achievementKeys);
             requestQueue.Schedule(request);
             return request;
         }
@@ -87,9 +87,9 @@ namespace DrariRel
         /// <summary>
         /// Stats are sent as leaderboard scores, with statKey used as the leaderboard name.
         /// </summary>
-        public AsyncRequest SetStat(string statKey, float progress, int[] metaData = null)
+        public AsyncRequest SetStat(string statKey, float value, int[] metaData = null)
         {
-            var request = new SteamSetLeaderboardScoreRequest(statKey, progress, metaData);
+            var request = new SteamSetLeaderboardScoreRequest(statKey, value, metaData);
             requestQueue.Schedule(request);
             return request;
         }
@@ -375,16 +375,16 @@ namespace DrariRel
     public class SteamSetLeaderboardScoreRequest : AsyncRequest
     {
         string leaderboardId;
-        float progress;
+        float score;
         int[] metaData;
         CallResult<LeaderboardFindResult_t> leaderboardRequest;
         CallResult<LeaderboardScoreUploaded_t> uploadRequest;
         SteamLeaderboard_t leaderboard;
 
-        public SteamSetLeaderboardScoreRequest(string leaderboardId, float progress, int[] metaData = null)
+        public SteamSetLeaderboardScoreRequest(string leaderboardId, float score, int[] metaData = null)
         {
             this.leaderboardId = leaderboardId;
-            this.progress = progress;
+            this.score = score;
             this.metaData = metaData ?? new int[0];
             Timeout = 10;
             // The call results are created in the constructor so both exist before any callback
@@ -417,9 +417,9 @@ namespace DrariRel
 
             Debug.Log($"[SOCIAL] Steam Leaderboard ({leaderboardId}) found.");
             leaderboard = pCallback.m_hSteamLeaderboard;
-            // KeepBest leaves the stored score alone unless the new one is better; progress is
+            // KeepBest leaves the stored score alone unless the new one is better; the score is
             // rounded, so 12.5 becomes 12 (banker's rounding).
-            uploadRequest.Set(SteamUserStats.UploadLeaderboardScore(leaderboard, ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodKeepBest, Mathf.RoundToInt(progress), metaData, metaData.Length));
+            uploadRequest.Set(SteamUserStats.UploadLeaderboardScore(leaderboard, ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodKeepBest, Mathf.RoundToInt(score), metaData, metaData.Length));
         }
 
         private void OnLeaderboardUploaded(LeaderboardScoreUploaded_t pCallback, bool bIOFailure)
