@@ -32,7 +32,7 @@ namespace DrariRel
 
         public static PlatformSettings Load()
         {
-            string path = System.IO.Path.Combine(Application.streamingAssetsPath, FileName);
+            string path = Path.Combine(Application.streamingAssetsPath, FileName);
             var options = new JsonSerializerOptions { Converters = { new JsonStringEnumConverter() } };
             return JsonSerializer.Deserialize<PlatformSettings>(File.ReadAllText(path), options);
         }

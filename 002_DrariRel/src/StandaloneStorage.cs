@@ -77,7 +77,7 @@ namespace DrariRel
         {
             if (string.IsNullOrWhiteSpace(filename))
             {
-                request.Fail(new System.ArgumentException("filename is a zero-length string or contains only white space.", nameof(filename)));
+                request.Fail(new ArgumentException("filename is a zero-length string or contains only white space.", nameof(filename)));
                 return false;
             }
 

@@ -38,7 +38,7 @@ namespace DrariRel
                     }
                 }
             }
-            catch (System.DllNotFoundException e)
+            catch (DllNotFoundException e)
             { // We catch this exception here, as it will be the first occurrence of it.
                 UnityEngine.Debug.LogError("[Steamworks.NET] Could not load [lib]steam_api.dll/so/dylib. It's likely not in the correct location. Refer to the README for more details.\n" + e, this);
 
