@@ -29,7 +29,7 @@ public class BaseballBullet : Bullet
         // Normalised animation progress, 0 on the first frame and 1 on the last; with FRAMEMAX 5,
         // frame 2 gives 0.5.
         float a = anim.FRAME / (float)(anim.FRAMEMAX - 1);
-        anim.COLOR = UnityEngine.Color.Lerp(ColorScheme.BULLET, ColorScheme.FIREENDCOLOR, a);
+        anim.COLOR = Color.Lerp(ColorScheme.BULLET, ColorScheme.FIREENDCOLOR, a);
         if (anim.ANIM_DONE)
         {
             Destroy(gameObject);
@@ -59,7 +59,7 @@ public class BaseballBullet : Bullet
         if (hurtTimer < 0) { return; }
 
         // Radius 5 around the bullet, independent of the start and dir passed in.
-        Collider2D[] cols = Physics2D.OverlapCircleAll(POS, 5, (int)God.AGENTMASK);
+        Collider2D[] cols = Physics2D.OverlapCircleAll(POS, 5, God.AGENTMASK);
 
         foreach (Collider2D col in cols)
         {
@@ -75,21 +75,21 @@ public class BaseballBullet : Bullet
                     {
                         // hitting someone
                         hitHitboxes.Add(other);
-                        Vector2 mathDir = other.POS - POS;
+                        Vector2 toOther = other.POS - POS;
                         if (other.shootable)
                         {
                             other.Hurt(owner, damage);
-                            ParticleBrain.BulletFlash(other.POS - mathDir.normalized * .25f, -dir, anim.COLOR, damage * 0.5f);
+                            ParticleBrain.BulletFlash(other.POS - toOther.normalized * .25f, -dir, anim.COLOR, damage * 0.5f);
                         }
                         else
                         {
                             // Deflect
-                            ParticleBrain.BulletDeflect(other.POS - mathDir.normalized * .25f, -dir, anim.COLOR);
+                            ParticleBrain.BulletDeflect(other.POS - toOther.normalized * .25f, -dir, anim.COLOR);
                             SFXBrain.Play("sfx/player/bulletBounce");
                         }
                         // Bends the knockback toward the line from bat to target, at half weight;
                         // dir is reused for camera and owner push.
-                        dir = dir.normalized + mathDir.normalized * .5f;
+                        dir = dir.normalized + toOther.normalized * .5f;
                         other.AGENT.Push(owner.POS, dir.normalized * 30);
                         // Owner recoil, camera shake and hit sound happen only for the first
                         // target of a swing.
@@ -125,7 +125,7 @@ public class BaseballBullet : Bullet
     public override void RaySolid(Vector2 start, Vector2 dir)
     {
         // Same radius-5 circle as RayAgents, so walls and agents share one reach.
-        Collider2D[] cols = Physics2D.OverlapCircleAll(POS, 5, (int)God.SOLIDMASK);
+        Collider2D[] cols = Physics2D.OverlapCircleAll(POS, 5, God.SOLIDMASK);
         foreach (Collider2D col in cols)
         {
             Solid solid = col.gameObject.GetComponent<Solid>();

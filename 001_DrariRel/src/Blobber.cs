@@ -25,7 +25,7 @@ public class Blobber : MonoBehaviour
 	{
 		get
 		{
-			return (Vector2)base.transform.position;
+			return base.transform.position;
 		}
 		set
 		{
@@ -134,7 +134,7 @@ public class Blobber : MonoBehaviour
 		agent.ANIM.SCALE = new Vector2(0.7f, 1.2f);
 		agent.ANIM.lookdir = (Vector2.Dot(agent.RESOLVER.VEL, Vector2.right) > 0f) ? 1 : -1;
 		
-		ParticleBrain.Sweat(POS, Uhh.Perp(agent.RESOLVER.VEL).normalized * ((float)agent.ANIM.lookdir * 15f), agent.ANIM.COLOR);
+		ParticleBrain.Sweat(POS, Uhh.Perp(agent.RESOLVER.VEL).normalized * (agent.ANIM.lookdir * 15f), agent.ANIM.COLOR);
 		SFXBrain.Play("sfx/Friendemies/guts/splatter/jump", this, "", 0f, "", 0f);
 	}
 	
@@ -156,7 +156,7 @@ public class Blobber : MonoBehaviour
 		agent.ANIM.Load("idle", true, true);
 		agent.ANIM.SCALE = new Vector2(1.2f, 0.7f);
 		
-		ParticleBrain.Sweat(POS, (Uhh.Perp(agent.ANIM.ROT) * (float)(-agent.ANIM.lookdir) + agent.ANIM.ROT).normalized * 15f, agent.ANIM.COLOR);
+		ParticleBrain.Sweat(POS, (Uhh.Perp(agent.ANIM.ROT) * -agent.ANIM.lookdir + agent.ANIM.ROT).normalized * 15f, agent.ANIM.COLOR);
 		SFXBrain.Play("sfx/Friendemies/guts/splatter/land", this, "", 0f, "", 0f);
 		landDelay = 0.5f;
 	}
@@ -170,7 +170,7 @@ public class Blobber : MonoBehaviour
 		Vector2 tangent = Uhh.Perp(colinfo.normal);
 		Vector2 toContact = colinfo.pos - this.POS;
 		float rayLength = (toContact + tangent * 0.35f).magnitude + 0.1f;
-		if (!Physics2D.Raycast(this.POS, (toContact + tangent * 0.35f).normalized, rayLength, (int)God.SOLIDMASK) || !Physics2D.Raycast(this.POS, (toContact - tangent * 0.35f).normalized, rayLength, (int)God.SOLIDMASK))
+		if (!Physics2D.Raycast(this.POS, (toContact + tangent * 0.35f).normalized, rayLength, God.SOLIDMASK) || !Physics2D.Raycast(this.POS, (toContact - tangent * 0.35f).normalized, rayLength, God.SOLIDMASK))
 		{
 			Debug.DrawRay(this.POS, toContact + tangent * 0.2f, Color.white, 0.5f);
 			return;

@@ -150,14 +150,14 @@ public class Bullet : MonoBehaviour
         {
             if (ren != null)
             {
-                Color packedColor = Color.Lerp(CameraBrain.BGC, Color.black, 0.2f);
-                if (Mathf.Abs(ren.color.r - packedColor.r) + Mathf.Abs(ren.color.g - packedColor.g) + Mathf.Abs(ren.color.b - packedColor.b) < 0.1f)
+                Color fadeColor = Color.Lerp(CameraBrain.BGC, Color.black, 0.2f);
+                if (Mathf.Abs(ren.color.r - fadeColor.r) + Mathf.Abs(ren.color.g - fadeColor.g) + Mathf.Abs(ren.color.b - fadeColor.b) < 0.1f)
                 {
                     dead = true;
                 }
                 else
                 {
-                    ren.color = Color.Lerp(ren.color, packedColor, 0.45f);
+                    ren.color = Color.Lerp(ren.color, fadeColor, 0.45f);
                     tilelight.Dim();
                 }
             }
@@ -214,16 +214,16 @@ public class Bullet : MonoBehaviour
 
         // Probes 1.5 frames ahead. Only the first eight colliders are seen, so a crowded area can
         // miss one layer type.
-        int blah = Physics2D.OverlapCircleNonAlloc(POS + alteredVel * 1.5f, circleradius, hits, (int)(God.AGENTMASK | God.SOLIDMASK));
+        int hitCount = Physics2D.OverlapCircleNonAlloc(POS + alteredVel * 1.5f, circleradius, hits, God.AGENTMASK | God.SOLIDMASK);
 
-        for (int i = 0; i < blah; i++)
+        for (int i = 0; i < hitCount; i++)
         {
-            int test = hits[i].gameObject.layer;
-            if (((int)God.AGENTMASK & (1 << test)) != 0)
+            int layer = hits[i].gameObject.layer;
+            if ((God.AGENTMASK & (1 << layer)) != 0)
             {
                 addAgents = true;
             }
-            else if (((int)God.SOLIDMASK & (1 << test)) != 0)
+            else if ((God.SOLIDMASK & (1 << layer)) != 0)
             {
                 addSolids = true;
             }
@@ -254,13 +254,12 @@ public class Bullet : MonoBehaviour
     }
     void CheckIfInWater()
     {
-        var test = Physics2D.OverlapPoint(POS, (int)God.WATERMASK);
-        inwater = test!=null;
+        inwater = Physics2D.OverlapPoint(POS, God.WATERMASK)!=null;
       
     }
     public virtual void RaySolid(Vector2 start, Vector2 dir)
     {
-        RaycastHit2D ray = Physics2D.Raycast(start, dir, dir.magnitude, (int)God.SOLIDMASK);
+        RaycastHit2D ray = Physics2D.Raycast(start, dir, dir.magnitude, God.SOLIDMASK);
 
 
         Debug.DrawRay(start, dir, Color.red);
@@ -342,7 +341,7 @@ public class Bullet : MonoBehaviour
             {
                 offsetStart = -widthOffset;
             }
-            int numHits = Physics2D.RaycastNonAlloc(start + offsetStart, dir.normalized, rays, maxdist, (int)God.AGENTMASK);
+            int numHits = Physics2D.RaycastNonAlloc(start + offsetStart, dir.normalized, rays, maxdist, God.AGENTMASK);
             for (int i = 0; i < numHits; i++)
             {
                 RaycastHit2D ray = rays[i];
@@ -439,8 +438,8 @@ public class Bullet : MonoBehaviour
             }
             else if (owner.IsIKK)
             {
-                // Player hits add 1 to stat slot 2.
-                owner.IKK.STATS.AddTo(2, 1);
+                // Player hits add 1 to the bulletHits stat.
+                owner.IKK.STATS.AddTo(IkkStats.bulletHits, 1);
             }
 
             hitbox.Hurt(posOwner, damage);
