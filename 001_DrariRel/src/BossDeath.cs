@@ -198,7 +198,7 @@ public class BossDeath : MonoBehaviour {
         Time.timeScale = 0.1f; //do like a slowmo
 
         // Particles are turned off while killing every enemy and bullet, then restored.
-        bool part =  GameSettings.PARTICLES;
+        bool particlesWereOn =  GameSettings.PARTICLES;
         GameSettings.PARTICLES = false;
         for (int i = 0; i < God.ENEMIES.Count; i++) {
             if (God.ENEMIES[i] != null)
@@ -209,13 +209,13 @@ public class BossDeath : MonoBehaviour {
             b.POS = God.NOWHERE;
             b.Die();
         }
-        GameSettings.PARTICLES = part;
+        GameSettings.PARTICLES = particlesWereOn;
 
-        int scoreshit = Mathf.RoundToInt(scoreworth);
+        int worth = Mathf.RoundToInt(scoreworth);
         for (int i = 0; i < God.IKKS.Count; i++) {
             // Each player's reward is the boss's worth plus that worth for each entry in its list.
-            int reward = scoreshit + God.IKKS[i].IKK.STATS.ValList(16).Count * scoreshit;
-            God.IKKS[i].IKK.STATS.AddTo(14, reward);
+            int reward = worth + God.IKKS[i].IKK.STATS.ValList(IkkStats.ghosts).Count * worth;
+            God.IKKS[i].IKK.STATS.AddTo(IkkStats.score, reward);
 
             if (God.IKKS[i].IKK.STATS._headsPickedUp == 0)
             {
