@@ -70,14 +70,14 @@ public class BigCrow : MonoBehaviour
     float spawnTimer;
     void ShitGoblin()
     {
-        Agent o = null;
+        Agent spawned = null;
         if (Uhh.Chance(70))
         {
-            o = God.SpawnAgent(bat_prefab, butthole.position);
+            spawned = God.SpawnAgent(bat_prefab, butthole.position);
         }
         else
         {
-            o = God.SpawnAgent(goblin_prefab, butthole.position);
+            spawned = God.SpawnAgent(goblin_prefab, butthole.position);
         }
 
         Vector2 butt = butthole.position;
@@ -95,9 +95,9 @@ public class BigCrow : MonoBehaviour
 
         ParticleBrain.Bloop(butthole, butt + dir.normalized * 1f, dir, color);
 
-        o.RESOLVER.VEL = dir;
+        spawned.RESOLVER.VEL = dir;
         // The spawn starts stunned so it flies the throw arc instead of acting at once.
-        o.STUNNED = true;
+        spawned.STUNNED = true;
 
         SFXBrain.Play("sfx/Friendemies/boidBoss/enemySpawn", this);
     }

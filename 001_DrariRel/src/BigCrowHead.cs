@@ -95,43 +95,43 @@ public class BigCrowHead : MonoBehaviour
             resolver.VEL += goTo * Time.deltaTime * chaseSpeed;
         }
 
-        Vector2 diff1 = neck.ENDPOS - neck.POS;
+        Vector2 neckSpan = neck.ENDPOS - neck.POS;
         // Past 9 units of neck the head is pulled back along the neck.
-        if(diff1.magnitude > maxNeckLength)
+        if(neckSpan.magnitude > maxNeckLength)
         {
-            resolver.VEL -= diff1 * Time.deltaTime * 16;
+            resolver.VEL -= neckSpan * Time.deltaTime * 16;
         }
 
-        Vector2 diff2 = POS - torso.POS;
+        Vector2 fromTorso = POS - torso.POS;
 
-        float mag = Vector2.Dot(diff2.normalized, Vector2.up);
+        float overTorso = Vector2.Dot(fromTorso.normalized, Vector2.up);
 
         float neckstop = 0.75f;
         // Only heads nearly above the torso (dot over 0.75) count; that band is remapped to 0..1
         // and raises tilt, beak speed and bob rate.
-        mag = mag > neckstop ? (mag - neckstop) / (1 - neckstop) : 0;
+        overTorso = overTorso > neckstop ? (overTorso - neckstop) / (1 - neckstop) : 0;
         ROT = Mathf.LerpAngle(
             ROT,
-            Uhh.AngleFromVector(diff2) - lookdir * ((155 - 30) + Mathf.Sin(dsine.sine1) * 20 + 45 * Mathf.Clamp01(mag)),
+            Uhh.AngleFromVector(fromTorso) - lookdir * ((155 - 30) + Mathf.Sin(dsine.sine1) * 20 + 45 * Mathf.Clamp01(overTorso)),
             0.025f
             );
 
-        var magx = Vector2.Dot(diff2.normalized, Vector2.left);
+        var leftness = Vector2.Dot(fromTorso.normalized, Vector2.left);
         // The uneven thresholds (-0.7 and 0.2) leave a band where facing does not flip, stopping
         // rapid back-and-forth.
-        if(magx < -0.7f)
+        if(leftness < -0.7f)
         {
             SetLookdir(-1);
         }
-        else if(magx > 0.2f)
+        else if(leftness > 0.2f)
         {
             SetLookdir(1);
         }
         transform.localScale = new Vector3(lookdir, 1, 1);
 
-        beak.speed = 2.5f + mag * 15;
+        beak.speed = 2.5f + overTorso * 15;
 
-        dsine.Update(Time.deltaTime * (1 + mag * 9));
+        dsine.Update(Time.deltaTime * (1 + overTorso * 9));
     }
 
     void SetLookdir(int ld)

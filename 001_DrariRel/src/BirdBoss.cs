@@ -124,11 +124,11 @@ public class BirdBoss : MonoBehaviour
             {
                 if (footSwitch)
                 {
-                    Vector2 rightFootJawn = torso.POS - rightFoot.POS;
+                    Vector2 rightFootToTorso = torso.POS - rightFoot.POS;
                     // A foot over 12 from the torso is flung straight back at that vector.
-                    if (rightFootJawn.magnitude > 12)
+                    if (rightFootToTorso.magnitude > 12)
                     {
-                        rightFoot.resolver.VEL = rightFootJawn;
+                        rightFoot.resolver.VEL = rightFootToTorso;
                     }
                     else
                     {
@@ -142,10 +142,10 @@ public class BirdBoss : MonoBehaviour
                 else
                 {
                     
-                    Vector2 leftFootJawn = torso.POS - leftFoot.POS;
-                    if (leftFootJawn.magnitude > 12)
+                    Vector2 leftFootToTorso = torso.POS - leftFoot.POS;
+                    if (leftFootToTorso.magnitude > 12)
                     {
-                        leftFoot.resolver.VEL = leftFootJawn;
+                        leftFoot.resolver.VEL = leftFootToTorso;
                     }
                     else
                     {
@@ -165,7 +165,7 @@ public class BirdBoss : MonoBehaviour
                 if(t != null)
                 {
                     headTarget = t.POS;
-                    head2target = headTarget - (Vector2)head.POS;
+                    head2target = headTarget - head.POS;
                     chaseTimer = 1f;
                 }
 

@@ -16,7 +16,7 @@ public class BulletHell : MonoBehaviour
     Agent agent;
     ResolverFloater resolver;
 
-    BulletShooter bullet;
+    BulletShooter shooter;
     Ikk target;
 
     Vector2 startpos;
@@ -35,7 +35,7 @@ public class BulletHell : MonoBehaviour
     {
         agent = GetComponent<Agent>();
         resolver = GetComponent<ResolverFloater>();
-        bullet = GetComponent<BulletShooter>();
+        shooter = GetComponent<BulletShooter>();
 
         agent.onHurt += OnHurt;
         sine = Uhh.RandomSine();
@@ -67,29 +67,29 @@ public class BulletHell : MonoBehaviour
             target = t.IKK;
         }
 
-        Vector2 o = Vector2.zero;
+        Vector2 move = Vector2.zero;
 
         // While following, idleoffset is rerolled each frame, so the spot it drifts back to is
         // whatever offset was rolled last, doubled on x.
         if (target != null && followingPlayer)
         {
-            o = target.POS - POS;
+            move = target.POS - POS;
             idleoffset = Uhh.RandomVector(0, 10);
             idleoffset.x *= 2f;
         }
         else
         {
-            o = startpos + idleoffset - POS;
+            move = startpos + idleoffset - POS;
         }
 
         // Clamping to length 1 keeps close distances proportional (0.4 away moves at 0.4) while
         // capping far ones.
-        if (o.magnitude > 1)
+        if (move.magnitude > 1)
         {
-            o = o.normalized;
+            move = move.normalized;
         }
 
-        resolver.Move(o);
+        resolver.Move(move);
 
         followTimer += Time.deltaTime;
         if(followTimer > 7.5f)
@@ -139,7 +139,7 @@ public class BulletHell : MonoBehaviour
             shootTimer -= shootDelay;
             // Bullets use the current sprite rotation, which TARROT turns toward, so shots trail
             // the sine sweep.
-            bullet.Shoot(agent, POS, agent.ANIM.ROT);
+            shooter.Shoot(agent, POS, agent.ANIM.ROT);
             agent.ANIM.SCALE = new Vector2(0.9f, 1.1f);
         }
         agent.ANIM.TARROT = -newRot;
