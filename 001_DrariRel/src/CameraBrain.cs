@@ -176,20 +176,20 @@ public class CameraBrain : MonoBehaviour
             shakeTarget = Vector2.zero;
         }
         curShake = Vector2.Lerp(curShake, shakeTarget, 0.225f);
-        float dirSpeedTar = 3f;
+        float maxShake = 3f;
         // Shake offset is capped at 3 units whatever the intensity.
-        if (this.curShake.magnitude > dirSpeedTar)
+        if (this.curShake.magnitude > maxShake)
         {
-            this.curShake = this.curShake.normalized * dirSpeedTar;
+            this.curShake = this.curShake.normalized * maxShake;
         }
         shakeTarget = Vector2.Lerp(shakeTarget, Vector2.zero, 0.1f);
     }
     public static void Push(Vector2 dir)
     {
-        float dirSpeedTar = 3f;
-        if (dir.magnitude > dirSpeedTar)
+        float maxPush = 3f;
+        if (dir.magnitude > maxPush)
         {
-            dir = dir.normalized * dirSpeedTar;
+            dir = dir.normalized * maxPush;
         }
         // Vertical push is divided by aspect ratio so a push reads similar on both axes; on 16:9 a
         // y of 1.78 becomes 1.
@@ -262,7 +262,7 @@ public class CameraBrain : MonoBehaviour
                         {
                             playerWeight = 0.333f;
                         }
-                        float playerShare = 1f / (float)God.IKKS.Count;
+                        float playerShare = 1f / God.IKKS.Count;
                         aimOffset.x += ag.IKK.AIMDIR.x * aimRange.x * playerShare * playerWeight;
                         aimOffset.y += ag.IKK.AIMDIR.y * aimRange.y * playerShare * playerWeight;
                     }
@@ -347,7 +347,7 @@ public class CameraBrain : MonoBehaviour
     }
     public static float ScreenSizeRatio()
     {
-        return (float)Screen.width / (float)Screen.height;
+        return (float)Screen.width / Screen.height;
     }
     public static float ResolutionRatio() {
         return (float)Screen.width / 1080;
@@ -356,9 +356,9 @@ public class CameraBrain : MonoBehaviour
     {
         return CameraBrain.CAM.orthographicSize;
     }
-    public static void SetOrtho(float f)
+    public static void SetOrtho(float size)
     {
-        CameraBrain.CAM.orthographicSize = f;
+        CameraBrain.CAM.orthographicSize = size;
     }
     public static float OrthoWidth()
     {
