@@ -25,8 +25,8 @@ public class AmmoUpgrade : Upgrade
 
 	private void Reload()
 	{
-		Vector2 vector = (OWNER.BACKPACK.POS - OWNER.POS).normalized;
-		vector += Uhh.RandomVector(0.15f);
-		Spawner.Ammo(OWNER.BACKPACK.POS + vector * 0.5f, vector * 9f);
+		Vector2 throwDir = (OWNER.BACKPACK.POS - OWNER.POS).normalized;
+		throwDir += Uhh.RandomVector(0.15f);
+		Spawner.Ammo(OWNER.BACKPACK.POS + throwDir * 0.5f, throwDir * 9f);
 	}
 }

@@ -31,12 +31,12 @@ public class ArenaScript : MonoBehaviour
 		{
 			fighters[i].text.TEXT = string.Concat(fighters[i].score);
 			fighters[i].text.SetColor(fighters[i].agent.ANIM.COLOR);
-			Vector2 vector = CameraBrain.CAM.ViewportToWorldPoint(Vector2.up);
+			Vector2 textPos = CameraBrain.CAM.ViewportToWorldPoint(Vector2.up);
 			// Rows step 3 units down from 19 below the top edge, scaled by the camera's ortho
 			// ratio.
-			vector += (Vector2.down * 10f + Vector2.down * (i + 3) * 3f) * CameraBrain.OrthoRatio();
-			vector += Vector2.right * 3f;
-			fighters[i].text.POS = vector;
+			textPos += (Vector2.down * 10f + Vector2.down * (i + 3) * 3f) * CameraBrain.OrthoRatio();
+			textPos += Vector2.right * 3f;
+			fighters[i].text.POS = textPos;
 		}
 	}
 

@@ -115,12 +115,12 @@ public class BossTentacle : MonoBehaviour
     public void Setup(int index)
     {
         this.index = index;
-        float mod = behind ? -1 : 1;
+        float side = behind ? -1 : 1;
         colorBrain.lightness = behind ? 0.4f : 1;
         colorBrain.lightness += Random.Range(-1f, 1f) * 0.05f;
         // Sorting order is mirrored for back tentacles: index 0 gives -642 in front and -658
         // behind.
-        bottomPart.sortingOrder = anim.SORTINGORDER = Mathf.RoundToInt(-650f + (index + 2) * 4f * mod);
+        bottomPart.sortingOrder = anim.SORTINGORDER = Mathf.RoundToInt(-650f + (index + 2) * 4f * side);
     }
 
 

@@ -253,13 +253,13 @@ public class BoxBot : MonoBehaviour
 
         if (idleMoveTimer < 0)
         {
-            Vector2 dist = Uhh.RandomVector(3, 10);
+            Vector2 offset = Uhh.RandomVector(3, 10);
             // Only picks an idle destination with a clear path; otherwise retries next frame.
-            RaycastHit2D hit = Physics2D.Raycast(POS, dist.normalized, dist.magnitude, God.SOLIDMASK);
+            RaycastHit2D hit = Physics2D.Raycast(POS, offset.normalized, offset.magnitude, God.SOLIDMASK);
             if (hit.collider == null)
             {
                 idleMoveTimer = Random.Range(2f, 10f);
-                targetpos = POS + dist;
+                targetpos = POS + offset;
             }
         }
     }

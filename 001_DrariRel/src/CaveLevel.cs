@@ -83,11 +83,11 @@ public class CaveLevel : LegoAssembler
 
         // For example difficulty 2 gives 3 rooms and round(3 * 3 * 0.7) = 6 ground and 6 air
         // spawns; integer division gives roof and wall agents 1.
-        int difficulty = Mathf.RoundToInt(rooms * (CurrentLevel.DIFFICULTY + 1) * 0.7f);
+        int agentCount = Mathf.RoundToInt(rooms * (CurrentLevel.DIFFICULTY + 1) * 0.7f);
 
-        SpawnGroundAgents(difficulty);
+        SpawnGroundAgents(agentCount);
 
-        SpawnAirAgents(difficulty);
+        SpawnAirAgents(agentCount);
 
         SpawnRoofAgents(rooms / 3);
 

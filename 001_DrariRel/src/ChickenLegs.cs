@@ -49,14 +49,13 @@ public class ChickenLegs : MonoBehaviour
         agent.ANIM = anim;
         anim.AddAnim(6, 3, "hurt");
 
-        var nls = GetComponentsInChildren<NoodleLeg>();
-        foreach (var nl in nls)
+        foreach (var leg in GetComponentsInChildren<NoodleLeg>())
         {
             // Each leg that lands on a new foothold dips the body and plays a step sound.
-            nl.onStep += Squish;
-            nl.NOODLE.SetColor(agent.ANIM.COLOR);
+            leg.onStep += Squish;
+            leg.NOODLE.SetColor(agent.ANIM.COLOR);
 
-            legs.Add(nl);
+            legs.Add(leg);
         }
 
         agent.onDeath += OnDeath;
