@@ -57,7 +57,7 @@ public class BossDeath : MonoBehaviour {
 
         PlayerCheck();
         UpdateTimer();
-        GhostStuff();
+        DisableKeyGhosts();
 
         float hpPercent = boss.HP / boss.MAX_HP;
         // Combo climbs from 0 at full HP to 6 near death; at 10% HP, 0.9 times 6.5 floors to 5.
@@ -121,7 +121,7 @@ public class BossDeath : MonoBehaviour {
         }
     }
 
-    void GhostStuff() {
+    void DisableKeyGhosts() {
         if (dead && !CurrentLevel.CANENTERSNAKES) {
 
             foreach (KeyGhost keyGhost in God.KEY_GHOSTS)
