@@ -80,9 +80,9 @@ public class CoinTunnel : MonoBehaviour {
                     int blueberries = Mathf.Clamp(God.COMBO.level, 0, 3);
                     for (int i = 0; i < blueberries; i++) {
                         Vector2 loc = RandomSpawnPos();
-                        Agent b = God.SpawnAgent(blueberry, loc);
+                        Agent berry = God.SpawnAgent(blueberry, loc);
                         ParticleBrain.Bloop(loc, Uhh.RandomVector(), ColorScheme.Blue());
-                        SFXBrain.Play("sfx/world1/blueberryPop", b);
+                        SFXBrain.Play("sfx/world1/blueberryPop", berry);
                     }
 
                 } else {
@@ -94,20 +94,20 @@ public class CoinTunnel : MonoBehaviour {
         }
 
         int participants = 0;
-        foreach (Agent h in God.IKKS) {
-            int t = h.IKK.controlid;
-            if (h.IKK.DROPLET) {
-                h.IKK.StopDroplet();
+        foreach (Agent ikk in God.IKKS) {
+            int controlId = ikk.IKK.controlid;
+            if (ikk.IKK.DROPLET) {
+                ikk.IKK.StopDroplet();
             }
-            if (!h.SNAKEFOOD) {
+            if (!ikk.SNAKEFOOD) {
                 participants++;
                 // A player counts once by control id; the first one to join starts the spawning.
-                if (!activePlayers.Contains(t)) {
-                    activePlayers.Add(t);
+                if (!activePlayers.Contains(controlId)) {
+                    activePlayers.Add(controlId);
                     spawning = true;
                 }
             } else {
-                if (activePlayers.Contains(t)) {
+                if (activePlayers.Contains(controlId)) {
                     // A player who joined and is now snake food ends the round; one who never
                     // joined does not.
                     stopEverything = true;
@@ -162,11 +162,11 @@ public class CoinTunnel : MonoBehaviour {
 
                     Vector2 spawnPos = RandomSpawnPos();
                     Vector2 spewDir = (Vector2.up + Uhh.RandomVector()) * Random.Range(1f, 5f);
-                    Agent s = Spawner.Coin(spawnPos, spewDir * 3);
-                    coins.Add(s.gameObject.GetComponent<Coin>());
+                    Agent coin = Spawner.Coin(spawnPos, spewDir * 3);
+                    coins.Add(coin.gameObject.GetComponent<Coin>());
 
                     ParticleBrain.Bloop(spawnPos, spewDir.normalized * Random.Range(20f, 30f), Color.Lerp(ColorScheme.COIN, ColorScheme.SHADOW, 0.5f));
-                    SFXBrain.Play("ui/coinSpawn", s);
+                    SFXBrain.Play("ui/coinSpawn", coin);
                 } else {
                     coinDelay -= Time.deltaTime;
                 }
@@ -182,13 +182,13 @@ public class CoinTunnel : MonoBehaviour {
     private void CreateInvisWall(Vector2 d) {
         // d.x times -45 gives a left block direction a wall on the right side; the offset is the
         // reverse of the direction.
-        InvisibleWall i = new GameObject("invisWall") {
+        InvisibleWall wall = new GameObject("invisWall") {
             transform = {
                 position = transform.position + Vector3.left * d.x * 45
             }
         }.AddComponent<InvisibleWall>();
-        i.limitCamera = false;
-        i.blockDirection = d;
-        i.bouncy = true;
+        wall.limitCamera = false;
+        wall.blockDirection = d;
+        wall.bouncy = true;
     }
 }

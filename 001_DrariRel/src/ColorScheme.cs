@@ -75,15 +75,15 @@ public class ColorScheme : MonoBehaviour
 		{
 			return inst.backgroundColor;
 		}
-		Color sc = SINGLECOLOR;
+		Color single = SINGLECOLOR;
 		float h = 0f, s = 0f, v = 0f;
-		Color.RGBToHSV(sc, out h, out s, out v);
-		float i = Uhh.ColorIntensity(sc);
+		Color.RGBToHSV(single, out h, out s, out v);
+		float intensity = Uhh.ColorIntensity(single);
 		// Very bright or very dark single colours get a rotated, low-saturation background with
 		// inverted value, so the background never matches the single colour's brightness.
-		if (i > 0.9f || i < 0.2f)
+		if (intensity > 0.9f || intensity < 0.2f)
 		{
-			return Color.HSVToRGB((h + 0.91f) % 1f, (1f - s) * i * (0.5f), 1f - (v * 0.925f));
+			return Color.HSVToRGB((h + 0.91f) % 1f, (1f - s) * intensity * (0.5f), 1f - (v * 0.925f));
 		}
 		else
 		{
@@ -408,10 +408,10 @@ public class ColorScheme : MonoBehaviour
 		s += Random.Range(-1f, 1f) * 0.1f;
 		// Saturation is clamped, so a saturated water colour stays saturated.
 		s = Mathf.Clamp01(s);
-		Color nwec = Color.HSVToRGB(h, s * (0.75f + (lightness * 0.25f)), v * (0.1f + (lightness * 0.9f)));
+		Color jittered = Color.HSVToRGB(h, s * (0.75f + (lightness * 0.25f)), v * (0.1f + (lightness * 0.9f)));
 		// lightness 0 returns the jittered colour fully; lightness 1 keeps a quarter of the
 		// background and tile-modifier mix.
-		return Color.Lerp(Color.Lerp(BGC, TILEMOD, 0.4f), nwec, 1f - (lightness * 0.25f));
+		return Color.Lerp(Color.Lerp(BGC, TILEMOD, 0.4f), jittered, 1f - (lightness * 0.25f));
 	}
 
 	//=================================
@@ -494,10 +494,10 @@ public class ColorScheme : MonoBehaviour
 		c *= 1.5f - Uhh.ColorIntensity(c);
 		c.a = 1f;
 
-		float cl = Uhh.ColorIntensity(c);
+		float intensity = Uhh.ColorIntensity(c);
 
 		// Darker results are pulled further toward the gear colour, up to 30% at intensity 0.
-		c = Color.Lerp(c, inst.gearColor, 0.3f * (1f - cl));
+		c = Color.Lerp(c, inst.gearColor, 0.3f * (1f - intensity));
 
 		SetSingleColor(c);
 	}

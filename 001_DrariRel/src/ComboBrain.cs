@@ -31,7 +31,7 @@ public class ComboBrain : MonoBehaviour
 		{
 			// Timer shrinks as currentTopLevel rises, e.g. 5 s at 0 and 2.5 s at 9; Update adds 2
 			// per decay, up to 9.
-			return timeMax * (1f - ((float)currentTopLevel / (float)maxlevel * 0.5f));
+			return timeMax * (1f - ((float)currentTopLevel / maxlevel * 0.5f));
 		}
 	}
 	/// <summary>
@@ -168,7 +168,7 @@ public class ComboBrain : MonoBehaviour
 			}
 			dongvalue += 10 * level;
 		}
-		subject.STATS.AddTo(14, dongvalue);
+		subject.STATS.AddTo(IkkStats.score, dongvalue);
 		score += dongvalue;
 		// A kill resets the decay penalty back to the capped level.
 		currentTopLevel = CAPPED_LEVEL;

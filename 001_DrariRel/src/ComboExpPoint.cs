@@ -6,7 +6,7 @@ using UnityEngine;
 public class ComboExpPoint : MonoBehaviour {
     ComboTimerGUI comboGUI;
 	DoubleSine dsine;
-	Vector2 lp;
+	Vector2 startLocalPos;
 	Vector2 offset;
     public Vector2 POS {
         get { return transform.position; }
@@ -21,17 +21,17 @@ public class ComboExpPoint : MonoBehaviour {
         // The sprite set in the scene becomes the active sprite. inactiveSprite replaces it when
         // the marker goes dark.
         activeSprite = skull.sprite;
-		lp = transform.localPosition;
+		startLocalPos = transform.localPosition;
         dsine = new DoubleSine();
     }
 	float deactivationDelay;
 	bool activated;
     void Update() {
 		background.color = ColorScheme.SHADOW;
-        Vector2 soff = dsine.Dir() * 0.1f;
+        Vector2 sway = dsine.Dir() * 0.1f;
         if(activated) {
             skull.color = ColorScheme.COMBO_BAR;
-            soff *= 2;
+            sway *= 2;
             // Active markers wobble twice as far and about 3.3 times faster (0.714 vs 0.214).
             dsine.Update(Time.deltaTime* 0.714f);
         } else {
@@ -42,7 +42,7 @@ public class ComboExpPoint : MonoBehaviour {
 		transform.rotation = Uhh.Rotation(Mathf.Sin(dsine.sine1) * 4);
 		// Rises by half of BAR_HEIGHT_MOD, the same shift ComboTimerGUI gives itself, so markers
 		// stay aligned with the growing bar.
-		transform.localPosition = lp + offset + soff + Vector2.up * comboGUI.BAR_HEIGHT_MOD * 0.5f;
+		transform.localPosition = startLocalPos + offset + sway + Vector2.up * comboGUI.BAR_HEIGHT_MOD * 0.5f;
 		offset = Vector2.Lerp(offset, comboGUI.barOffset * (1.5f + Mathf.Sin(dsine.sine1) * 0.5f), 0.2f);
     }
     public SpriteRenderer skull;
@@ -55,7 +55,7 @@ public class ComboExpPoint : MonoBehaviour {
 		// The active sprite is kept for 0.25 s after a level-up, even if exp has already dropped.
 		deactivationDelay = .25f;
 		if(!activated && GameSettings.SHOWHUD) {
-			ParticleBrain.Bloop(transform, POS, Vector2.up + Vector2.right * UnityEngine.Random.Range(0, 1f), ColorScheme.COMBO_BAR);
+			ParticleBrain.Bloop(transform, POS, Vector2.up + Vector2.right * Random.Range(0, 1f), ColorScheme.COMBO_BAR);
 		}
     }
 	public void UpdateActive() {

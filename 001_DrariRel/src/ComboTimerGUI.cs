@@ -20,7 +20,7 @@ public class ComboTimerGUI : MonoBehaviour {
     Vector2 baseScale;
 	Vector2 shake;
 	float shakeTimer;
-	float shakeTimer2;
+	float shakeRetargetTimer;
     public Vector2 POS {
         get { return transform.position; }
         set { transform.position = value; }
@@ -153,10 +153,10 @@ public class ComboTimerGUI : MonoBehaviour {
     /// </summary>
     void Shake() {
 		if(shakeTimer > 0) {
-			shakeTimer2 -= Time.deltaTime;
-			if(shakeTimer2 < 0) {
+			shakeRetargetTimer -= Time.deltaTime;
+			if(shakeRetargetTimer < 0) {
 				shake = Uhh.RandomVector(1) * shakeTimer; ;
-				shakeTimer2 = UnityEngine.Random.Range(.01f, 0.1f);
+				shakeRetargetTimer = Random.Range(.01f, 0.1f);
 			}
 			shakeTimer -= Time.deltaTime;
 			if(shakeTimer < 0) {
@@ -172,13 +172,13 @@ public class ComboTimerGUI : MonoBehaviour {
         float orthoRatio = CameraBrain.OrthoRatio();
 
         // The score holder wobbles with amplitude 0.5 while the combo runs and 0.2 otherwise.
-        float off = combo.RUNNING ? 0.5f : 0.2f;
+        float wobble = combo.RUNNING ? 0.5f : 0.2f;
 
         Vector2 bottom = CameraBrain.POS + new Vector2(-screensizeratio, -1) * ortho;
         // Offsets are multiplied by orthoRatio so the HUD keeps its on-screen size and place as
         // the camera zooms.
         POS = bottom + (offset + shake + Vector2.up * BAR_HEIGHT_MOD * .5f) * orthoRatio;
-		scoreHolder.SetPos(scoreTextHolderPos + (dsine.Dir() * off) * orthoRatio + shake, orthoRatio);
+		scoreHolder.SetPos(scoreTextHolderPos + (dsine.Dir() * wobble) * orthoRatio + shake, orthoRatio);
 
         if(comboText != null) {
             comboText.POS = textpos.position;

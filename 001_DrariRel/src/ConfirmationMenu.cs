@@ -8,8 +8,8 @@ public class ConfirmationMenu : MonoBehaviour {
 		hidden, overlay, confirmation, prompt, splashOverlay
 	}
 	static ConfirmationMenu inst = null;
-	System.Action<bool> promptCallback;
-	System.Action confirmCallback;
+	Action<bool> promptCallback;
+	Action confirmCallback;
 
 	public static MenuType MENU_TYPE{get{return inst?.menuType??MenuType.hidden;}}
 
@@ -96,8 +96,8 @@ public class ConfirmationMenu : MonoBehaviour {
 		}
 	}
 
-	Vector2 PosWobble(DoubleSine dsine, float cz){
-		return dsine.Dir(0) * 0.1f * cz;
+	Vector2 PosWobble(DoubleSine dsine, float ratio){
+		return dsine.Dir(0) * 0.1f * ratio;
 	}
 
 	void PressedConfirm(){
@@ -106,9 +106,9 @@ public class ConfirmationMenu : MonoBehaviour {
 			if(confirmCallback!=null) confirmCallback.Invoke();
 		}
 		if(menuType == MenuType.prompt){
-			bool value = selection == 0;
+			bool yes = selection == 0;
 			SFXBrain.Play("ui/pauseSelect", this);
-			if(promptCallback!=null) promptCallback.Invoke(value);
+			if(promptCallback!=null) promptCallback.Invoke(yes);
 		}
 		Hide();
 	}
