@@ -8,47 +8,47 @@ public class CorridorLevel : LegoAssembler
 		base.Generate();
 		AddRoom(RoomLegos.SpecialRoom(LegoCell.BlockType.playerStart));
 		// Room count also scales the dressing and agent spawns below; air agents get twice this.
-		int num = 7;
-		for (int i = 0; i < num; i++)
+		int roomCount = 7;
+		for (int i = 0; i < roomCount; i++)
 		{
-			int num2 = 0;
-			// Random.Range with int bounds excludes the upper bound, so num3 is 0..4 and exactly
+			int kind = 0;
+			// Random.Range with int bounds excludes the upper bound, so pick is 0..4 and exactly
 			// one of the five room kinds below matches per iteration.
-			int num3 = Random.Range(0, 5);
-			if (num3 == num2)
+			int pick = Random.Range(0, 5);
+			if (pick == kind)
 			{
 				AddRoom(RoomLegos.Room(LegoCell.BlockType.empty));
 			}
-			num2++;
-			if (num3 == num2)
+			kind++;
+			if (pick == kind)
 			{
 				AddRoom(RoomLegos.Climb());
 			}
-			num2++;
-			if (num3 == num2)
+			kind++;
+			if (pick == kind)
 			{
 				AddRoom(RoomLegos.Fall());
 			}
-			num2++;
-			if (num3 == num2)
+			kind++;
+			if (pick == kind)
 			{
 				AddRoom(RoomLegos.Hill());
 			}
-			num2++;
-			if (num3 == num2)
+			kind++;
+			if (pick == kind)
 			{
 				AddRoom(RoomLegos.HillDown());
 			}
-			num2++;
+			kind++;
 		}
 		AddRoom(RoomLegos.SpecialRoom(LegoCell.BlockType.playerExit));
 		SpawnGeometry(LegoCell.SOLID);
 		SpawnMissingGear();
-		SpawnDressing(num);
-		SpawnGroundAgents(num);
-		SpawnAirAgents(num * 2);
-		SpawnRoofAgents(num);
-		SpawnWallAgents(num);
+		SpawnDressing(roomCount);
+		SpawnGroundAgents(roomCount);
+		SpawnAirAgents(roomCount * 2);
+		SpawnRoofAgents(roomCount);
+		SpawnWallAgents(roomCount);
 		CurrentLevel.SetChill(true);
 		CurrentLevel.SetFriendly();
 		MusicBrain.Play("dude_ROOM");
@@ -83,37 +83,37 @@ public class CorridorLevel : LegoAssembler
 		CameraBrain.SetOrthoTarget(12 + CurrentLevel.DIFFICULTY);
 		if (CurrentLevel.DIFFICULTY == 2)
 		{
-			int num = -1;
-			bool flag = false;
-			bool flag2 = false;
-			bool flag3 = false;
+			int gunHolder = -1;
+			bool hasBackpack = false;
+			bool hasGun = false;
+			bool hasHead = false;
 			for (int i = 0; i < God.IKKS.Count; i++)
 			{
 				if (God.IKKS[i].IKK.BACKPACK != null)
 				{
-					flag = true;
+					hasBackpack = true;
 				}
-				if (God.IKKS[i].IKK.GUN != null && !flag2)
+				if (God.IKKS[i].IKK.GUN != null && !hasGun)
 				{
-					flag2 = true;
-					num = i;
+					hasGun = true;
+					gunHolder = i;
 				}
 				if (God.IKKS[i].IKK.HEAD != null)
 				{
-					flag3 = true;
+					hasHead = true;
 				}
 			}
 			// Snakes can be entered only once some IKK carries a backpack, some carries a gun and
 			// some wears a head item, not necessarily the same one.
-			CurrentLevel.CANENTERSNAKES = flag && flag2 && flag3;
+			CurrentLevel.CANENTERSNAKES = hasBackpack && hasGun && hasHead;
 			// The shoot prompt follows the first IKK found holding a gun and stops once the timer
 			// passes 7 seconds in total.
-			if (flag2 && num > -1)
+			if (hasGun && gunHolder > -1)
 			{
 				shootInstructionTimer += Time.deltaTime;
 				if (shootInstructionTimer < 7f)
 				{
-					InputPrompt.Shoot(God.IKKS[num]);
+					InputPrompt.Shoot(God.IKKS[gunHolder]);
 				}
 			}
 		}
@@ -148,11 +148,11 @@ public class CorridorLevel : LegoAssembler
 		}
 	}
 
-	private float tutorialDelay = 15f;
+	private float jumpPromptDelay = 15f;
 
-	private float tutorialDelay2 = 3f;
+	private float dashPromptDelay = 3f;
 
-	private float tutorialDelay3 = 5f;
+	private float snakeFoodPromptDelay = 5f;
 
 	private void SnakeTutorial()
 	{
@@ -165,9 +165,9 @@ public class CorridorLevel : LegoAssembler
 		// used otherwise.
 		if (ikk.agent.SNAKEFOOD)
 		{
-			if (tutorialDelay3 > 0f)
+			if (snakeFoodPromptDelay > 0f)
 			{
-				tutorialDelay3 -= Time.deltaTime;
+				snakeFoodPromptDelay -= Time.deltaTime;
 			}
 			else
 			{
@@ -176,10 +176,10 @@ public class CorridorLevel : LegoAssembler
 		}
 		else
 		{
-			tutorialDelay -= Time.deltaTime;
+			jumpPromptDelay -= Time.deltaTime;
 			// Prompts stop once the player has jumped three times; dash prompts also stop after
 			// three dashes and wait a further 3 seconds first.
-			if (!(tutorialDelay > 0f) && ikk.STATS._jumps < 3)
+			if (!(jumpPromptDelay > 0f) && ikk.STATS._jumps < 3)
 			{
 				if (ikk.resolver.CANJUMP)
 				{
@@ -187,9 +187,9 @@ public class CorridorLevel : LegoAssembler
 				}
 				else if (ikk.STATS._dashes < 3)
 				{
-					if (tutorialDelay2 > 0f)
+					if (dashPromptDelay > 0f)
 					{
-						tutorialDelay2 -= Time.deltaTime;
+						dashPromptDelay -= Time.deltaTime;
 					}
 					else if (ikk.CAN_DASH)
 					{

@@ -228,8 +228,7 @@ public class Crab : MonoBehaviour
         claw.RESOLVER.VEL = Vector2.Lerp(claw.RESOLVER.VEL, vel_to_reach_target * 8, 0.015f);
         claw.KeepAwayFromOthers(2);
 
-        Vector2 diff = claw.POS - POS;
-        claw.ANIM.TARROT = diff;
+        claw.ANIM.TARROT = claw.POS - POS;
     }
 
     private void OnCollision(Resolver.ColInfo info)

@@ -30,7 +30,7 @@ public class CryingEye : MonoBehaviour
 	{
 		get
 		{
-			return (Vector2)base.transform.position;
+			return base.transform.position;
 		}
 		set
 		{

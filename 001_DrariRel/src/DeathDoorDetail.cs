@@ -6,8 +6,8 @@ using UnityEngine;
 /// </summary>
 public class DeathDoorDetail : MonoBehaviour
 {
-    public Vector2 POS { get { return (Vector2) transform.position; } set { transform.position = (Vector3) value; } }
-    public Vector2 LOCPOS { get { return (Vector2) transform.localPosition; } set { transform.localPosition = (Vector3) value; } }
+    public Vector2 POS { get { return transform.position; } set { transform.position = value; } }
+    public Vector2 LOCPOS { get { return transform.localPosition; } set { transform.localPosition = value; } }
     public float ROT { get { return transform.rotation.eulerAngles.z;} set { transform.rotation = Quaternion.Euler(new Vector3(0, 0, value)); } }
     public float LOCROT { get { return transform.localRotation.eulerAngles.z;} set { transform.localRotation = Quaternion.Euler(new Vector3(0, 0, value)); } }
 
@@ -36,8 +36,8 @@ public class DeathDoorDetail : MonoBehaviour
         
         float tilt = rotation;
 
-        Vector2 wombo = dsine.Dir()*0.1f;
-        Vector2 offset = new Vector2(movement.x * wombo.x, movement.y * wombo.y);
+        Vector2 wobble = dsine.Dir()*0.1f;
+        Vector2 offset = new Vector2(movement.x * wobble.x, movement.y * wobble.y);
 
         // While opening, wave speed, wobble and outward push along startpos all scale with
         // OPENING_PROGRESS, so the shake builds up.
