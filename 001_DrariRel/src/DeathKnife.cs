@@ -35,12 +35,12 @@ public class DeathKnife : MonoBehaviour
 
 
     private Agent agent;
-    private DeathBossPart dbp;
+    private DeathBossPart bossPart;
     private DoubleSine dsine;
     private void Awake()
     {
         agent = GetComponent<Agent>();
-        dbp = GetComponent<DeathBossPart>();
+        bossPart = GetComponent<DeathBossPart>();
         boss = FindObjectOfType<DeathBoss>();
         dsine = new DoubleSine();
         agent.OFFSCREENDISTANCE = 15;
@@ -66,7 +66,7 @@ public class DeathKnife : MonoBehaviour
         dsine.Update(Time.deltaTime);
         if (stuck)
         {
-            dbp.StopRustle();
+            bossPart.StopRustle();
             cooldowntimer += Time.deltaTime;
             if (cooldowntimer > stuckDuration)
             {
@@ -81,7 +81,7 @@ public class DeathKnife : MonoBehaviour
 
             if (RUSTLING)
             {
-                dbp.Rustle();
+                bossPart.Rustle();
                 rustleTimer -= Time.deltaTime;
                 if (!RUSTLING)
                 {
@@ -91,14 +91,14 @@ public class DeathKnife : MonoBehaviour
             }
             else
             {
-                dbp.StopRustle();
+                bossPart.StopRustle();
                 agent.RESOLVER.VEL += SHOOTDIR * speed * Time.deltaTime;
                 // Homing: only controllable, non-stunned players within mindist turn the knife.
-                Agent gagent = God.ClosestIkk(agent, mindist, God.Controllable, God.NotStunned);
-                if (gagent != null)
+                Agent ikk = God.ClosestIkk(agent, mindist, God.Controllable, God.NotStunned);
+                if (ikk != null)
                 {
-                    Vector2 pributif = POS - gagent.POS;
-                    float rotDif = Mathf.DeltaAngle(ROT, Uhh.AngleFromVector(pributif));
+                    Vector2 awayFromIkk = POS - ikk.POS;
+                    float rotDif = Mathf.DeltaAngle(ROT, Uhh.AngleFromVector(awayFromIkk));
                     float cap = 30;
                     // Clamps the turn to 30 degrees of error, so the turn rate never exceeds 30 *
                     // 20 = 600 degrees per second.
@@ -106,7 +106,7 @@ public class DeathKnife : MonoBehaviour
                     {
                         rotDif = Mathf.Sign(rotDif) * cap;
                     }
-                    dbp.Rotate(rotDif * 20 * Time.deltaTime);
+                    bossPart.Rotate(rotDif * 20 * Time.deltaTime);
                 }
 
                 // A knife off screen for more than offscreencooldown seconds in a row returns to
@@ -127,14 +127,14 @@ public class DeathKnife : MonoBehaviour
         {
             // Not shooting: a spring toward boss position plus offset, damped near the target so
             // the knife doesn't overshoot.
-            Vector2 target = ((Vector2)boss.POS + offset);
+            Vector2 target = (boss.POS + offset);
             Vector2 dif = target - POS;
             agent.RESOLVER.VEL += dif * speed * 0.2f * Time.deltaTime;
             if (dif.magnitude < 1.5f)
             {
                 agent.RESOLVER.VEL *= 0.9f;
             }
-            dbp.SetTargetRotation(Uhh.AngleFromVector(boss.POS - POS));
+            bossPart.SetTargetRotation(Uhh.AngleFromVector(boss.POS - POS));
         }
     }
 
@@ -180,7 +180,7 @@ public class DeathKnife : MonoBehaviour
     private void OnShoot()
     {
         agent.RESOLVER.VEL += SHOOTDIR * shootSpeed;
-        dbp.StopRustle();
+        bossPart.StopRustle();
         agent.RESOLVER.solidLayer = solid;
     }
 

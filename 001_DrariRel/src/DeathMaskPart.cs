@@ -31,7 +31,7 @@ public class DeathMaskPart : MonoBehaviour
         LOCPOS = startpos + dsine.Dir(0) * floatiness;
         ROT = startrot + Mathf.Sin(dsine.sine1) * rotatiness;
         // scaliness gives the stretch per axis; zero keeps the starting scale.
-        Vector2 scab = Vector2.one + new Vector2(dsine.Dir(0).x * scaliness.x, dsine.Dir(0).y * scaliness.y);
-        LOCSCA = new Vector2(startscale.x * scab.x, startscale.y * scab.y);
+        Vector2 stretch = Vector2.one + new Vector2(dsine.Dir(0).x * scaliness.x, dsine.Dir(0).y * scaliness.y);
+        LOCSCA = new Vector2(startscale.x * stretch.x, startscale.y * stretch.y);
     }
 }

@@ -106,20 +106,20 @@ public class DeathScreen : MonoBehaviour {
         
 
 
-        float f = 0.1f;
-        text.POS = CameraBrain.POS + Vector2.up * 2 + dsine.Dir(0)* f;
-        scoreText.POS = CameraBrain.POS + Vector2.down*1 + dsine.Dir(120) * f;
+        float wobble = 0.1f;
+        text.POS = CameraBrain.POS + Vector2.up * 2 + dsine.Dir(0)* wobble;
+        scoreText.POS = CameraBrain.POS + Vector2.down*1 + dsine.Dir(120) * wobble;
         if (GameSettings.SHOW_TIME) {
-            timeText.POS = CameraBrain.POS + Vector2.down*3 + dsine.Dir(240) * f;
+            timeText.POS = CameraBrain.POS + Vector2.down*3 + dsine.Dir(240) * wobble;
         } else {
             timeText.POS = God.NOWHERE;
         }
 
 
-        float f2 = 1f;
-        text.ROT = Mathf.Sin(dsine.sine1 * 0.63f) * f2;
-        scoreText.ROT = Mathf.Sin(dsine.sine1 * 0.63f + 120) * f2;
-        timeText.ROT = Mathf.Sin(dsine.sine1 * 0.63f + 240) * f2;
+        float tilt = 1f;
+        text.ROT = Mathf.Sin(dsine.sine1 * 0.63f) * tilt;
+        scoreText.ROT = Mathf.Sin(dsine.sine1 * 0.63f + 120) * tilt;
+        timeText.ROT = Mathf.Sin(dsine.sine1 * 0.63f + 240) * tilt;
 
 
         if (multiplayer) {
@@ -133,7 +133,7 @@ public class DeathScreen : MonoBehaviour {
                 if (ScoreSaver.NEW_SCORE && Platform.Features.AreLocalLeaderboardsSupported())
                 {
                     text.TEXT = "new highscore!!";
-                    text.POS = CameraBrain.POS + Vector2.up * 2 + dsine.Dir(0) * (f * 3);
+                    text.POS = CameraBrain.POS + Vector2.up * 2 + dsine.Dir(0) * (wobble * 3);
                 }
             }
         }
@@ -192,14 +192,14 @@ public class DeathScreen : MonoBehaviour {
 
         for (int i = 0; i < God.IKKS.Count; i++) {
             Ikk ikk = God.IKKS[i].IKK;
-            inst.time = Mathf.Max(ikk.STATS.Val(15), inst.time);
-            inst.score += ikk.STATS.Val(14);
-            inst.kills += ikk.STATS.Val(0);
-            inst.levels = Mathf.Max(inst.levels, ikk.STATS.Val(8));
+            inst.time = Mathf.Max(ikk.STATS.Val(IkkStats.time), inst.time);
+            inst.score += ikk.STATS.Val(IkkStats.score);
+            inst.kills += ikk.STATS.Val(IkkStats.kills);
+            inst.levels = Mathf.Max(inst.levels, ikk.STATS.Val(IkkStats.levelsBeat));
 
-            inst.jumps = ikk.STATS.Val(5);
-            inst.dashes = ikk.STATS.Val(6);
-            inst.headbops = ikk.STATS.Val(7);
+            inst.jumps = ikk.STATS.Val(IkkStats.jumps);
+            inst.dashes = ikk.STATS.Val(IkkStats.dashes);
+            inst.headbops = ikk.STATS.Val(IkkStats.headbops);
 
             // Highscores are saved only for single player runs.
             if (!inst.multiplayer) {
