@@ -193,19 +193,19 @@ public class DittoMenuItem : MonoBehaviour {
 	{
 		if(text!=null && text.GUI!=null && textShadow!=null && textShadow.GUI!=null){
 			dsine.Update(Time.unscaledDeltaTime);
-			Color c1 = ColorScheme.BULLET_PURE;
-			Color c2 = ColorScheme.ENEMYBULLET_PURE;
-			if(customColor) c2 = ColorScheme.GEAR;
-			text.GUI.color =  (selected ? c1 : c2);
+			Color selectedColor = ColorScheme.BULLET_PURE;
+			Color idleColor = ColorScheme.ENEMYBULLET_PURE;
+			if(customColor) idleColor = ColorScheme.GEAR;
+			text.GUI.color =  (selected ? selectedColor : idleColor);
 			textShadow.GUI.color = ColorScheme.SHADOW;
 
 			Vector2 shadowoffset = new Vector2(1,1) * 0.175f;
 			// Eases 35% per frame toward 2 when selected and 1 otherwise. For example, 3 → 2.65 →
 			// 2.42. The text is lifted by 0.175 per unit, scaled by the camera ratio.
 			selectedOffset = Mathf.Lerp(selectedOffset, selected?2:1, 0.35f);
-			Vector2 oldText = POS;
-			text.POS = oldText + shadowoffset * (selectedOffset*CameraBrain.OrthoRatio());
-			textShadow.POS = oldText;
+			Vector2 basePos = POS;
+			text.POS = basePos + shadowoffset * (selectedOffset*CameraBrain.OrthoRatio());
+			textShadow.POS = basePos;
 		}
 	}
 	public void ShowMenu(){

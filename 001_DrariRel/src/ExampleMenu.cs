@@ -5,12 +5,12 @@ using UnityEngine;
 /// </summary>
 public class ExampleMenu : MonoBehaviour {
 
-	private DittoMenuBrain mb;
+	private DittoMenuBrain menuBrain;
 
 	public DittoMenuItem changecolor;
 
 	void Start () {
-		mb = GetComponent<DittoMenuBrain>();
+		menuBrain = GetComponent<DittoMenuBrain>();
 		changecolor.onClick += ChangeColor;
 	}
 

@@ -67,12 +67,12 @@ namespace DrariRel
 
                 foreach (string achievementKey in group.achievements)
                 {
-                    var i = subMenuObj.AddComponent<DittoMenuItem>();
-                    i.buttonType = DittoMenuItem.ButtonType.other;
-                    i.title = "Unlock " + achievementKey;
-                    i.getTranslatedTitle = false;
+                    var item = subMenuObj.AddComponent<DittoMenuItem>();
+                    item.buttonType = DittoMenuItem.ButtonType.other;
+                    item.title = "Unlock " + achievementKey;
+                    item.getTranslatedTitle = false;
 
-                    i.onClick += () =>
+                    item.onClick += () =>
                     {
                         // Progress 1 is sent for each achievement key.
                         Platform.Social.SetAchievementProgress(achievementKey, 1);
@@ -104,12 +104,12 @@ namespace DrariRel
 
                 foreach (int statValue in stat.values)
                 {                
-                    var i = subMenuObj.AddComponent<DittoMenuItem>();
-                    i.buttonType = DittoMenuItem.ButtonType.other;
-                    i.title = string.Format("Set: {0}", statValue);
-                    i.getTranslatedTitle = false;
+                    var item = subMenuObj.AddComponent<DittoMenuItem>();
+                    item.buttonType = DittoMenuItem.ButtonType.other;
+                    item.title = string.Format("Set: {0}", statValue);
+                    item.getTranslatedTitle = false;
 
-                    i.onClick += () =>
+                    item.onClick += () =>
                     {
                         // The third argument is a random whole number between 60 and 300.
                         Platform.Social.SetStat(stat.name, statValue, new[] { Mathf.RoundToInt(Random.Range(60f, 300f)) });
