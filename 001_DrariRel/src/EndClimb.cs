@@ -19,81 +19,81 @@ public class EndClimb : MonoBehaviour
 
 	public GameObject deathPlatform;
 
-	private bool above;
+	private bool inCaves;
 
 	private void Start()
 	{
-		// vector stays the start point; vector2 walks upward and is the climb top once the loop
+		// start stays the start point; pos walks upward and is the climb top once the loop
 		// ends.
-		Vector2 vector = transform.position;
-		Vector2 vector2 = vector;
-		float num = 5.75f;
-		int num2 = 30;
-		for (int i = 0; i < num2; i++)
+		Vector2 start = transform.position;
+		Vector2 pos = start;
+		float stepLength = 5.75f;
+		int steps = 30;
+		for (int i = 0; i < steps; i++)
 		{
-			DashTarget(vector2);
+			DashTarget(pos);
 			// Berries skip the first and last five steps, so with 30 steps they appear on steps 6
 			// to 24.
-			if (i > 5 && i < num2 - 5)
+			if (i > 5 && i < steps - 5)
 			{
-				Vector2 vector3 = Vector2.right * Random.Range(8f, 20f) + Uhh.RandomVector(0f, 7f);
+				Vector2 berryOffset = Vector2.right * Random.Range(8f, 20f) + Uhh.RandomVector(0f, 7f);
 				if (Uhh.Chance(50f))
 				{
-					vector3.x *= -1f;
+					berryOffset.x *= -1f;
 				}
-				Blueberry(vector2 + vector3);
+				Blueberry(pos + berryOffset);
 			}
-			if (i < num2 - 1)
+			if (i < steps - 1)
 			{
 				// This simplifies to up * 5.75 plus a sideways jitter of up to ±5.75, then scaled
 				// by 0.9..1.1.
-				Vector2 vector4 = vector2 + Vector2.up * num + Vector2.right * Random.Range(-1f, 1f) * num - vector2;
-				vector2 += vector4 * Random.Range(0.9f, 1.1f);
+				Vector2 step = pos + Vector2.up * stepLength + Vector2.right * Random.Range(-1f, 1f) * stepLength - pos;
+				pos += step * Random.Range(0.9f, 1.1f);
 				// The clamp keeps the path within 45 units either side of the start.
-				if (vector2.x > vector.x + 45f)
+				if (pos.x > start.x + 45f)
 				{
-					vector2.x = vector.x + 45f;
+					pos.x = start.x + 45f;
 				}
-				if (vector2.x < vector.x - 45f)
+				if (pos.x < start.x - 45f)
 				{
-					vector2.x = vector.x - 45f;
+					pos.x = start.x - 45f;
 				}
 			}
 			if (i == 10)
 			{
-				Platform(deathPlatform, vector2);
+				Platform(deathPlatform, pos);
 			}
 			if (i == 20)
 			{
-				Platform(forestPlatform, vector2);
+				Platform(forestPlatform, pos);
 			}
 		}
 		// Floor runs from 8 to 148 units either side of the top, four blocks high, leaving a gap
-		// in the middle of 7 units each side around vector2.
+		// in the middle of 7 units each side around pos.
 		for (int j = 4; j < 75; j++)
 		{
 			for (int k = 0; k < 4; k++)
 			{
-				Solid(vector2 + Vector2.right * 2f * j + Vector2.up * k * 2f);
-				Solid(vector2 + Vector2.left * 2f * j + Vector2.up * k * 2f);
+				Solid(pos + Vector2.right * 2f * j + Vector2.up * k * 2f);
+				Solid(pos + Vector2.left * 2f * j + Vector2.up * k * 2f);
 			}
 			if (Uhh.Chance(40f))
 			{
 				if (j % 2 == 0)
 				{
-					Tree(vector2 + Vector2.right * 2f * j + Vector2.up * 6f);
+					Tree(pos + Vector2.right * 2f * j + Vector2.up * 6f);
 				}
 				else
 				{
 					// Odd columns mirror to the left, shifted one column out.
-					Tree(vector2 - Vector2.right * 2f * (j + 1) + Vector2.up * 6f);
+					Tree(pos - Vector2.right * 2f * (j + 1) + Vector2.up * 6f);
 				}
 			}
 		}
-		Lantern(vector2 + Vector2.right * 9f + Vector2.up * 6f);
-		Lantern(vector2 + Vector2.left * 9f + Vector2.up * 6f);
-		DashTarget(vector2 + Vector2.up * 16f);
-		Snake(vector2 + Vector2.up * 26f);
+		Lantern(pos + Vector2.right * 9f + Vector2.up * 6f);
+		Lantern(pos + Vector2.left * 9f + Vector2.up * 6f);
+		DashTarget(pos + Vector2.up * 16f);
+		Snake(pos + Vector2.up * 26f);
 		MusicBrain.Play("bone_WORLD");
 		ColorScheme.ResetColorScheme();
 		SFXBrain.SetDeathWorld();
@@ -103,11 +103,11 @@ public class EndClimb : MonoBehaviour
 	{
 		for (int i = 0; i < 16; i++)
 		{
-			Vector2 vector = Vector2.right * 2f * i;
+			Vector2 offset = Vector2.right * 2f * i;
 			// Each call spans ±30 units; the centre block is instantiated twice since i starts at
 			// 0.
-			Object.Instantiate(platform, center + vector, Quaternion.identity);
-			Object.Instantiate(platform, center - vector, Quaternion.identity);
+			Object.Instantiate(platform, center + offset, Quaternion.identity);
+			Object.Instantiate(platform, center - offset, Quaternion.identity);
 		}
 	}
 
@@ -141,22 +141,22 @@ public class EndClimb : MonoBehaviour
 
 	private void Snake(Vector2 pos)
 	{
-		SnakeHead component = Object.Instantiate(snake, pos, Uhh.Rotation(Vector2.down)).GetComponent<SnakeHead>();
-		component.loadCustomLevel = true;
-		component.customLevel = "partyZone";
+		SnakeHead snakeHead = Object.Instantiate(snake, pos, Uhh.Rotation(Vector2.down)).GetComponent<SnakeHead>();
+		snakeHead.loadCustomLevel = true;
+		snakeHead.customLevel = "partyZone";
 	}
 
 	private void Update()
 	{
-		bool flag = false;
+		bool cameraInCaves = false;
 		// Ambience swaps only when the camera crosses 70 units below the origin, not every frame.
 		if (CameraBrain.POS.y + 70f < base.transform.position.y)
 		{
-			flag = true;
+			cameraInCaves = true;
 		}
-		if (flag != above)
+		if (cameraInCaves != inCaves)
 		{
-			if (flag)
+			if (cameraInCaves)
 			{
 				SFXBrain.SetCaveWorld();
 			}
@@ -164,7 +164,7 @@ public class EndClimb : MonoBehaviour
 			{
 				SFXBrain.SetDeathWorld();
 			}
-			above = flag;
+			inCaves = cameraInCaves;
 		}
 	}
 }

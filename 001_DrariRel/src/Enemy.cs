@@ -95,7 +95,7 @@ public class Enemy : MonoBehaviour {
             SFXBrain.Play("sfx/Friendemies/enemyPinkHurt", this);
             // A blessed enemy sheds 1 to 3 coins per hit; the upper bound of Random.Range with
             // ints is exclusive.
-            for (int i = UnityEngine.Random.Range(1, 4), j = 0; j < i; j++) {
+            for (int coinCount = UnityEngine.Random.Range(1, 4), j = 0; j < coinCount; j++) {
                 var vel = agent.RESOLVER.VEL * 2 + Uhh.RandomVector(1) * UnityEngine.Random.Range(5f, 20f);
                 Spawner.Coin(agent.POS, vel);
                 ParticleBrain.BossBlood(agent.POS, vel.normalized * UnityEngine.Random.Range(20f, 30f), agent.ANIM.COLOR);
@@ -110,7 +110,7 @@ public class Enemy : MonoBehaviour {
         totalDamage += amount;
     }
 
-    void DropCoins(Agent caller, int n) {
+    void DropCoins(Agent caller, int maxHp) {
         if (!dropCoins) {
             return;
         }
@@ -137,11 +137,11 @@ public class Enemy : MonoBehaviour {
         // The counter is static, so damage from all enemies adds up. It grows by max HP times the
         // player count, and once it beats a fresh random 3 to 9 an ammo drop fires and it resets
         // to 0.
-        totalDamage += n * God.IKKS.Count;
-        int n2 = UnityEngine.Random.Range(3, 10);
-        if (totalDamage > n2 && caller.IsIKK && !caller.IKK.ammoDropMod) {
-            int am = God.IKKS.Count > 1 ? 2 : 1;
-            for (var i = 0; i < am; i++) {
+        totalDamage += maxHp * God.IKKS.Count;
+        int ammoThreshold = UnityEngine.Random.Range(3, 10);
+        if (totalDamage > ammoThreshold && caller.IsIKK && !caller.IKK.ammoDropMod) {
+            int ammoDrops = God.IKKS.Count > 1 ? 2 : 1;
+            for (var i = 0; i < ammoDrops; i++) {
                 Spawner.Ammo(agent.POS, Uhh.RandomVector(2, 15) + agent.RESOLVER.VEL * 0.1f);
             }
             totalDamage = 0;
@@ -151,11 +151,11 @@ public class Enemy : MonoBehaviour {
             // Coin count is max HP times combo level / 20, rounded up and capped at 9; e.g. HP 10
             // at level 6 gives 3 coins spread 120 degrees apart. At zero coins the division gives
             // infinity, but the loop does not run.
-            int num2 = Mathf.CeilToInt((float)n * (God.COMBO.level / 20f));
-            num2 = Mathf.Clamp(num2, 0, 9);
-            float num3 = 360f / (float)num2;
-            for (int i = 0; i < num2; i++) {
-                Vector2 vel = Uhh.VectorFromAngle((float)i * num3 + UnityEngine.Random.Range(-0.25f, 0.25f) * num3) * 5f;
+            int coinCount = Mathf.CeilToInt(maxHp * (God.COMBO.level / 20f));
+            coinCount = Mathf.Clamp(coinCount, 0, 9);
+            float angleStep = 360f / coinCount;
+            for (int i = 0; i < coinCount; i++) {
+                Vector2 vel = Uhh.VectorFromAngle(i * angleStep + UnityEngine.Random.Range(-0.25f, 0.25f) * angleStep) * 5f;
                 vel += Uhh.RandomVector(2f, 15f);
                 // The combo coin chance rises by 5 per capped combo level above 1, so level 1
                 // never drops combo coins.

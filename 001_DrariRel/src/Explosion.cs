@@ -81,7 +81,7 @@ public class Explosion : Bullet
             LookForSolids(checkdist);
         }
         float a = anim.FRAME / (float)(anim.FRAMEMAX - 1);
-        anim.COLOR = UnityEngine.Color.Lerp(ColorScheme.BULLET, ColorScheme.FIREENDCOLOR, a);
+        anim.COLOR = Color.Lerp(ColorScheme.BULLET, ColorScheme.FIREENDCOLOR, a);
 
         HandleShaking();
     }
@@ -102,8 +102,8 @@ public class Explosion : Bullet
     void LookForAgents(float distance)
     {
 
-        int res = Physics2D.OverlapCircleNonAlloc(POS, distance, cols, (int)God.AGENTMASK);
-        for (int i = 0; i < res; i++)
+        int hitCount = Physics2D.OverlapCircleNonAlloc(POS, distance, cols, God.AGENTMASK);
+        for (int i = 0; i < hitCount; i++)
         {
             Hitbox hitbox = cols[i].gameObject.GetComponent<Hitbox>();
             bool doHit = hitbox != null && hitbox.AGENT != owner && hitbox.explodable;
@@ -137,9 +137,9 @@ public class Explosion : Bullet
     }
     void LookForSolids(float distance)
     {
-        int res = Physics2D.OverlapCircleNonAlloc(POS, distance, cols, (int)God.SOLIDMASK);
+        int hitCount = Physics2D.OverlapCircleNonAlloc(POS, distance, cols, God.SOLIDMASK);
 
-        for (int i = 0; i < res; i++)
+        for (int i = 0; i < hitCount; i++)
         {
 
             Solid solid = cols[i].gameObject.GetComponent<Solid>();
@@ -161,7 +161,7 @@ public class Explosion : Bullet
         {
             if (smallExplosions > 0)
             {
-                BulletShooter bs = GetComponent<BulletShooter>();
+                BulletShooter shooter = GetComponent<BulletShooter>();
                 // Child blasts start from a random angle and are evenly spaced around the circle,
                 // 4 units out, once after 0.25 seconds; zeroing the count keeps it to one ring.
                 float angle = Random.Range(0, 360);
@@ -169,7 +169,7 @@ public class Explosion : Bullet
                 {
                     angle += 360f / smallExplosions;
                     Vector2 dir = Uhh.VectorFromAngle(angle) * 4;
-                    bs.Shoot(OWNER, POS + dir, dir.normalized * 0.1f);
+                    shooter.Shoot(OWNER, POS + dir, dir.normalized * 0.1f);
                 }
                 smallExplosions = 0;
             }

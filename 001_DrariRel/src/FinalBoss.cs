@@ -242,9 +242,9 @@ public class FinalBoss : MonoBehaviour
 
             for (int i = 0; i < God.KEY_GHOSTS.Count; i++)
             {
-                int ikkID = shootID % God.KEY_GHOSTS.Count;
+                int ghostIndex = shootID % God.KEY_GHOSTS.Count;
 
-                if (!God.KEY_GHOSTS[ikkID].CAN_SHOOT)
+                if (!God.KEY_GHOSTS[ghostIndex].CAN_SHOOT)
                 {
                     shootID++;
                     continue;
@@ -252,24 +252,24 @@ public class FinalBoss : MonoBehaviour
 
                 if (shooting)
                 {
-                    float mod = (agent.HP / agent.MAX_HP);
+                    float hpFraction = (agent.HP / agent.MAX_HP);
 
-                    Vector2 shootpos = God.KEY_GHOSTS[ikkID].POS;
-                    Vector2 shootvel = God.KEY_GHOSTS[ikkID].AIM;
+                    Vector2 shootpos = God.KEY_GHOSTS[ghostIndex].POS;
+                    Vector2 shootvel = God.KEY_GHOSTS[ghostIndex].AIM;
                     shootvel = Uhh.RotatedVector(shootvel, Random.Range(-1f, 1f) * 10);
 
-                    eyeShooter.Shoot(God.KEY_GHOSTS[ikkID].agent, shootpos + shootvel * 3, shootvel);
-                    SFXBrain.Play("sfx/Friendemies/grannyBoss/bigeyeshoot", God.KEY_GHOSTS[ikkID].agent);
-                    God.KEY_GHOSTS[ikkID].Squish(0);
+                    eyeShooter.Shoot(God.KEY_GHOSTS[ghostIndex].agent, shootpos + shootvel * 3, shootvel);
+                    SFXBrain.Play("sfx/Friendemies/grannyBoss/bigeyeshoot", God.KEY_GHOSTS[ghostIndex].agent);
+                    God.KEY_GHOSTS[ghostIndex].Squish(0);
                     // Delay scales with remaining HP: full HP gives 3.75 s, half HP gives 2.0 s,
                     // and near zero gives 0.25 s.
-                    shootTimer = Mathf.Lerp(shootDelayMin, shootDelayMax, mod);
+                    shootTimer = Mathf.Lerp(shootDelayMin, shootDelayMax, hpFraction);
                     shootID++;
                 }
 
                 // Pupils dilate during the last 0.25 s before a shot as a warning.
                 if (anticipating)
-                    God.KEY_GHOSTS[ikkID].DilatePupil(0.5f);
+                    God.KEY_GHOSTS[ghostIndex].DilatePupil(0.5f);
                 break;
             }
         }
