@@ -51,15 +51,15 @@ public class ColorChanger : MonoBehaviour {
                 // The Ikk is launched away at speed 25 with some jitter, and the orb recoils the
                 // opposite way at 10.
                 Vector2 dir = (a.POS - POS);
-				Vector2 off = dir.normalized + Uhh.RandomVector(0.5f);
-                a.RESOLVER.VEL = off.normalized * 25f;
+				Vector2 launch = dir.normalized + Uhh.RandomVector(0.5f);
+                a.RESOLVER.VEL = launch.normalized * 25f;
                 a.IKK.ResetMoves();
                 SFXBrain.Play("dittosFolder/IkkColorChangerActivated", this);
-				circle.ROT = circle.TARROT = dir = off;
+				circle.ROT = circle.TARROT = dir = launch;
 				circle.SCALE = new Vector2(1.25f, 0.8f);
 				agent.ANIM.SCALE = new Vector2(0.8f, 1.2f);
 				agent.ANIM.ROT = Uhh.RandomVector(.5f) + Vector2.up;
-				agent.RESOLVER.VEL = -off * 10;
+				agent.RESOLVER.VEL = -launch * 10;
             }
             // A negative cooldown makes the colour advance in this same frame, so the colour just
             // handed out is replaced at once.
