@@ -77,7 +77,7 @@ public class Gun : UnityEngine.MonoBehaviour
 		{
 			if (gear.HAS_OWNER)
 			{
-				return UnityEngine.Mathf.RoundToInt((float)gear.owner.ammoMod * (float)ammomax);
+				return UnityEngine.Mathf.RoundToInt(gear.owner.ammoMod * ammomax);
 			}
 			return ammomax;
 		}
@@ -155,10 +155,8 @@ public class Gun : UnityEngine.MonoBehaviour
 		// The capacity is taken from the starting ammo value set on the component, before any
 		// owner modifier applies.
 		ammomax = ammo;
-		IkkGear obj = gear;
-		obj.onPickup = (Agent.Happening)System.Delegate.Combine(obj.onPickup, new Agent.Happening(OnPickup));
-		IkkGear obj2 = gear;
-		obj2.onDrop = (Agent.Happening)System.Delegate.Combine(obj2.onDrop, new Agent.Happening(OnDrop));
+		gear.onPickup = (Agent.Happening)System.Delegate.Combine(gear.onPickup, new Agent.Happening(OnPickup));
+		gear.onDrop = (Agent.Happening)System.Delegate.Combine(gear.onDrop, new Agent.Happening(OnDrop));
 		gear.AGENT.RESOLVER.onGrounded = (Agent.Happening)System.Delegate.Combine(gear.AGENT.RESOLVER.onGrounded, new Agent.Happening(SolidBounce));
 		Init();
 	}
@@ -195,24 +193,24 @@ public class Gun : UnityEngine.MonoBehaviour
 		}
 		else
 		{
-			bool flag = !ONCOOLDOWN;
+			bool canShoot = !ONCOOLDOWN;
 			if (!gear.owner.CONTROLLABLE && !gear.owner.SHOOTINGOVERRIDE)
 			{
-				flag = false;
+				canShoot = false;
 			}
 			else if (gear.owner.DASHING)
 			{
-				flag = false;
+				canShoot = false;
 			}
 			else if (gear.owner.agent.STUNNED && !gear.owner.SHOOTINGOVERRIDE)
 			{
-				flag = false;
+				canShoot = false;
 			}
 			else if (God.IsNowhere(gear.owner.POS))
 			{
-				flag = false;
+				canShoot = false;
 			}
-			if (flag && gear.owner.SHOOTBUTTON)
+			if (canShoot && gear.owner.SHOOTBUTTON)
 			{
 				Fire();
 			}
@@ -233,7 +231,7 @@ public class Gun : UnityEngine.MonoBehaviour
 	{
 		SFXBrain.Play("sfx/player/pickupGun", this, "gunType", (int)gunType);
 		gear.owner.GUN = this;
-		gear.owner.STATS.AddToList(10, (int)gunType);
+		gear.owner.STATS.AddToList(IkkStats.gunsPickedUp, (int)gunType);
 		if (gear.owner.onGetGun != null)
 		{
 			gear.owner.onGetGun();
@@ -252,8 +250,7 @@ public class Gun : UnityEngine.MonoBehaviour
 		{
 			// The amount is a fraction of capacity, rounded up, then clamped. Reload(0.3f) with
 			// AMMOMAX 10 adds 3.
-			int num = UnityEngine.Mathf.CeilToInt((float)AMMOMAX * amount);
-			ammo += num;
+			ammo += UnityEngine.Mathf.CeilToInt(AMMOMAX * amount);
 			if (ammo > AMMOMAX)
 			{
 				ammo = AMMOMAX;
@@ -271,9 +268,9 @@ public class Gun : UnityEngine.MonoBehaviour
 
 	public virtual void EmptyClick()
 	{
-		UnityEngine.Vector2 vector = (agent.ANIM.ROT + Uhh.RandomVector(0.25f)) * 0.1f;
-		gear.Recoil(vector);
-		agent.ANIM.ROT += Uhh.Perp(vector) * (float)agent.ANIM.lookdir;
+		UnityEngine.Vector2 kick = (agent.ANIM.ROT + Uhh.RandomVector(0.25f)) * 0.1f;
+		gear.Recoil(kick);
+		agent.ANIM.ROT += Uhh.Perp(kick) * agent.ANIM.lookdir;
 		ParticleBrain.Exclam(gear.owner.POS, gear.owner.anim.COLOR);
 		SFXBrain.Play("sfx/player/noAmmo", this);
 	}
@@ -285,42 +282,42 @@ public class Gun : UnityEngine.MonoBehaviour
 
 	public virtual void Fire()
 	{
-		UnityEngine.Vector2 aIM = gear.AIM;
-		UnityEngine.Vector2 vector = ShootPos();
+		UnityEngine.Vector2 aim = gear.AIM;
+		UnityEngine.Vector2 shootPos = ShootPos();
 		// Underwater, a gun that cannot work there still starts its cooldown but uses no ammo and
 		// fires no bullet.
 		if (!worksUnderWater && gear.owner.resolver.InWATER)
 		{
 			SFXBrain.Play("sfx/player/noAmmo", this);
-			ParticleBrain.WaterBubble(vector, aIM * 15f);
-			ParticleBrain.WaterBubble(vector, aIM * 15f);
-			ParticleBrain.WaterBubble(vector, aIM * 15f);
+			ParticleBrain.WaterBubble(shootPos, aim * 15f);
+			ParticleBrain.WaterBubble(shootPos, aim * 15f);
+			ParticleBrain.WaterBubble(shootPos, aim * 15f);
 			ONCOOLDOWN = true;
 		}
 		else
 		{
-			Bullet bullet = shooter.Shoot(gear.owner.agent, vector, aIM);
+			Bullet bullet = shooter.Shoot(gear.owner.agent, shootPos, aim);
 			bullet.damage += gear.owner.damageMod;
 			bullet.scale += UnityEngine.Vector2.one * gear.owner.damageMod * 0.5f;
 			if (bullet.ANIM != null)
 			{
-				bullet.ANIM.REN.flipX = aIM.x < 0f;
+				bullet.ANIM.REN.flipX = aim.x < 0f;
 			}
 			ONCOOLDOWN = true;
 			// The empty state is captured before the decrement so the no-ammo sound plays only on
 			// the shot that empties the gun, not on later ones.
-			bool oUTOFAMMO = OUTOFAMMO;
+			bool wasOutOfAmmo = OUTOFAMMO;
 			ammo--;
 			if (ammo <= 0)
 			{
 				ammo = 0;
-				if (!oUTOFAMMO)
+				if (!wasOutOfAmmo)
 				{
 					SFXBrain.Play("sfx/player/noAmmo", this);
 				}
 			}
-			gear.owner.STATS.AddTo(1, 1);
-			MuzzleFlash(vector, aIM, ColorScheme.BULLET);
+			gear.owner.STATS.AddTo(IkkStats.bulletsFired, 1);
+			MuzzleFlash(shootPos, aim, ColorScheme.BULLET);
 			Recoil(recoilForce);
 			ShootSound();
 		}
@@ -335,7 +332,7 @@ public class Gun : UnityEngine.MonoBehaviour
 	/// This runs from 0 at full ammo to 1 when empty, and the sound uses it to vary the shot. With
 	/// 3 of 10 left it is 0.7.
 	/// </summary>
-	private float LAST_SHOT_VALUE => UnityEngine.Mathf.Clamp01(1f - (float)ammo / (float)AMMOMAX);
+	private float LAST_SHOT_VALUE => UnityEngine.Mathf.Clamp01(1f - (float)ammo / AMMOMAX);
 
 	protected void ShootSound()
 	{
@@ -353,11 +350,11 @@ public class Gun : UnityEngine.MonoBehaviour
 		{
 			// The push goes against the aim direction, and its force is applied again for the
 			// owner's recoil, so it grows with the square of the force.
-			UnityEngine.Vector2 vector = -gear.AIM * force;
-			vector += Uhh.RandomVector(0.1f);
-			gear.Recoil(vector * 0.1f);
-			gear.owner.ShootRecoil(vector * force);
-			CameraBrain.Push((-vector.normalized) * force * screenshakeMod);
+			UnityEngine.Vector2 push = -gear.AIM * force;
+			push += Uhh.RandomVector(0.1f);
+			gear.Recoil(push * 0.1f);
+			gear.owner.ShootRecoil(push * force);
+			CameraBrain.Push((-push.normalized) * force * screenshakeMod);
 			CameraBrain.Shake(0.2f * screenshakeMod);
 		}
 	}
