@@ -57,30 +57,30 @@ public class FlyingSnake : MonoBehaviour
 		agent.RESOLVER.SetColType(Resolver.CollisionType.ballLike);
 		agent.RESOLVER.onCollision += OnCollision;
 		// Body parts are laid out behind the head, opposite its facing.
-		Vector2 vector = -Uhh.VectorFromAngle(ROT);
+		Vector2 backward = -Uhh.VectorFromAngle(ROT);
 		for (int i = 0; i < 64; i++)
 		{
-			GameObject gameObject = new GameObject("body part");
-			SpriteRenderer spriteRenderer = gameObject.AddComponent<SpriteRenderer>();
+			GameObject partObject = new GameObject("body part");
+			SpriteRenderer part = partObject.AddComponent<SpriteRenderer>();
 			if (i == 0)
 			{
-				spriteRenderer.sprite = neckpart;
-				spriteRenderer.flipY = true;
+				part.sprite = neckpart;
+				part.flipY = true;
 			}
 			else
 			{
-				spriteRenderer.sprite = bodypart;
+				part.sprite = bodypart;
 				if (i % 2 == 0)
 				{
-					spriteRenderer.flipX = true;
+					part.flipX = true;
 				}
 			}
-			gameObject.transform.position = POS + vector * i * partLength;
-			spriteRenderer.color = agent.ANIM.COLOR;
+			partObject.transform.position = POS + backward * i * partLength;
+			part.color = agent.ANIM.COLOR;
 			// Each part sorts one behind the previous, so the neck is drawn over the body and the
 			// head over the neck.
-			spriteRenderer.sortingOrder = agent.ANIM.SORTINGORDER - 1 - i;
-			parts.Add(spriteRenderer);
+			part.sortingOrder = agent.ANIM.SORTINGORDER - 1 - i;
+			parts.Add(part);
 		}
 		sine = Uhh.RandomSine();
 		// The overlap buffer holds 16 hits; extra overlaps in a frame are ignored.
@@ -107,13 +107,13 @@ public class FlyingSnake : MonoBehaviour
 
 	private void Controls()
 	{
-		Vector2 vector = Uhh.InputDirection();
-		if (vector.magnitude > 0.2f)
+		Vector2 input = Uhh.InputDirection();
+		if (input.magnitude > 0.2f)
 		{
 			// Adding a rightward bias keeps the heading biased forward; a pure left input still
 			// turns only partly back.
-			vector += Vector2.right * 1.25f;
-			ROT = Mathf.LerpAngle(ROT, Uhh.AngleFromVector(vector), 0.2f);
+			input += Vector2.right * 1.25f;
+			ROT = Mathf.LerpAngle(ROT, Uhh.AngleFromVector(input), 0.2f);
 		}
 		else
 		{
@@ -130,32 +130,32 @@ public class FlyingSnake : MonoBehaviour
 	{
 		if (info.inline)
 		{
-			Vector2 vector = Uhh.VectorFromAngle(ROT);
+			Vector2 heading = Uhh.VectorFromAngle(ROT);
 			// On a head-on hit the heading slides along the surface, tilted 0.1 off it, keeping
 			// speed.
-			vector = Uhh.Project(vector, Uhh.Perp(info.normal)).normalized;
-			vector = (vector + info.normal * 0.1f).normalized;
-			ROT = Uhh.AngleFromVector(vector);
-			agent.RESOLVER.VEL = vector * agent.RESOLVER.VEL.magnitude;
+			heading = Uhh.Project(heading, Uhh.Perp(info.normal)).normalized;
+			heading = (heading + info.normal * 0.1f).normalized;
+			ROT = Uhh.AngleFromVector(heading);
+			agent.RESOLVER.VEL = heading * agent.RESOLVER.VEL.magnitude;
 		}
 	}
 
 	private void AgentCollisions()
 	{
-		int num = Physics2D.OverlapCircleNonAlloc(POS, 1f, cols, (int)God.AGENTMASK);
-		for (int i = 0; i < num; i++)
+		int hitCount = Physics2D.OverlapCircleNonAlloc(POS, 1f, cols, God.AGENTMASK);
+		for (int i = 0; i < hitCount; i++)
 		{
 			if (cols[i].gameObject != base.gameObject)
 			{
-				Hitbox component = cols[i].gameObject.GetComponent<Hitbox>();
+				Hitbox hitbox = cols[i].gameObject.GetComponent<Hitbox>();
 				print("huh");
-				if (component != null)
+				if (hitbox != null)
 				{
-					Vector2 vector = POS - component.POS;
-					Vector2 position = POS - vector * 0.5f;
+					Vector2 away = POS - hitbox.POS;
+					Vector2 pushPoint = POS - away * 0.5f;
 					agent.RESOLVER.VEL *= 0.5f;
 					ROT += Random.Range(-1f, 1f) * 10f;
-					component.Push(position, -vector.normalized * 35f);
+					hitbox.Push(pushPoint, -away.normalized * 35f);
 				}
 			}
 		}
@@ -179,31 +179,30 @@ public class FlyingSnake : MonoBehaviour
 	{
 		int count = positions.Count;
 		Vector2 target = POS;
-		int num = 0;
+		int partIndex = 0;
 		// Walks the trail from newest back, placing a part each time the gap from the last placed
 		// point exceeds the neck or part length.
 		for (int i = 0; i < count; i++)
 		{
-			float num2 = partLength;
-			if (num == 0)
+			float spacing = partLength;
+			if (partIndex == 0)
 			{
-				num2 = neckLength;
+				spacing = neckLength;
 			}
-			int index = count - i - 1;
-			Vector2 vector = positions[index];
-			if (!((target - vector).magnitude > num2))
+			Vector2 point = positions[count - i - 1];
+			if (!((target - point).magnitude > spacing))
 			{
 				continue;
 			}
-			Vector2 vector2 = vector - target;
-			parts[num].transform.position = vector - vector2.normalized * partLength * 0.5f;
-			parts[num].transform.rotation = Uhh.Rotation(vector2);
-			num++;
-			if (num >= parts.Count)
+			Vector2 segment = point - target;
+			parts[partIndex].transform.position = point - segment.normalized * partLength * 0.5f;
+			parts[partIndex].transform.rotation = Uhh.Rotation(segment);
+			partIndex++;
+			if (partIndex >= parts.Count)
 			{
 				break;
 			}
-			target = vector;
+			target = point;
 		}
 	}
 }
