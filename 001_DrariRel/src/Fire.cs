@@ -7,7 +7,7 @@ using UnityEngine;
 public class Fire : Bullet
 {
     public	float			reachmod = 12f;
-    public UnityEngine.Color endcolor;
+    public Color endcolor;
     public override void Init()
     {
         for (int i = 0; i < 4; i++)
@@ -18,7 +18,7 @@ public class Fire : Bullet
         anim.SCALE = new Vector2(1, 0);
         anim.COLOR = ColorScheme.FIREENDCOLOR;
     }
-    void FlameParticle(float spdmod, UnityEngine.Color c)
+    void FlameParticle(float spdmod, Color c)
     {
         if (ColorScheme.ONLYONECOLOR) { c = ColorScheme.SINGLECOLOR; }
         
@@ -33,7 +33,7 @@ public class Fire : Bullet
     {
 
         float a = anim.FRAME / (float)(anim.FRAMEMAX - 1);
-        anim.COLOR = UnityEngine.Color.Lerp(ColorScheme.BULLET, ColorScheme.FIREENDCOLOR, a);
+        anim.COLOR = Color.Lerp(ColorScheme.BULLET, ColorScheme.FIREENDCOLOR, a);
         if (anim.ANIM_DONE)
         {
             Destroy(gameObject); return;

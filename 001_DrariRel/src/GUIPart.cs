@@ -85,7 +85,7 @@ public class GUIPart : MonoBehaviour {
 			shakeTimer2 -= Time.deltaTime;
 			if(shakeTimer2 < 0) {
 				shake = Uhh.RandomVector(1) * shakeTimer; ;
-				shakeTimer2 = UnityEngine.Random.Range(.01f, 0.1f);
+				shakeTimer2 = Random.Range(.01f, 0.1f);
 			}
 			shakeTimer -= Time.deltaTime;
 			if(shakeTimer < 0) {
@@ -102,13 +102,13 @@ public class GUIPart : MonoBehaviour {
 		scaleExtra += Vector2.one * 0.2f;
 		// The int overload excludes the maximum: Blink turns 5–14 degrees and MegaBlink 50–140 in
 		// steps of 10.
-		float roto = UnityEngine.Random.Range(5, 15);
+		float roto = Random.Range(5, 15);
 		if(Uhh.Chance(50)) roto *= -1;
 		ROT += roto;
 	}
 	public void MegaBlink() {
 		scaleExtra += Vector2.one * 2 * 1f;
-		float roto = UnityEngine.Random.Range(5, 15) * 10;
+		float roto = Random.Range(5, 15) * 10;
 		if(Uhh.Chance(50)) roto *= -1;
 		ROT += roto;
 	}

@@ -68,7 +68,7 @@ public class GUIUpgrades : MonoBehaviour
 
             // Slot i sits at i/Count of the width. With 4 sprites and width 8 the slots are at x =
             // 0, 2, 4 and 6, so the last slot never reaches the full width.
-            float fan = (float)i / (float)sprites.Count;
+            float fan = (float)i / sprites.Count;
             sprites[i].transform.localPosition = new Vector2(fan * displayAreaWidth, 0) + dsines[i].Dir(0) * 0.1f;
             sprites[i].transform.localScale = Vector2.Lerp(sprites[i].transform.localScale, Vector2.one * 0.7f, 0.25f);
             sprites[i].transform.rotation = Quaternion.Lerp(sprites[i].transform.rotation, Uhh.Rotation(Mathf.Sin(dsines[i].sine1) * 3), 0.2f);

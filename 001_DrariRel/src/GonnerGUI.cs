@@ -134,7 +134,7 @@ public class GonnerGUI : MonoBehaviour
         Color brightIkkColor = ColorScheme.Player(ikk.COLOR_ID);
         // Slot 0 sits one ortho-width left of the camera position, and each slot adds half a
         // width. For example, slots 0, 1, 2 and 3 give offsets of -1, -0.5, 0 and +0.5 widths.
-        float xpos = (float)(playerID-2) * 0.5f;
+        float xpos = (playerID-2) * 0.5f;
         if (GameSettings.SHOWHUD == false || firstFrame) POS = God.NOWHERE;
         else POS = CameraBrain.POS + xpos * Vector2.right * CameraBrain.OrthoWidth();
         firstFrame = false;
@@ -209,7 +209,7 @@ public class GonnerGUI : MonoBehaviour
             gunIcon.SetSprite(gun.AGENT.ANIM.REN.sprite, gun.AGENT.ANIM.COLOR);
             // Clamped so ammo above AMMOMAX still draws a full bar. If AMMOMAX is 0, a zero-ammo
             // gun gives NaN before the clamp.
-            float ammoRatio = Mathf.Clamp01((float)gun.ammo / (float)gun.AMMOMAX);
+            float ammoRatio = Mathf.Clamp01((float)gun.ammo / gun.AMMOMAX);
             if (gun.OVERLOADED)
             {
                 ammoBar.value = 1;
