@@ -65,15 +65,15 @@ public class FinalBossDeath : MonoBehaviour
     /// Clamps to 0..1 and writes the value back to alpha; music volume is the inverse, so it
     /// reaches 0 at full black.
     /// </summary>
-    void SetAlpha(float z)
+    void SetAlpha(float newAlpha)
     {
-        z = Mathf.Clamp01(z);
+        newAlpha = Mathf.Clamp01(newAlpha);
         Color color = ren.color;
-        color.a = z;
+        color.a = newAlpha;
         ren.color = color;
-        alpha = z;
+        alpha = newAlpha;
 
-        MusicBrain.SetVolumeMod(1 - z);
+        MusicBrain.SetVolumeMod(1 - newAlpha);
     }
 
     void LookIfNoHead()

@@ -82,21 +82,21 @@ public class FinalBossPart : MonoBehaviour
         Vector2 bossPos = boss.POS;
         // The kick velocity (vel) is added on top of the sine direction, so hits temporarily push
         // the part along movement's axes.
-        Vector2 dsine = this.dsine.Dir(0) + this.vel;
-        Vector2 target = startpos + new Vector2(movement.x * dsine.x, movement.y * dsine.y);
+        Vector2 sway = this.dsine.Dir(0) + this.vel;
+        Vector2 target = startpos + new Vector2(movement.x * sway.x, movement.y * sway.y);
         if (artificalParent)
             target += parent.LOCPOS;
 
-        Vector2 vel = (target - LOCPOS) * 0.2f;
+        Vector2 step = (target - LOCPOS) * 0.2f;
         // The step is capped to unit length so distant targets don't snap into place.
-        if (vel.magnitude > 1) vel = vel.normalized;
+        if (step.magnitude > 1) step = step.normalized;
 
         if (hasResolver)
         {
-            resolver.VEL += vel * moveSpeed * Time.deltaTime;
+            resolver.VEL += step * moveSpeed * Time.deltaTime;
             resolver.VEL *= 0.98f;
         }
-        else LOCPOS += vel * Time.deltaTime * moveSpeed;
+        else LOCPOS += step * Time.deltaTime * moveSpeed;
 
         // External kicks decay by 2% per physics step.
         this.vel *= 0.98f;

@@ -177,8 +177,8 @@ public class FinalKnife : MonoBehaviour
             vel += dsine.Dir(0) * flyWobble;
             ROT = Mathf.LerpAngle(ROT, Uhh.AngleFromVector(vel) + 180, turnZ);
             // Speed pulses by ±25% around the base speed.
-            float speed = this.speed + Mathf.Sin(dsine.sine1 * (1.4f + 0.16f)) * (this.speed * 0.25f);
-            resolver.VEL += Uhh.VectorFromAngle(ROT + 180) * speed * Time.deltaTime;
+            float pulsedSpeed = this.speed + Mathf.Sin(dsine.sine1 * (1.4f + 0.16f)) * (this.speed * 0.25f);
+            resolver.VEL += Uhh.VectorFromAngle(ROT + 180) * pulsedSpeed * Time.deltaTime;
         }
         else
         {

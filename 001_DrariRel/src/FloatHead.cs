@@ -22,7 +22,7 @@ public class FloatHead : MonoBehaviour
     {
         if (head.GEAR.HAS_OWNER)
         {
-            Resolver rz = head.GEAR.owner.resolver;
+            Resolver resolver = head.GEAR.owner.resolver;
 
             // Holding jump while falling starts a float that continues while jump stays held;
             // letting go or landing without floating ends it.
@@ -32,9 +32,9 @@ public class FloatHead : MonoBehaviour
                 {
                     // Adds a push against the gravity-aligned part of velocity and damps all
                     // velocity, slowing the fall toward hover.
-                    Vector2 fallVel = Uhh.Project(-rz.VEL, rz.gravity);
-                    rz.VEL += fallVel * (40 * Time.deltaTime);
-                    rz.VEL = Vector2.Lerp(rz.VEL, Vector2.zero, Uhh.CoefficientAdjustment(0.1f, 120));
+                    Vector2 fallVel = Uhh.Project(-resolver.VEL, resolver.gravity);
+                    resolver.VEL += fallVel * (40 * Time.deltaTime);
+                    resolver.VEL = Vector2.Lerp(resolver.VEL, Vector2.zero, Uhh.CoefficientAdjustment(0.1f, 120));
 
                     // Sound, squash and particles play only when a float starts, not every physics
                     // step.
