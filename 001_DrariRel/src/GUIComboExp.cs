@@ -23,9 +23,9 @@ public class GUIComboExp : MonoBehaviour {
 
 	int lvl;
     void Update() {
-        int level = God.COMBO.exp;
+        int exp = God.COMBO.exp;
         for(int i = 0; i < points.Count; i++) {
-			if(level > i) {
+			if(exp > i) {
 				points[i].UpdateActive();
 			} else {
 				points[i].UpdateInactive();

@@ -46,7 +46,7 @@ public class GUIPart : MonoBehaviour {
     }
 	Vector2 shake;
 	float shakeTimer;
-	float shakeTimer2;
+	float shakeStepTimer;
 	void Update() {
 		float ortho = CameraBrain.OrthoRatio();
         // displayDir * 18 pushes the part outward. The whole sum is scaled by ortho so it keeps
@@ -82,10 +82,10 @@ public class GUIPart : MonoBehaviour {
 	}
 	void UpdateShake() {
 		if(shakeTimer > 0) {
-			shakeTimer2 -= Time.deltaTime;
-			if(shakeTimer2 < 0) {
+			shakeStepTimer -= Time.deltaTime;
+			if(shakeStepTimer < 0) {
 				shake = Uhh.RandomVector(1) * shakeTimer; ;
-				shakeTimer2 = Random.Range(.01f, 0.1f);
+				shakeStepTimer = Random.Range(.01f, 0.1f);
 			}
 			shakeTimer -= Time.deltaTime;
 			if(shakeTimer < 0) {
@@ -102,14 +102,14 @@ public class GUIPart : MonoBehaviour {
 		scaleExtra += Vector2.one * 0.2f;
 		// The int overload excludes the maximum: Blink turns 5–14 degrees and MegaBlink 50–140 in
 		// steps of 10.
-		float roto = Random.Range(5, 15);
-		if(Uhh.Chance(50)) roto *= -1;
-		ROT += roto;
+		float kick = Random.Range(5, 15);
+		if(Uhh.Chance(50)) kick *= -1;
+		ROT += kick;
 	}
 	public void MegaBlink() {
 		scaleExtra += Vector2.one * 2 * 1f;
-		float roto = Random.Range(5, 15) * 10;
-		if(Uhh.Chance(50)) roto *= -1;
-		ROT += roto;
+		float kick = Random.Range(5, 15) * 10;
+		if(Uhh.Chance(50)) kick *= -1;
+		ROT += kick;
 	}
 }

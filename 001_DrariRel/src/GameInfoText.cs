@@ -50,20 +50,20 @@ public class GameInfoText : MonoBehaviour
 
 	private void UpdateText()
 	{
-		string v = TextBank.Get("game_version") + " " + Application.version;
+		string versionText = TextBank.Get("game_version") + " " + Application.version;
 		if (Platform.Features.IsDemoBuild) {
-			v += " Demo";
+			versionText += " Demo";
 		}
 		userId = Platform.User.UserID;
 		showUser = ShouldShowUser;
 		if(showUser)
 		{
 			string userName = TextBank.Get(Platform.Features.GetUserPrefix()) + ": " + Platform.User.UserName;
-			skrivaObject.TEXT = userName + "\n" + v;
+			skrivaObject.TEXT = userName + "\n" + versionText;
 		}
 		else
 		{
-			skrivaObject.TEXT = v;
+			skrivaObject.TEXT = versionText;
 		}
 	}
 }

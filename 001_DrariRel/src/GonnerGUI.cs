@@ -435,10 +435,10 @@ public class GonnerGUI : MonoBehaviour
     
     SkrivaObject GUIText()
     {
-        SkrivaObject gt = Skriva.CreateText();
-        gt.SetAlignment(TextAlignmentOptions.Left);
-        gt.name = "GUI text";
-        gt.SetFontsize(28);
-        return gt;
+        SkrivaObject text = Skriva.CreateText();
+        text.SetAlignment(TextAlignmentOptions.Left);
+        text.name = "GUI text";
+        text.SetFontsize(28);
+        return text;
     }
 }

@@ -84,11 +84,11 @@ public class Granny : MonoBehaviour
         // Drag of 2% per physics step, so velocity fades after input stops.
         agent.RESOLVER.VEL *= 0.98f;
     }
-    void SetLookdir(int ld)
+    void SetLookdir(int facing)
     {
-        if (Mathf.RoundToInt(lookdir) != ld)
+        if (Mathf.RoundToInt(lookdir) != facing)
         {
-            lookdir = ld;
+            lookdir = facing;
             body.ANIM.SCALE = new Vector2(1.1f, .8f);
             leftArm.ANIM.SCALE = new Vector2(1.2f, .8f);
             rightArm.ANIM.SCALE = new Vector2(1.2f, .8f);

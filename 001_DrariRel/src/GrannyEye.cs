@@ -40,31 +40,31 @@ public class GrannyEye : MonoBehaviour
             // Scaling by 0.1 means a player 10 units away already gives full deflection; beyond
             // that the offset is clamped to length 1, so the pupil never strays more than moveMax
             // from the eye.
-            Vector2 od = (agent.POS - POS) * 0.1f;
-            if (od.magnitude > 1f)
+            Vector2 toPlayer = (agent.POS - POS) * 0.1f;
+            if (toPlayer.magnitude > 1f)
             {
-                od = od.normalized;
+                toPlayer = toPlayer.normalized;
             }
-            dirTarget = od * moveMax;
+            dirTarget = toPlayer * moveMax;
         }
         else if (!granny.isIdle)
         {
-            Vector2 od = granny.VEL;
-            if(od.magnitude > 1f)
+            Vector2 velDir = granny.VEL;
+            if(velDir.magnitude > 1f)
             {
-                od = od.normalized;
+                velDir = velDir.normalized;
             }
             // While the granny moves, the pupil leans toward her velocity, eased in so direction
             // changes don't snap.
-            dirTarget = Vector2.Lerp(dirTarget, od * moveMax, 0.15f);
+            dirTarget = Vector2.Lerp(dirTarget, velDir * moveMax, 0.15f);
         }
         else
         {
             dirTarget = Vector2.zero;
         }
-        Vector2 dirCur = pupil.transform.position;
+        Vector2 pupilPos = pupil.transform.position;
         // The pupil eases 5% per frame toward its target, so motion is frame-rate dependent.
-        dirCur = Vector2.Lerp(dirCur, POS + dirTarget, 0.05f);
-        pupil.transform.position = dirCur;
+        pupilPos = Vector2.Lerp(pupilPos, POS + dirTarget, 0.05f);
+        pupil.transform.position = pupilPos;
     }
 }
