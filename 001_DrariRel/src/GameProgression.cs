@@ -87,10 +87,10 @@ public class GameProgression : MonoBehaviour
 		// Shuffles the four worlds by swapping each slot with a random slot, so the world order
 		// differs each run.
 		for(int i = 0; i < GameProgression.inst.availableWorlds.Count; i++){
-			int ind = Random.Range (0, GameProgression.inst.availableWorlds.Count);
-			string val = GameProgression.inst.availableWorlds[ind];
-			GameProgression.inst.availableWorlds[ind] = GameProgression.inst.availableWorlds[i];
-			GameProgression.inst.availableWorlds[i] = val;
+			int swapIndex = Random.Range (0, GameProgression.inst.availableWorlds.Count);
+			string world = GameProgression.inst.availableWorlds[swapIndex];
+			GameProgression.inst.availableWorlds[swapIndex] = GameProgression.inst.availableWorlds[i];
+			GameProgression.inst.availableWorlds[i] = world;
 		}
 		// A run counts as pacifist until other code clears it.
 		GameProgression.PACIFIST_RUN = true; 
@@ -130,10 +130,10 @@ public class GameProgression : MonoBehaviour
 			}
 		}
         // An extra level at the end of the chain is removed, which can leave the list empty here.
-        string str = GameProgression.inst.nextLevels [0];
-        GameProgression.inst.pathTaken.Add(str);
+        string level = GameProgression.inst.nextLevels [0];
+        GameProgression.inst.pathTaken.Add(level);
 		GameProgression.inst.nextLevels.RemoveAt (0); 
-		return str; 
+		return level; 
 	}
 	public static bool GETS_EXTRA_LEVEL{
 		get{

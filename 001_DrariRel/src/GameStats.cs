@@ -37,13 +37,12 @@ public class GameStats : MonoBehaviour {
         stats.Clear();
         // The key list is a ';'-joined string of stat ids, and each value is stored under
         // game_stats_<id>.
-        string valueString = PlayerPrefs.GetString("game_stats_keys", string.Empty);
-        foreach (int x in ParseList(valueString))
+        foreach (int id in ParseList(PlayerPrefs.GetString("game_stats_keys", string.Empty)))
         {
-            string key = string.Format("game_stats_{0}", x);
+            string key = string.Format("game_stats_{0}", id);
             if (PlayerPrefs.HasKey(key))
             {
-                stats[x] = PlayerPrefs.GetInt(string.Format("game_stats_{0}", x), 0);
+                stats[id] = PlayerPrefs.GetInt(string.Format("game_stats_{0}", id), 0);
             }
         }
     }
@@ -55,20 +54,19 @@ public class GameStats : MonoBehaviour {
             return;
         }
 
-        foreach (var x in inst.stats)
+        foreach (var stat in inst.stats)
         {
-            PlayerPrefs.SetInt(string.Format("game_stats_{0}", x.Key), x.Value);
+            PlayerPrefs.SetInt(string.Format("game_stats_{0}", stat.Key), stat.Value);
         }
 
         // The key list is written after the values, so every id it names has a stored value.
-        string valueString = string.Join(";", inst.stats.Keys.Select(x => x.ToString()));
-        PlayerPrefs.SetString("game_stats_keys", valueString);
+        PlayerPrefs.SetString("game_stats_keys", string.Join(";", inst.stats.Keys.Select(id => id.ToString())));
     }
 
-    private List<int> ParseList(string valueString)
+    private List<int> ParseList(string keyList)
     {
         // Empty or non-numeric entries are skipped, so an empty string gives an empty list.
-        return valueString.Split(';').Where(x => int.TryParse(x, out int y)).Select(x => int.Parse(x)).ToList();
+        return keyList.Split(';').Where(entry => int.TryParse(entry, out int y)).Select(entry => int.Parse(entry)).ToList();
     }
 
     public static void AddTo(int key, int value) {

@@ -178,12 +178,12 @@ public class God : MonoBehaviour
 
             // A shared placeholder agent that GetDummy moves to a requested position; every caller
             // receives the same object.
-            var dummyIkk = new GameObject("dummyAgent");
-            dummyIkk.AddComponent<Anim>();
-            dummyAgent = dummyIkk.AddComponent<Agent>();
+            var dummyObject = new GameObject("dummyAgent");
+            dummyObject.AddComponent<Anim>();
+            dummyAgent = dummyObject.AddComponent<Agent>();
 
             dummyAgent.ANIM.idleframes = 1;
-            dummyIkk.transform.SetParent(transform);
+            dummyObject.transform.SetParent(transform);
             pauseSnapshot = FMODUnity.RuntimeManager.CreateInstance("snapshot:/Pause");
             return;
         }
@@ -458,15 +458,15 @@ public class God : MonoBehaviour
             float dist = delta.magnitude;
             if (dist >= maxdist) continue;
 
-            bool meeds = true;
+            bool meetsReqs = true;
             for (int r = 0; r < reqs.Length; r++) {
                 if (!reqs[r](list[i], caller)) {
-                    meeds = false;
+                    meetsReqs = false;
                     break;
                 }
             }
 
-            if (!meeds) continue;
+            if (!meetsReqs) continue;
             // Shrinking maxdist makes every later candidate compete against the best found so far.
             maxdist = dist;
             best = i;
@@ -543,15 +543,15 @@ public class God : MonoBehaviour
                             float dist = delta.magnitude;
                             if (dist >= maxdist) continue;
 
-                            bool meeds = true;
+                            bool meetsReqs = true;
                             for (int q = 0; q < reqs.Length; q++) {
                                 if (!reqs[q](list[l], caller)) {
-                                    meeds = false;
+                                    meetsReqs = false;
                                     break;
                                 }
                             }
 
-                            if (!meeds) continue;
+                            if (!meetsReqs) continue;
                             maxdist = dist;
                             best = list[l];
                         }
@@ -655,8 +655,8 @@ public class God : MonoBehaviour
 
         // The hit colour is a quarter of the way from the caller's colour toward the bullet
         // colour.
-        Color hit = Color.Lerp(caller.ANIM.COLOR, ColorScheme.BULLET, 0.25f);
-        ParticleBrain.HurtRadius(caller.POS, weaponRange, hit);
+        Color hitColor = Color.Lerp(caller.ANIM.COLOR, ColorScheme.BULLET, 0.25f);
+        ParticleBrain.HurtRadius(caller.POS, weaponRange, hitColor);
 
         float degree = UnityEngine.Random.Range(0f, 360f);
         int amount = 3;
@@ -674,7 +674,7 @@ public class God : MonoBehaviour
         for (int i = 0; i < amount; i++) {
             var dir = Uhh.VectorFromAngle(degree + UnityEngine.Random.Range(-1f, +1f) * 10);
 
-            ParticleBrain.Blood(caller.POS + dir * weaponRange * 0.5f, dir * UnityEngine.Random.Range(15f, 25f), hit);
+            ParticleBrain.Blood(caller.POS + dir * weaponRange * 0.5f, dir * UnityEngine.Random.Range(15f, 25f), hitColor);
 
             degree += 360 / (float)amount;
         }
