@@ -26,21 +26,21 @@ public class FriendLevelScript : MonoBehaviour
         // as the count changes.
         CurrentLevel.CANENTERSNAKES = God.KEY_GHOSTS.Count < 3; 
 
-        // Keys 1 to 3 add entry 16 with variant 0, 1 or 2 to every player's stats.
+        // Keys 1 to 3 add ghost id 0, 1 or 2 to every player's stats.
         if(Input.GetKeyDown(KeyCode.Alpha1))
             for(int i = 0; i < God.IKKS.Count; i++)
             {
-                God.IKKS[i].IKK.STATS.AddToList(16, 0);
+                God.IKKS[i].IKK.STATS.AddToList(IkkStats.ghosts, 0);
             }
         if(Input.GetKeyDown(KeyCode.Alpha2))
             for(int i = 0; i < God.IKKS.Count; i++)
             {
-                God.IKKS[i].IKK.STATS.AddToList(16, 1);
+                God.IKKS[i].IKK.STATS.AddToList(IkkStats.ghosts, 1);
             }
         if(Input.GetKeyDown(KeyCode.Alpha3))
             for(int i = 0; i < God.IKKS.Count; i++)
             {
-                God.IKKS[i].IKK.STATS.AddToList(16, 2);
+                God.IKKS[i].IKK.STATS.AddToList(IkkStats.ghosts, 2);
             }
     }
 }
