@@ -19,19 +19,19 @@ public class GravityWorld : LegoAssembler
         //+++ for stuff:
 		for (int i = 0; i < sprawl; i++)
 		{
-            int funny = 0;
+            int option = 0;
             // Random.Range on ints leaves out the upper bound, giving 0 to 2, so exactly one of
             // the three rooms below is added.
             int spin = Random.Range(0, 3);
 
-            if (spin == funny) AddRoom(RoomLegos.WaterRoom(LegoCell.BlockType.empty));
-            funny++;
+            if (spin == option) AddRoom(RoomLegos.WaterRoom(LegoCell.BlockType.empty));
+            option++;
 
-            if (spin == funny) AddRoom(RoomLegos.WaterDip(LegoCell.BlockType.empty));
-            funny++;
+            if (spin == option) AddRoom(RoomLegos.WaterDip(LegoCell.BlockType.empty));
+            option++;
 
-            if (spin == funny) AddRoom(RoomLegos.WaterRoomDown(LegoCell.BlockType.empty));
-            funny++;
+            if (spin == option) AddRoom(RoomLegos.WaterRoomDown(LegoCell.BlockType.empty));
+            option++;
 		}
 		//---
 		
