@@ -45,7 +45,7 @@ public class GutsBossEye : MonoBehaviour
 	{
 		get
 		{
-			return (Vector2)base.transform.position;
+			return base.transform.position;
 		}
 		set
 		{
@@ -100,7 +100,7 @@ public class GutsBossEye : MonoBehaviour
 		
 		// An eye pressed inside solid ground squints and does not fire, so bullets are not spawned
 		// inside walls.
-		if (Physics2D.OverlapCircleNonAlloc(this.POS, 1f, cols, (int)God.SOLIDMASK) > 0 || agent.DEAD)
+		if (Physics2D.OverlapCircleNonAlloc(this.POS, 1f, cols, God.SOLIDMASK) > 0 || agent.DEAD)
 		{
 			shootTimer = 0f;
 			Squint();

@@ -18,7 +18,7 @@ public class GutsBossMouth : MonoBehaviour
 	{
 		get
 		{
-			return (Vector2)base.transform.position;
+			return base.transform.position;
 		}
 		set
 		{

@@ -42,7 +42,7 @@ public class GutsFacePart : MonoBehaviour
 	{
 		get
 		{
-			return (Vector2)base.transform.position;
+			return base.transform.position;
 		}
 		set
 		{
@@ -146,7 +146,7 @@ public class GutsFacePart : MonoBehaviour
 	{
 		// A hit on the face shakes any part within 4 units of solid ground and attacks those
 		// solids, as if the jaw were banging the walls.
-		if (Physics2D.OverlapCircleNonAlloc(POS, 4f, cols, (int)God.SOLIDMASK) > 0)
+		if (Physics2D.OverlapCircleNonAlloc(POS, 4f, cols, God.SOLIDMASK) > 0)
 		{
 			Shake(a);
 			shakeTimer = UnityEngine.Random.Range(0.1f, 0.75f);
@@ -179,7 +179,7 @@ public class GutsFacePart : MonoBehaviour
 	
 	void Shake (Agent caller)
 	{
-		int count = Physics2D.OverlapCircleNonAlloc(POS, 4f, cols, (int)God.SOLIDMASK);
+		int count = Physics2D.OverlapCircleNonAlloc(POS, 4f, cols, God.SOLIDMASK);
 		for (int i = 0; i < count; i++)
 		{
 			// Every solid-mask collider found here is expected to carry a Solid component.

@@ -22,7 +22,7 @@ public class GutsFaceTooth : MonoBehaviour
 	{
 		get
 		{
-			return (Vector2)base.transform.position;
+			return base.transform.position;
 		}
 		set
 		{

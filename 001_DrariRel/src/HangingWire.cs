@@ -20,7 +20,7 @@ public class HangingWire : MonoBehaviour
 	{
 		get
 		{
-			return (Vector2)base.transform.position;
+			return base.transform.position;
 		}
 		set
 		{
@@ -32,7 +32,7 @@ public class HangingWire : MonoBehaviour
 	{
 		get
 		{
-			return (Vector2)end.position;
+			return end.position;
 		}
 		set
 		{
@@ -86,7 +86,7 @@ public class HangingWire : MonoBehaviour
 		// Example: length 5 across a span of 3 gives slack 2 and weight 2, or -2 for a floating
 		// wire that bows upward; a taut wire has weight 0.
 		float slack = Mathf.Clamp(length - span, 0f, 100f);
-		noodle.weight = (float)(floats ? -1 : 1) * slack;
+		noodle.weight = (floats ? -1 : 1) * slack;
 		if (God.IsNowhere(noodle.END) || God.IsNowhere(noodle.START))
 		{
 			UnityEngine.Object.Destroy(gameObject);

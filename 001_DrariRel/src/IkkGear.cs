@@ -376,7 +376,7 @@ public class IkkGear : MonoBehaviour
 			dropDir = Uhh.VectorFromAngle(owner.ROT);
 			// Adds a sideways push opposite the look direction, plus a little randomness, before
 			// normalizing.
-			dropDir += Uhh.Perp(dropDir) * 0.5f * (float)(0 - owner.resolver.LOOKDIR);
+			dropDir += Uhh.Perp(dropDir) * 0.5f * (0 - owner.resolver.LOOKDIR);
 			dropDir += Uhh.RandomVector(0.33f);
 			if (owner.resolver.InWATER)
 			{
@@ -431,9 +431,9 @@ public class IkkGear : MonoBehaviour
 			aimDir = Uhh.Mirror(aimDir, owner.resolver.WALLNORMAL);
 		}
 		// Angles are computed in facing-right space and then flipped by lookdir.
-		float aimAngle = Uhh.AngleFromVector(new Vector2(aimDir.x * (float)lookdir, aimDir.y));
-		Vector2 gearOffset = new Vector2(offset.x * (float)lookdir, offset.y);
-		gearOffset = Uhh.RotatedVector(gearOffset, (aimAngle + 90f) * (float)lookdir);
+		float aimAngle = Uhh.AngleFromVector(new Vector2(aimDir.x * lookdir, aimDir.y));
+		Vector2 gearOffset = new Vector2(offset.x * lookdir, offset.y);
+		gearOffset = Uhh.RotatedVector(gearOffset, (aimAngle + 90f) * lookdir);
 		sine += Time.deltaTime;
 		float wobbleSpeed = 1f;
 		if (owner.CONTROLLABLE && (owner.resolver.IS_MOVING || (!owner.resolver.GROUNDED && owner.INPUTDIR.magnitude > 0.2f)) && !owner.WALLSLIDING)
@@ -448,18 +448,18 @@ public class IkkGear : MonoBehaviour
 		float bodyAngle = Uhh.AngleFromVector(owner.anim.ROT);
 		if (!owner.agent.SNAKEFOOD && (owner.resolver.InWATER || owner.resolver.WEIGHTLESS))
 		{
-			gearOffset += Uhh.RotatedVector(new Vector2(upOffset.x * (float)lookdir, upOffset.y), bodyAngle);
+			gearOffset += Uhh.RotatedVector(new Vector2(upOffset.x * lookdir, upOffset.y), bodyAngle);
 		}
 		else if (!owner.WALLSLIDING)
 		{
 			Vector2 bodyUp = owner.anim.ROT;
 			float aimDot = Vector2.Dot(aimDir.normalized, bodyUp);
 			float upAmount = Mathf.Clamp01(aimDot);
-			gearOffset += Uhh.RotatedVector(new Vector2(upOffset.x * (float)lookdir, upOffset.y), bodyAngle) * upAmount;
+			gearOffset += Uhh.RotatedVector(new Vector2(upOffset.x * lookdir, upOffset.y), bodyAngle) * upAmount;
 			// Up and down offsets blend by how far the aim points along or against the body up
 			// vector; a sideways aim uses neither.
 			float downAmount = Mathf.Clamp01(0f - aimDot);
-			gearOffset += Uhh.RotatedVector(new Vector2(downOffset.x * (float)lookdir, downOffset.y), bodyAngle) * downAmount;
+			gearOffset += Uhh.RotatedVector(new Vector2(downOffset.x * lookdir, downOffset.y), bodyAngle) * downAmount;
 		}
 		if (owner.DASHING)
 		{
@@ -503,7 +503,7 @@ public class IkkGear : MonoBehaviour
 				}
 			}
 		}
-		ROT = Mathf.LerpAngle(ROT, Uhh.AngleFromVector(aimDir + wobble * carryWobble) + (90f + angleOffset) * (float)lookdir, Uhh.CoefficientAdjustment(rotZ * t));
+		ROT = Mathf.LerpAngle(ROT, Uhh.AngleFromVector(aimDir + wobble * carryWobble) + (90f + angleOffset) * lookdir, Uhh.CoefficientAdjustment(rotZ * t));
 		base.transform.localScale = new Vector2(lookdir, 1f);
 		resolver.LOOKDIR = lookdir;
 		// Draw order relative to the owner: backpack behind, gun and head in front, head on top.
