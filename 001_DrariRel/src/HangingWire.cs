@@ -77,7 +77,7 @@ public class HangingWire : MonoBehaviour
 		// The wire removes itself once either end or its line is gone.
 		if (end == null || noodle == null || noodle.END == null)
 		{
-			UnityEngine.Object.Destroy(gameObject);
+			Object.Destroy(gameObject);
 			return;
 		}
 		noodle.END = end.position;
@@ -89,7 +89,7 @@ public class HangingWire : MonoBehaviour
 		noodle.weight = (floats ? -1 : 1) * slack;
 		if (God.IsNowhere(noodle.END) || God.IsNowhere(noodle.START))
 		{
-			UnityEngine.Object.Destroy(gameObject);
+			Object.Destroy(gameObject);
 		}
 	}
 	

@@ -28,7 +28,7 @@ public class Ikk : MonoBehaviour
     public Anim[] gearArrows;
 
     private float airJumpWeightTime = 0.125f;
-    public UnityEngine.Vector2 POS { get { return transform.position; } set { transform.position = value; } }
+    public Vector2 POS { get { return transform.position; } set { transform.position = value; } }
     public float ROT { get { return transform.rotation.eulerAngles.z; } set { transform.rotation = Quaternion.Euler(0, 0, value); } }
     Vector2 aimDir = Vector2.right;
     Vector2 aimDirTarget = Vector2.right;

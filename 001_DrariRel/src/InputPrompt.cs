@@ -156,12 +156,12 @@ public class InputPrompt : MonoBehaviour
     /// </summary>
     public static bool IsKeyboardAndMousePrompt()
     {
-        if (Features.GetDefaultControllerType() == global::Rewired.ControllerType.Joystick)
+        if (Features.GetDefaultControllerType() == ControllerType.Joystick)
         {
             return false;
         }
         
-        return new[] { global::Rewired.ControllerType.Keyboard, global::Rewired.ControllerType.Mouse }
+        return new[] { ControllerType.Keyboard, ControllerType.Mouse }
             .Contains(ReInput.players.GetPlayer(0)
                 .controllers
                 .GetLastActiveController()
