@@ -46,8 +46,7 @@ public class GunHead : MonoBehaviour {
                 shootTimer += Time.deltaTime;
                 // With the default 1.25 and about 60 frames per second, the first shot lands
                 // roughly 75 frames after shoot is held.
-                float graduatedDelay = shootDelay;
-                if (shootTimer > graduatedDelay) {
+                if (shootTimer > shootDelay) {
                     // The prefab is copied from the owner's gun right before each shot, so
                     // switching guns changes the next head bullet with no extra event.
                     EmulateOwnersGun();

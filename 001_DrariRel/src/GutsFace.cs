@@ -87,9 +87,9 @@ public class GutsFace : MonoBehaviour
 		targetPos = upperJaw.POS;
 		// Collects every face part under the same parent, including siblings, not just this
 		// object's children.
-		foreach (GutsFacePart item in base.transform.parent.gameObject.GetComponentsInChildren<GutsFacePart>())
+		foreach (GutsFacePart part in base.transform.parent.gameObject.GetComponentsInChildren<GutsFacePart>())
 		{
-			parts.Add(item);
+			parts.Add(part);
 		}
 	}
 	

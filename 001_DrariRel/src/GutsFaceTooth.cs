@@ -54,9 +54,9 @@ public class GutsFaceTooth : MonoBehaviour
 	{
 		if (dropped)
 		{
-			float levelDelta = Time.deltaTime;
-			POS += vel * levelDelta;
-			vel += Vector2.down * 25f * levelDelta;
+			float dt = Time.deltaTime;
+			POS += vel * dt;
+			vel += Vector2.down * 25f * dt;
 			// Spin scales with vertical speed, so a tooth turns faster as it falls.
 			ROT += vel.y * Time.deltaTime * rotdir * 35f;
 		}

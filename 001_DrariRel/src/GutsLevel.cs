@@ -31,25 +31,25 @@ public class GutsLevel : LegoAssembler
             }
             else
             {
-                int funny = 0;
+                int roomIndex = 0;
                 // Gives 0 to 4, so exactly one of the five rooms is picked, and then a breakable
                 // room always follows it.
                 int spin = Random.Range(0, 5);
 
-                if (spin == funny) AddRoom(RoomLegos.Room(LegoCell.BlockType.empty));
-                funny++;
+                if (spin == roomIndex) AddRoom(RoomLegos.Room(LegoCell.BlockType.empty));
+                roomIndex++;
 
-                if (spin == funny) AddRoom(RoomLegos.RoomDown(LegoCell.BlockType.empty));
-                funny++;
+                if (spin == roomIndex) AddRoom(RoomLegos.RoomDown(LegoCell.BlockType.empty));
+                roomIndex++;
 
-                if (spin == funny) AddRoom(RoomLegos.Climb());
-                funny++;
+                if (spin == roomIndex) AddRoom(RoomLegos.Climb());
+                roomIndex++;
 
-                if (spin == funny) AddRoom(RoomLegos.Donut());
-                funny++;
+                if (spin == roomIndex) AddRoom(RoomLegos.Donut());
+                roomIndex++;
 
-                if (spin == funny) AddRoom(RoomLegos.DonutDown());
-                funny++;
+                if (spin == roomIndex) AddRoom(RoomLegos.DonutDown());
+                roomIndex++;
 
                 // Each normal pass therefore adds two rooms.
                 if(Uhh.Chance(50))
