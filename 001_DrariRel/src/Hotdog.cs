@@ -71,11 +71,11 @@ public class Hotdog : MonoBehaviour
                 embarrassedTimer = 2.5f;
             }
         }
-        float niceness = Mathf.Sin(dsine.sine1) * 7f;
-        ROT = Mathf.LerpAngle(ROT, niceness, 0.1f);
-        float YMODE = 0.5f;
+        float tilt = Mathf.Sin(dsine.sine1) * 7f;
+        ROT = Mathf.LerpAngle(ROT, tilt, 0.1f);
+        float bobHeight = 0.5f;
         // Sine output lies in [-1, 1], so the vertical bob spans 0.5 units either side of
         // startpos.
-        POS = startpos + Mathf.Sin(dsine.sine2) * Vector2.down * YMODE;
+        POS = startpos + Mathf.Sin(dsine.sine2) * Vector2.down * bobHeight;
     }
 }

@@ -55,16 +55,16 @@ public class Iris : MonoBehaviour
     {
         // Offset scaled by 0.2 and capped at length 1: a target 10 units away gives (2, 0) before
         // the cap, so 1 unit; irisMovement then squashes each axis.
-        Vector2 od = (target.POS - POS) * 0.2f;
-        if (od.magnitude > 1)
+        Vector2 offset = (target.POS - POS) * 0.2f;
+        if (offset.magnitude > 1)
         {
-            od = od.normalized;
+            offset = offset.normalized;
         }
 
-        od.x *= irisMovement.x;
-        od.y *= irisMovement.y;
+        offset.x *= irisMovement.x;
+        offset.y *= irisMovement.y;
         Vector2 p = owner.position;
-        POS = p + od;
+        POS = p + offset;
     }
     public void LookAt(Vector2 p)
     {

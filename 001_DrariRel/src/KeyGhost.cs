@@ -115,10 +115,10 @@ public class KeyGhost : MonoBehaviour
     void UpdateHolding()
     {
         Vector2 dest = holdingMe.position;
-        Vector2 away = dest - POS;
+        Vector2 toDest = dest - POS;
         // Snaps into place once within 1 unit; after that inGrip keeps it locked to the socket
         // even if the socket moves away.
-        if (away.magnitude < 1 || inGrip)
+        if (toDest.magnitude < 1 || inGrip)
         {
             agent.RESOLVER.VEL = Vector2.zero;
             POS = dest;
@@ -126,7 +126,7 @@ public class KeyGhost : MonoBehaviour
             {
                 agent.ANIM.SCALE = new Vector2(.95f, 1.05f);
                 openess *= 0.5f;
-                Vector2 dir = away.normalized;
+                Vector2 dir = toDest.normalized;
                 ParticleBrain.Sweat(POS + dir * 3, dir * 20 + Uhh.RandomVector(5), ColorScheme.WATER);
                 ParticleBrain.Sweat(POS + dir * 3, -dir * 20 + Uhh.RandomVector(5), ColorScheme.WATER);
                 SFXBrain.Play("sfx/Friendemies/grannyBoss/bigeyeattach");
@@ -136,7 +136,7 @@ public class KeyGhost : MonoBehaviour
         }
         else
         {
-            agent.RESOLVER.VEL += away * (holdsuckspeed * Time.deltaTime);
+            agent.RESOLVER.VEL += toDest * (holdsuckspeed * Time.deltaTime);
             // Pull strength grows by 4 times itself per second, roughly exponential, so a far eye
             // accelerates hard toward its socket.
             holdsuckspeed += Time.deltaTime * (holdsuckspeed * 4);
@@ -347,10 +347,10 @@ public class KeyGhost : MonoBehaviour
         }
     }
     float openess;
-    void UpdateEyeShines(float ghostMod)
+    void UpdateEyeShines(float scale)
     {
-        shine.TARSCALE = new Vector2(1.5f, 1) * ghostMod;
-        shine2.TARSCALE = new Vector2(.8f, .8f) * ghostMod;
+        shine.TARSCALE = new Vector2(1.5f, 1) * scale;
+        shine2.TARSCALE = new Vector2(.8f, .8f) * scale;
         shine.POS = POS + shinePos1 * agent.ANIM.SCALE.x + dsine2.Dir() * 0.025f;
         shine2.POS = POS + shinePos2 * agent.ANIM.SCALE.x + Uhh.RotatedVector(dsine2.Dir(), (160 + 30f * Mathf.Sin(dsine.sine1))) * 0.025f;
         shine.TARROT = shinePos1;
@@ -365,15 +365,15 @@ public class KeyGhost : MonoBehaviour
         }
         else if (DISABLED || GameSettings.GAMEOVER)
         {
-            float floop = 0.01f;
+            float wobble = 0.01f;
             // In the last second of a disable the pupil wobble grows from 0 toward 0.3, a tell
             // that the eye is about to wake.
             if (disableTimer < 1)
             {
-                floop = (0.3f * (1 - disableTimer));
+                wobble = (0.3f * (1 - disableTimer));
             }
-            pupil.LOCPOS = Vector2.Lerp(pupil.LOCPOS, Vector2.up * .5f + dsine2.Dir() * (floop), 0.1f);
-            iris.LOCPOS = Vector2.Lerp(iris.LOCPOS, Vector2.up * .5f + dsine2.Dir() * (floop), 0.1f);
+            pupil.LOCPOS = Vector2.Lerp(pupil.LOCPOS, Vector2.up * .5f + dsine2.Dir() * (wobble), 0.1f);
+            iris.LOCPOS = Vector2.Lerp(iris.LOCPOS, Vector2.up * .5f + dsine2.Dir() * (wobble), 0.1f);
         }
         else
         {
@@ -436,10 +436,10 @@ public class KeyGhost : MonoBehaviour
         {
             Vector2 diff = player.POS - POS;
             // Keeps the eye at least three quarters of the camera ortho size from the player.
-            float kwater = CameraBrain.Ortho() * .75f;
-            if (diff.magnitude < kwater)
+            float minDistance = CameraBrain.Ortho() * .75f;
+            if (diff.magnitude < minDistance)
             {
-                Vector2 target = player.POS - diff.normalized * kwater;
+                Vector2 target = player.POS - diff.normalized * minDistance;
                 FollowPosition(target);
             }
         }
@@ -455,8 +455,8 @@ public class KeyGhost : MonoBehaviour
         shine2.SORTINGORDER = agent.ANIM.SORTINGORDER + 4;
         if (IS_FOLLOWING)
         {
-            Vector2 target = (player.POS - POS).normalized;
-            ParticleBrain.Bloop(POS + target * 4, target.normalized, agent.ANIM.COLOR);
+            Vector2 toPlayer = (player.POS - POS).normalized;
+            ParticleBrain.Bloop(POS + toPlayer * 4, toPlayer.normalized, agent.ANIM.COLOR);
         }
         // Only index 0 plays the wake sound outside the boss fight, so a group of eyes makes one
         // sound.
@@ -467,10 +467,10 @@ public class KeyGhost : MonoBehaviour
         agent.SetHitboxEnabled(true);
         // Any negative value marks the eye as no longer disabled.
         disableTimer = -1f;
-        Agent pl = God.ClosestIkk(POS, 666);
-        if (pl != null)
+        Agent closest = God.ClosestIkk(POS, 666);
+        if (closest != null)
         {
-            player = pl.IKK;
+            player = closest.IKK;
         }
     }
     public void SetDisabled(float t)
@@ -541,9 +541,8 @@ public class KeyGhost : MonoBehaviour
     }
     void KeepFromOtherEyes()
     {
-        // Despite its name this is true when another eye exists; general avoidance runs only when
-        // this is the sole eye.
-        bool noKeyGhostsAreNear = false;
+        // General avoidance runs only when this is the sole eye.
+        bool otherEyeExists = false;
         foreach (var keyghost in God.KEY_GHOSTS)
         {
             if (keyghost != null)
@@ -554,11 +553,11 @@ public class KeyGhost : MonoBehaviour
                     // Push fades linearly from full at contact to zero at 5 units apart.
                     diff = diff.normalized * (1f - Mathf.Clamp01(diff.magnitude / 5));
                     agent.RESOLVER.VEL += diff * Time.deltaTime * 200;
-                    noKeyGhostsAreNear = true;
+                    otherEyeExists = true;
                 }
             }
         }
-        if (!noKeyGhostsAreNear)
+        if (!otherEyeExists)
         {
             agent.KeepAwayFromOthers(5);
         }
@@ -571,15 +570,15 @@ public class KeyGhost : MonoBehaviour
         }
         if (agent.OFFSCREEN)
         {
-            Vector2 orthToMe = CameraBrain.POS - POS;
-            POS += orthToMe.normalized * (Time.deltaTime * 7);
+            Vector2 toCamera = CameraBrain.POS - POS;
+            POS += toCamera.normalized * (Time.deltaTime * 7);
             // When off screen, cancels any velocity that points away from the camera, then pulls
             // back toward the camera centre.
-            if (agent.RESOLVER.VEL.magnitude > .01f && Vector2.Dot(agent.RESOLVER.VEL, orthToMe) < 0)
+            if (agent.RESOLVER.VEL.magnitude > .01f && Vector2.Dot(agent.RESOLVER.VEL, toCamera) < 0)
             {
                 agent.RESOLVER.VEL = Vector2.zero;
             }
-            agent.RESOLVER.VEL += orthToMe.normalized * Time.deltaTime * 30;
+            agent.RESOLVER.VEL += toCamera.normalized * Time.deltaTime * 30;
         }
     }
 }
