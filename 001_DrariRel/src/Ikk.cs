@@ -408,7 +408,7 @@ public class Ikk : MonoBehaviour
         // The drop order is gun, then head, then backpack, one per press. Dropping triggers a 0.1
         // s hover lockout. With nothing carried, the press hops if grounded and turns the player
         // into a droplet if allowed.
-        bool droppedGun = false;
+        bool droppedGear = false;
 
         // Gear is thrown up along gravity at 20, reduced to 15 while moving, plus the player's own
         // velocity.
@@ -424,17 +424,17 @@ public class Ikk : MonoBehaviour
             if (HasGear(IkkGear.GearType.gun))
             {
                 GetGear(IkkGear.GearType.gun).Drop(vel);
-                droppedGun = true;
+                droppedGear = true;
             }
             else if (HasGear(IkkGear.GearType.head))
             {
                 GetGear(IkkGear.GearType.head).Drop(vel);
-                droppedGun = true;
+                droppedGear = true;
             }
             else if (HasGear(IkkGear.GearType.backpack))
             {
                 GetGear(IkkGear.GearType.backpack).Drop(vel);
-                droppedGun = true;
+                droppedGear = true;
             }
             else
             {
@@ -446,7 +446,7 @@ public class Ikk : MonoBehaviour
                 DASHING = false;
             }
 
-            if (droppedGun)
+            if (droppedGear)
                 HOVERINGGEAR = true;
         }
 
@@ -807,7 +807,7 @@ public class Ikk : MonoBehaviour
         // ignored.
         int colcount = Physics2D.OverlapCircleNonAlloc(POS, 0.5f, cols, God.AGENTMASK);
 
-        float offset = 0.3f;
+        float contactDistance = 0.3f;
 
         for (int i = 0; i < colcount; i++)
         {
@@ -868,7 +868,7 @@ public class Ikk : MonoBehaviour
                                     // Contact damage needs the closest point of the hitbox to be
                                     // within 0.3 units. The overlap query uses a radius of 0.5, so
                                     // shallower overlaps do nothing.
-                                    bool shouldTakeDamage = !h.harmless && diff.magnitude < offset;
+                                    bool shouldTakeDamage = !h.harmless && diff.magnitude < contactDistance;
 
                                     if (h.AGENT.IsIKK && !h.AGENT.IKK.CONTROLLABLE)
                                     {
@@ -955,12 +955,12 @@ public class Ikk : MonoBehaviour
 
                 // Stomp damage equals the player count, and heavyMod doubles it; for example, 2
                 // players with heavyMod deal 4.
-                int hp = God.IKKS.Count;
+                int damage = God.IKKS.Count;
 
                 if (heavyMod)
-                    hp *= 2;
+                    damage *= 2;
 
-                h.Hurt(agent, hp);
+                h.Hurt(agent, damage);
                 h.Bop(agent);
                 h.Bleed(1, hpos, diff);
 
@@ -1124,11 +1124,11 @@ public class Ikk : MonoBehaviour
 
         if (caller != null)
         {
-            Vector2 closestPosToSelf = POS - caller.POS;
+            Vector2 awayFromCaller = POS - caller.POS;
 
             // Knockback is straight up plus a unit sideways push away from the attacker, scaled to
             // 75% of jumpheight, or 200% in water.
-            Vector2 knockbackDir = -resolver.gravity + Uhh.Project(closestPosToSelf, Uhh.Perp(resolver.gravity)).normalized;
+            Vector2 knockbackDir = -resolver.gravity + Uhh.Project(awayFromCaller, Uhh.Perp(resolver.gravity)).normalized;
 
             float mod = 0.75f;
 
@@ -1288,27 +1288,27 @@ public class Ikk : MonoBehaviour
         if (buildingAirJump || DASHING)
             return;
 
-        bool cancover = resolver.CANJUMP || WALLSLIDING;
+        bool canJump = resolver.CANJUMP || WALLSLIDING;
 
         if (resolver.WEIGHTLESS || resolver.InWATER)
         {
-            cancover = false;
+            canJump = false;
         }
         else if (!DROPLET)
         {
             // A mid-air press spends one air jump only when no ground, coyote or wall jump is
             // available. Droplets never get air jumps, and water or weightless states never jump
             // here.
-            if (!cancover && airJumpCounter < airJumps)
+            if (!canJump && airJumpCounter < airJumps)
             {
                 airJumpCounter++;
-                cancover = true;
+                canJump = true;
 
                 buildingAirJump = true;
             }
         }
 
-        if (cancover)
+        if (canJump)
         {
             if (WALLSLIDING)
             {
@@ -1514,20 +1514,20 @@ public class Ikk : MonoBehaviour
                 wallStickTimer = 0;
             }
 
-            // speedMod is the local value here and hides the field. It is 1 when aiming level or
-            // up and 0 when aiming straight along gravity. Aiming down shrinks wall friction below
-            // one third, so the player slides faster, and sets the slide sound parameter.
-            float speedMod = 1 - Mathf.Clamp01(Vector2.Dot(resolver.gravity, AIMDIR));
+            // grip is 1 when aiming level or up and 0 when aiming straight along gravity. Aiming
+            // down shrinks wall friction below one third, so the player slides faster, and sets
+            // the slide sound parameter.
+            float grip = 1 - Mathf.Clamp01(Vector2.Dot(resolver.gravity, AIMDIR));
 
             if (GameSettings.MOUSEAIMING && controlid == 4)
             {
-                speedMod = 1 - Mathf.Clamp01(-inputdir.y);
+                grip = 1 - Mathf.Clamp01(-inputdir.y);
             }
 
-            slidespeed = 1 - speedMod * 3;
+            slidespeed = 1 - grip * 3;
 
-            if (speedMod < 0.333f)
-                frict *= speedMod + 0.075f;
+            if (grip < 0.333f)
+                frict *= grip + 0.075f;
 
             if (resolver.WALLED)
             {
@@ -1725,8 +1725,8 @@ public class Ikk : MonoBehaviour
 
                     if (Vector2.Dot(target.normalized, dashDir.normalized) > perfectcos)
                     {
-                        Vector2 tnorm = dashTarget.POS - POS;
-                        dashDir = Vector2.Lerp(dashDir, tnorm, 0.1f).normalized;
+                        Vector2 toTarget = dashTarget.POS - POS;
+                        dashDir = Vector2.Lerp(dashDir, toTarget, 0.1f).normalized;
                     }
                     else
                     {
@@ -1760,22 +1760,22 @@ public class Ikk : MonoBehaviour
             targetvel += Uhh.Project(targetvel, resolver.gravity);
         }
 
-        Vector2 tvel = Uhh.Project(targetvel, Uhh.Perp(resolver.gravity));
+        Vector2 sideVel = Uhh.Project(targetvel, Uhh.Perp(resolver.gravity));
 
         if (resolver.IS_MOVING)
         {
-            tvel *= 2;
+            sideVel *= 2;
         }
 
-        Vector2 fut = Uhh.Project((resolver.ISFALLING ? targetvel : (resolver.VEL + targetvel * 0.5f)), resolver.gravity);
+        Vector2 gravityVel = Uhh.Project((resolver.ISFALLING ? targetvel : (resolver.VEL + targetvel * 0.5f)), resolver.gravity);
 
         // Near-weightless bodies take the gravity-axis recoil directly.
         if (resolver.weight < 0.1f)
         {
-            fut = Uhh.Project(targetvel, resolver.gravity);
+            gravityVel = Uhh.Project(targetvel, resolver.gravity);
         }
 
-        resolver.VEL = tvel + fut;
+        resolver.VEL = sideVel + gravityVel;
     }
 
     public Vector2 AIMDIR { get { return aimDir.normalized; } set { aimDirTarget = aimDir = value; } }
