@@ -311,14 +311,14 @@ public class Ikk : MonoBehaviour
             offscreenTimer = 0;
         }
 
-        // Adds to stat 15 once per second of live, non-friendly play. The leftover past 1 s is
-        // dropped, so the count runs slightly slow.
+        // Adds to the time stat once per second of live, non-friendly play. The leftover past 1 s
+        // is dropped, so the count runs slightly slow.
         if (!CurrentLevel.IsFRIENDLY && !dead && !agent.SNAKEFOOD)
         {
             playtime += Time.deltaTime;
             if (playtime > 1)
             {
-                STATS.AddTo(15);
+                STATS.AddTo(IkkStats.time);
                 playtime = 0;
             }
         }
@@ -969,7 +969,7 @@ public class Ikk : MonoBehaviour
                 if (h.AGENT.IsENEMY)
                 {
                     SFXBrain.Play("sfx/Friendemies/enemyBopped", this);
-                    stats.AddTo(7, 1);
+                    stats.AddTo(IkkStats.headbops, 1);
                 }
                 else
                 {
@@ -1369,7 +1369,7 @@ public class Ikk : MonoBehaviour
                 resolver.VEL -= sidemove * Uhh.Project(resolver.VEL, Uhh.Perp(resolver.gravity)) * 0.5f;
             }
 
-            STATS.AddTo(5, 1);
+            STATS.AddTo(IkkStats.jumps, 1);
 
             if (buildingAirJump)
             {
@@ -1572,7 +1572,7 @@ public class Ikk : MonoBehaviour
 
             SFXBrain.Play("sfx/player/dash", this, "Special", lastdash ? 0 : 1);
 
-            STATS.AddTo(6);
+            STATS.AddTo(IkkStats.dashes);
             CameraBrain.Shake(0.5f);
         }
         else
@@ -1747,7 +1747,7 @@ public class Ikk : MonoBehaviour
 
     void OnGrounded()
     {
-        STATS.AddTo(18);
+        STATS.AddTo(IkkStats.landings);
     }
 
     public void ShootRecoil(Vector2 targetvel)
@@ -1892,7 +1892,7 @@ public class Ikk : MonoBehaviour
         int lvl = God.COMBO.CUR_LEVEL;
         God.COMBO.score += lvl;
 
-        STATS.AddTo(14, lvl);
+        STATS.AddTo(IkkStats.score, lvl);
         SFXBrain.Play("ui/combocoinPickup", this, "ComboCoinAmount", comboCoins);
 
         comboCoins++;

@@ -70,16 +70,16 @@ public class IkkStats : MonoBehaviour {
     private void Update() {
         // Copies counters into the public fields each frame so they can be watched in the
         // inspector.
-        _kills = Val(0);
-        _bulletsFired = Val(1);
-        _bulletHits = Val(2);
-        _coinsTotal = Val(3);
-        _upgrades = Val(4);
-        _jumps = Val(5);
-        _dashes = Val(6);
-        _headbops = Val(7);
-        _levelsBeat = Val(8);
-        _headsPickedUp = Val(9);
+        _kills = Val(kills);
+        _bulletsFired = Val(bulletsFired);
+        _bulletHits = Val(bulletHits);
+        _coinsTotal = Val(coinsTotal);
+        _upgrades = Val(upgrades);
+        _jumps = Val(jumps);
+        _dashes = Val(dashes);
+        _headbops = Val(headbops);
+        _levelsBeat = Val(levelsBeat);
+        _headsPickedUp = Val(headsPickedUp);
         _gunsPickedUp = Val(gunsPickedUp);
         _backpacksPickedUp = Val(backpacksPickedUp);
         _enemiesHurt = Val(enemiesHurt);
