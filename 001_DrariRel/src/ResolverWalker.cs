@@ -1,9 +1,7 @@
 using UnityEngine;
 
-// Token: 0x02000223 RID: 547
 public class ResolverWalker : Resolver
 {
-	// Token: 0x06000B30 RID: 2864 RVA: 0x00050306 File Offset: 0x0004E506
 	protected override void InAwake()
 	{
 		// Keeps the inspector friction so it can be restored; Move zeroes friction whenever the
@@ -12,7 +10,6 @@ public class ResolverWalker : Resolver
 		this.SetColType(Resolver.CollisionType.megamanLike);
 	}
 
-	// Token: 0x06000B31 RID: 2865 RVA: 0x00050B97 File Offset: 0x0004ED97
 	public override void Physics()
 	{
 		base.Physics();
@@ -26,7 +23,6 @@ public class ResolverWalker : Resolver
 		}
 	}
 
-	// Token: 0x06000B32 RID: 2866 RVA: 0x00050BD0 File Offset: 0x0004EDD0
 	public override void Move(Vector2 dir)
 	{
 		// Run direction is perpendicular to gravity in the air and follows the slope when
@@ -72,7 +68,6 @@ public class ResolverWalker : Resolver
 		base.SetHorisontalDirection(dir * this.movespeed, d2);
 	}
 
-	// Token: 0x06000B33 RID: 2867 RVA: 0x00050CE6 File Offset: 0x0004EEE6
 	public bool PointingDown(Vector2 dir)
 	{
 		// True when the input is within roughly 57 degrees of gravity, i.e. dot above 0.55 for
@@ -80,7 +75,6 @@ public class ResolverWalker : Resolver
 		return Vector2.Dot(dir, this.gravity) > 0.55f;
 	}
 
-	// Token: 0x06000B34 RID: 2868 RVA: 0x00050CFC File Offset: 0x0004EEFC
 	public void PassThroughPlatforms()
 	{
 		float num = 0.001f;
@@ -98,18 +92,13 @@ public class ResolverWalker : Resolver
 		this.PASSTHROUGHPLATFORMS = true;
 	}
 
-	// Token: 0x04000A43 RID: 2627
 	public float movespeed = 15f;
 
-	// Token: 0x04000A44 RID: 2628
 	public float groundControl = 0.2f;
 
-	// Token: 0x04000A45 RID: 2629
 	public float airControl = 0.05f;
 
-	// Token: 0x04000A46 RID: 2630
 	private float baseFriction;
 
-	// Token: 0x04000A47 RID: 2631
 	private float passPlatformsTimer;
 }
