@@ -46,7 +46,7 @@ public class Laser : Bullet
         {
             vel =  Uhh.VectorFromAngle(GUN.ROT - 90 * GUN.LOOKDIR);
         }
-        RaycastHit2D hit = Physics2D.Raycast(startpos, vel.normalized, maxlength, (int)God.SOLIDMASK);
+        RaycastHit2D hit = Physics2D.Raycast(startpos, vel.normalized, maxlength, God.SOLIDMASK);
 		if (hit) {
 			endpos = hit.point;
 		}

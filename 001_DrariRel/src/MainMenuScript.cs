@@ -44,7 +44,7 @@ public class MainMenuScript : MonoBehaviour {
 		if (!displayTexts.Contains (flavourtext)) {
 			displayTexts.Add (flavourtext);
 		}
-		int textnum = 1 + UnityEngine.Random.Range (0, 11);
+		int textnum = 1 + Random.Range (0, 11);
 		textnum = 11;
 		flavourtext.GetComponent<Localize> ().SetTerm ("flavor_text_" + textnum);
 		// The prompt's starting position is converted from screen to world space once; Update

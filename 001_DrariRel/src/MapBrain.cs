@@ -118,7 +118,7 @@ public class MapBrain : MonoBehaviour {
             nodes[bossID].Rotate(-72f);
         }
 
-        POS = Vector2.Lerp(POS, (Vector2) (hiding ? hidepos.position : displaypos.position), 0.2f);
+        POS = Vector2.Lerp(POS, hiding ? hidepos.position : displaypos.position, 0.2f);
         float targetSize = hiding ? 0 : 1;
         // SCALE goes to 0 while hidden; curSize starts at 0, so the map grows in from nothing.
         curSize = Mathf.Lerp(curSize, targetSize, 0.2f);
@@ -135,7 +135,7 @@ public class MapBrain : MonoBehaviour {
 
     private void CreateNode(GameObject node, Vector2 pos) {
         // Nodes spawn at the map's centre; pos goes to Setup as the node's own offset.
-        MapNode n = GameObject.Instantiate(node, (Vector3) POS, Quaternion.identity).GetComponent<MapNode>();
+        MapNode n = GameObject.Instantiate(node, POS, Quaternion.identity).GetComponent<MapNode>();
         n.Setup(this, pos);
         nodes.Add(n);
     }
@@ -143,7 +143,7 @@ public class MapBrain : MonoBehaviour {
         nodes[childID].SetParent(nodes[parentID]);
     }
     private void CreateLine(int childID, int parentID) {
-        MapConnection c = GameObject.Instantiate(connectionPrefab, (Vector3) POS, Quaternion.identity).GetComponent<MapConnection>();
+        MapConnection c = GameObject.Instantiate(connectionPrefab, POS, Quaternion.identity).GetComponent<MapConnection>();
         c.SetupConnection(nodes[childID], nodes[parentID]);
     }
 

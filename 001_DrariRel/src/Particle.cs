@@ -197,7 +197,7 @@ public class Particle : MonoBehaviour
 		if (loopAnim)
 		{
 			frameindex = Random.Range(0, sprites.Count);
-			animTimer = UnityEngine.Random.Range(0f, frameLength);
+			animTimer = Random.Range(0f, frameLength);
 		}
 		else
 		{
@@ -215,16 +215,16 @@ public class Particle : MonoBehaviour
 		vel = dir;
 
 		// Each particle varies its settings at random; a speedDecay of 2 becomes 1.2–2.8.
-		curSpeedDecay = speedDecay * UnityEngine.Random.Range(0.6f, 1.4f);
-		curShrinkingSpeedDecay = shrinkingSpeedDecay * UnityEngine.Random.Range(0.6f, 1.4f);
-		curFrameLength = frameLength * UnityEngine.Random.Range(0.8f, 1.2f);
-		curShrinkSpeed = shrinkSpeed * UnityEngine.Random.Range(0.8f, 1.2f);
-		curweight = weight * UnityEngine.Random.Range(0.8f, 1.2f);
+		curSpeedDecay = speedDecay * Random.Range(0.6f, 1.4f);
+		curShrinkingSpeedDecay = shrinkingSpeedDecay * Random.Range(0.6f, 1.4f);
+		curFrameLength = frameLength * Random.Range(0.8f, 1.2f);
+		curShrinkSpeed = shrinkSpeed * Random.Range(0.8f, 1.2f);
+		curweight = weight * Random.Range(0.8f, 1.2f);
 
-		curTurningSpeed = turningSpeed * UnityEngine.Random.Range(0.5f, 1.5f);
-		curTurningDelay = turningDelay * UnityEngine.Random.Range(0.8f, 1.2f);
+		curTurningSpeed = turningSpeed * Random.Range(0.5f, 1.5f);
+		curTurningDelay = turningDelay * Random.Range(0.8f, 1.2f);
 
-		curShrinkDelay = shrinkDelay * UnityEngine.Random.Range(0.75f, 1.5f);
+		curShrinkDelay = shrinkDelay * Random.Range(0.75f, 1.5f);
 
 		// Half of the particles turn the other way.
 		if (Uhh.Chance(50)) curTurningSpeed *= -1f;
@@ -289,6 +289,6 @@ public class Particle : MonoBehaviour
 		float d = Mathf.Clamp(-vel.x, -5, 5);
 		ROT = Uhh.AngleFromVector(new Vector2(d, 12.5f));
 
-		curTurningSpeed = UnityEngine.Random.Range(-1f, 1f)* 666;
+		curTurningSpeed = Random.Range(-1f, 1f)* 666;
 	}
 }
