@@ -67,9 +67,9 @@ public class KeyHand : MonoBehaviour
     void Update()
     {
         dsine.Update(Time.deltaTime * 0.5f);
-        float gang = Uhh.AngleFromVector(agent.RESOLVER.gravity) + 180;
+        float restAngle = Uhh.AngleFromVector(agent.RESOLVER.gravity) + 180;
         // Rests at the gravity angle plus 180 and swings up to sway degrees either way.
-        ROT = gang + Mathf.Sin(dsine.sine1 * 3) * sway;
+        ROT = restAngle + Mathf.Sin(dsine.sine1 * 3) * sway;
         if (agent.OFFSCREEN)
         {
             // A locked eye keeps the ghost even while off screen; otherwise the ghost, grip state
@@ -129,8 +129,8 @@ public class KeyHand : MonoBehaviour
         }
         if (targetGhost != null)
         {
-            Vector2 pPos = holdPosition.position;
-            Vector2 disp = pPos - targetGhost.POS;
+            Vector2 holdPos = holdPosition.position;
+            Vector2 disp = holdPos - targetGhost.POS;
             // Within 1 unit of holdPosition counts as gripped. The particle burst and shake fire
             // once, because gripping stays true afterwards.
             if (disp.magnitude < 1f)
@@ -140,7 +140,7 @@ public class KeyHand : MonoBehaviour
                 if (gripping == false)
                 {
                     Vector2 norm = agent.ANIM.ROT;
-                    ParticleBrain.Bloop(pPos,norm.normalized,targetGhost.agent.ANIM.COLOR);
+                    ParticleBrain.Bloop(holdPos,norm.normalized,targetGhost.agent.ANIM.COLOR);
                     CameraBrain.Shake(0.5f);
                 }
                 gripping = true;

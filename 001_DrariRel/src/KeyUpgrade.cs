@@ -60,8 +60,8 @@ public class KeyUpgrade : Upgrade
 		float a = Uhh.RandomSine();
 		for (int i = 0; i < 3; i++)
 		{
-			Vector2 vector = Uhh.VectorFromAngle(a);
-			ParticleBrain.Bloop(POS + vector * Random.Range(0f, 1f), vector, ColorScheme.BULLET);
+			Vector2 dir = Uhh.VectorFromAngle(a);
+			ParticleBrain.Bloop(POS + dir * Random.Range(0f, 1f), dir, ColorScheme.BULLET);
 			// About 120 degrees apart, so the three bloops spread around a circle.
 			a += 119.88f;
 		}

@@ -42,8 +42,8 @@ public class Lightable : MonoBehaviour
 
 		Vector2 v = dsine.Dir(0);
 		// Component-wise product lets horizontal and vertical sway take different ranges.
-		Vector2 newpos = new Vector2(movement.x * v.x, movement.y * v.y);
-		POS = startPos + newpos;
+		Vector2 offset = new Vector2(movement.x * v.x, movement.y * v.y);
+		POS = startPos + offset;
 
 		ROT = startRot + Mathf.Sin(dsine.sine1) * rotation;
 

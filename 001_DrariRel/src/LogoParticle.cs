@@ -40,8 +40,8 @@ public class LogoParticle : MonoBehaviour
     	ren = GetComponent<SpriteRenderer>();
     	// Picks a sprite by sibling order so neighbouring particles differ; an empty sprites list
     	// makes the modulo throw.
-    	int randid = transform.GetSiblingIndex() % sprites.Count;
-        ren.sprite = sprites[randid];
+    	int spriteIndex = transform.GetSiblingIndex() % sprites.Count;
+        ren.sprite = sprites[spriteIndex];
         timer = Uhh.RandomSine();
         timer2 = Uhh.RandomSine();
         falldir = Vector2.up + Uhh.RandomVector(0.2f);

@@ -41,9 +41,7 @@ public class MapConnection : MonoBehaviour {
         float dis = (noodle.END - noodle.START).magnitude;
         // Weight is 5 minus the distance, never less than 0: nodes 2 apart give weight 3, and 5 or
         // more apart give none.
-        float mim = Mathf.Clamp(5 - dis, 0, 100);
-
-        noodle.weight = mim;
+        noodle.weight = Mathf.Clamp(5 - dis, 0, 100);
 
         noodle.JustUpdate();
     }

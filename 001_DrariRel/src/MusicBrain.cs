@@ -49,8 +49,8 @@ public class MusicBrain : MonoBehaviour
 
 			inst.clip.setParameterByName("LevelDifficulty", level);
 			// Level is halved for ComboScore, so level 3 gives 1.5 and level 0 gives 0.
-			var norm = (float)level / 2;
-			inst.clip.setParameterByName("ComboScore", norm);
+			var comboScore = (float)level / 2;
+			inst.clip.setParameterByName("ComboScore", comboScore);
 		}
 	}
 
@@ -80,9 +80,9 @@ public class MusicBrain : MonoBehaviour
 
 	public static bool IsPlaying()
 	{
-		FMOD.Studio.PLAYBACK_STATE pb;
-		inst.clip.getPlaybackState(out pb);
-		return pb != FMOD.Studio.PLAYBACK_STATE.STOPPED;
+		FMOD.Studio.PLAYBACK_STATE state;
+		inst.clip.getPlaybackState(out state);
+		return state != FMOD.Studio.PLAYBACK_STATE.STOPPED;
 	}
 
 	public static void SetPaused(bool value)

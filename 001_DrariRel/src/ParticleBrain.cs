@@ -187,8 +187,8 @@ public class ParticleBrain : MonoBehaviour {
     public static void Sweat(Vector2 pos, Vector2 dir, Color color) {
         int amount = Random.Range(1, 3);
         for (int i = 0; i < amount; i++) {
-            Vector2 s = Uhh.RotatedVector(dir, (i - Random.Range(0.5f, 1)) * 30) * Random.Range(0.75f, 1);
-            inst.SetupParticle(14, pos, s, color);
+            Vector2 dropDir = Uhh.RotatedVector(dir, (i - Random.Range(0.5f, 1)) * 30) * Random.Range(0.75f, 1);
+            inst.SetupParticle(14, pos, dropDir, color);
         }
     }
 

@@ -108,12 +108,12 @@ public class Pigeon : MonoBehaviour {
 	}
 
 	void OnDeath () {
-		float rads = Random.Range(0f,360f);
+		float angle = Random.Range(0f,360f);
 		// Three bursts 120 degrees apart from a random start.
 		float increment = 360.0f/3.0f;
 		for (int i = 0; i < 3; i++) {
-			Vector2 offsetDir = Uhh.VectorFromAngle(rads);
-			rads += increment;
+			Vector2 offsetDir = Uhh.VectorFromAngle(angle);
+			angle += increment;
 			ParticleBrain.Blood(POS+(offsetDir * Random.Range(0.5f,1)), offsetDir*Random.Range(20f,30f), agent.ANIM.COLOR);
 			ParticleBrain.Dust(POS+(offsetDir * Random.Range(0.25f,1)), agent.RESOLVER.VEL*0.7f+offsetDir*Random.Range(7f,20f), agent.ANIM.COLOR);
 		}

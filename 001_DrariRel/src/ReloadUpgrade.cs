@@ -22,8 +22,8 @@ public class ReloadUpgrade : Upgrade
 
 	private void Reload()
 	{
-		Vector2 vector = (OWNER.BACKPACK.POS - OWNER.POS).normalized;
-		vector += Uhh.RandomVector(0.15f);
-		Spawner.Ammo(OWNER.BACKPACK.POS + vector * 0.5f, vector * 9f);
+		Vector2 dir = (OWNER.BACKPACK.POS - OWNER.POS).normalized;
+		dir += Uhh.RandomVector(0.15f);
+		Spawner.Ammo(OWNER.BACKPACK.POS + dir * 0.5f, dir * 9f);
 	}
 }
