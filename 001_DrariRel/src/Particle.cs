@@ -118,8 +118,8 @@ public class Particle : MonoBehaviour
 			if (!Uhh.IsZero(curShrinkSpeed))
 			{
 				// The shrink rate ramps up over one second of lifetime after shrinkDelay.
-				float i = Mathf.Lerp(0f, curShrinkSpeed, Mathf.Clamp01(existTime - shrinkDelay));
-				transform.localScale = Vector2.Lerp(transform.localScale, Vector2.zero, i * Time.deltaTime);
+				float shrinkRate = Mathf.Lerp(0f, curShrinkSpeed, Mathf.Clamp01(existTime - shrinkDelay));
+				transform.localScale = Vector2.Lerp(transform.localScale, Vector2.zero, shrinkRate * Time.deltaTime);
 				// Released once the scale vector is shorter than 0.1.
 				if (transform.localScale.magnitude < 0.1f)
 				{
@@ -132,8 +132,7 @@ public class Particle : MonoBehaviour
 		// only for animated particles.
 		if (newframe && !Uhh.IsZero(rattle))
 		{
-			Vector2 pos = startpos;
-			POS = pos + Uhh.RandomVector(0, rattle);
+			POS = startpos + Uhh.RandomVector(0, rattle);
 		}
 
 		if (!Uhh.IsZero(curTurningSpeed))
@@ -165,10 +164,10 @@ public class Particle : MonoBehaviour
 		{
 			// Looks two frames' travel ahead and mirrors the velocity off any solid it hits.
 			Vector2 d = (vel * Time.deltaTime * 2f);
-			RaycastHit2D raycastHit2D = Physics2D.Raycast(POS, d.normalized, d.magnitude, God.SOLIDMASK);
-			if (raycastHit2D.collider)
+			RaycastHit2D hit = Physics2D.Raycast(POS, d.normalized, d.magnitude, God.SOLIDMASK);
+			if (hit.collider)
 			{
-				vel = Uhh.Mirror(vel, raycastHit2D.normal);
+				vel = Uhh.Mirror(vel, hit.normal);
 				ROT = Uhh.AngleFromVector(vel);
 			}
 		}
@@ -286,8 +285,7 @@ public class Particle : MonoBehaviour
 		vel.y -= 10;
 		vel.x *= -0.7f;
 		curSpeedDecay = 0;
-		float d = Mathf.Clamp(-vel.x, -5, 5);
-		ROT = Uhh.AngleFromVector(new Vector2(d, 12.5f));
+		ROT = Uhh.AngleFromVector(new Vector2(Mathf.Clamp(-vel.x, -5, 5), 12.5f));
 
 		curTurningSpeed = Random.Range(-1f, 1f)* 666;
 	}

@@ -98,8 +98,8 @@ public class PlayerDeathBrain : MonoBehaviour
 				{
 					if (God.ButtonOnDown(i, "jump"))
 					{
-						Ikk ikkWithId = God.GetIkkWithId(i);
-						if (ikkWithId != null && ikkWithId.dead)
+						Ikk ikk = God.GetIkkWithId(i);
+						if (ikk != null && ikk.dead)
 						{
 							this.Respawn(i);
 						}
@@ -147,8 +147,8 @@ public class PlayerDeathBrain : MonoBehaviour
 		ColorScheme.ResetColorScheme();
 		this.deaths++;
 		this.handlesDeath = true;
-		bool flag = false;
-		// Coins count only in solo play; with several players flag stays false and this leads to
+		bool hasCoins = false;
+		// Coins count only in solo play; with several players hasCoins stays false and this leads to
 		// game over.
 		if (God.IKKS.Count <= 1)
 		{
@@ -157,13 +157,13 @@ public class PlayerDeathBrain : MonoBehaviour
 				this.backpacks.Add(backpack);
 				if (backpack.COINS > 0)
 				{
-					flag = true;
+					hasCoins = true;
 				}
 			}
 		}
 		// Having any coins offers a paid continue; otherwise the collector shows and the game
 		// ends.
-		if (flag)
+		if (hasCoins)
 		{
 			this.coinCollector.Appear();
 			return;
@@ -185,12 +185,12 @@ public class PlayerDeathBrain : MonoBehaviour
 	private void Respawn(int id)
 	{
 		this.currentButthole.SetSpawnCooldown(0.1f);
-		Ikk ikkWithId = God.GetIkkWithId(id);
-		if (ikkWithId != null)
+		Ikk ikk = God.GetIkkWithId(id);
+		if (ikk != null)
 		{
-			ikkWithId.agent.DEAD = false;
-			ikkWithId.dead = false;
-			this.currentButthole.PutInside(ikkWithId.agent);
+			ikk.agent.DEAD = false;
+			ikk.dead = false;
+			this.currentButthole.PutInside(ikk.agent);
 		}
 		// Clears debt and timers so the next death starts over from the delays.
 		PlayerDeathBrain.ResetDeath();

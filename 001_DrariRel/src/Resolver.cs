@@ -544,10 +544,10 @@ public class Resolver : MonoBehaviour
     //MOVE!
     public virtual void Move(Vector2 dir) { VEL = dir; } //speed instantly
 
-    public void SetHorisontalDirection(Vector2 dir, float z)
+    public void SetHorisontalDirection(Vector2 dir, float control)
     {
         Vector2 hd = Uhh.Perp(gravity);
-        Vector2 horisontalVelocity = Uhh.Project(Vector2.Lerp(VEL, Uhh.Project(dir, hd), Uhh.CoefficientAdjustment(z, 120f)), hd);
+        Vector2 horisontalVelocity = Uhh.Project(Vector2.Lerp(VEL, Uhh.Project(dir, hd), Uhh.CoefficientAdjustment(control, 120f)), hd);
         Vector2 verticalVelocity = Uhh.Project(VEL, gravity);
         VEL = horisontalVelocity + verticalVelocity;
     }

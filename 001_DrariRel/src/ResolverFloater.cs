@@ -19,11 +19,11 @@ public class ResolverFloater : Resolver
     Vector2 targetpos;
     public void Follow(Vector2 target)
     {
-        Vector2 distance = (target - POS);
+        Vector2 toTarget = (target - POS);
 
         // The remembered target is updated only while there is a clear line of sight, so the
         // floater heads for the last position it could see.
-        RaycastHit2D hit = Physics2D.Raycast(POS, distance, distance.magnitude, God.SOLIDMASK);
+        RaycastHit2D hit = Physics2D.Raycast(POS, toTarget, toTarget.magnitude, God.SOLIDMASK);
         if (hit.collider == false) targetpos = target;
 
         Vector2 toOwner = targetpos - POS;
@@ -47,8 +47,8 @@ public class ResolverFloater : Resolver
         if (dir.magnitude > 0.1f)
         {
             Vector2 hv = Uhh.Perp(gravity);
-            bool dot = Vector2.Dot(VEL, hv) > 0;
-            lookdir = dot ? 1 : -1;
+            bool movingRight = Vector2.Dot(VEL, hv) > 0;
+            lookdir = movingRight ? 1 : -1;
         }
     }
 

@@ -27,15 +27,15 @@ public class ResolverWalker : Resolver
 	{
 		// Run direction is perpendicular to gravity in the air and follows the slope when
 		// grounded, so input is projected onto the surface.
-		Vector2 v = Uhh.Perp(this.gravity);
+		Vector2 runAxis = Uhh.Perp(this.gravity);
 		if (this.GROUNDED)
 		{
-			v = Uhh.Perp(-this.GROUNDNORMAL);
+			runAxis = Uhh.Perp(-this.GROUNDNORMAL);
 		}
-		float d = Vector2.Dot(dir, v);
+		float runInput = Vector2.Dot(dir, runAxis);
 		// Only the input component along the run axis counts, so input mostly pointing up or down
 		// (dot at most 0.3) does not start a walk.
-		this.IsMoving = (Mathf.Abs(d) > 0.3f);
+		this.IsMoving = (Mathf.Abs(runInput) > 0.3f);
 		if (this.InWATER || this.WEIGHTLESS)
 		{
 			// In water or weightlessness every direction is valid, so the whole input length
@@ -50,22 +50,22 @@ public class ResolverWalker : Resolver
 		if (!this.WALLED)
 		{
 			// Facing is left as it was while against a wall.
-			this.lookdir = (int)Mathf.Sign(d);
+			this.lookdir = (int)Mathf.Sign(runInput);
 		}
 		this.friction = 0f;
-		float d2 = this.airControl;
+		float control = this.airControl;
 		if (this.GROUNDED)
 		{
-			d2 = this.groundControl;
+			control = this.groundControl;
 		}
 		if (this.InWATER || this.WEIGHTLESS)
 		{
 			// Free movement blends velocity straight toward the target, using the same control
 			// value for all axes.
-			this.VEL = Vector2.Lerp(this.VEL, dir * this.movespeed, Uhh.CoefficientAdjustment(d2, 120f));
+			this.VEL = Vector2.Lerp(this.VEL, dir * this.movespeed, Uhh.CoefficientAdjustment(control, 120f));
 			return;
 		}
-		base.SetHorisontalDirection(dir * this.movespeed, d2);
+		base.SetHorisontalDirection(dir * this.movespeed, control);
 	}
 
 	public bool PointingDown(Vector2 dir)
@@ -77,17 +77,17 @@ public class ResolverWalker : Resolver
 
 	public void PassThroughPlatforms()
 	{
-		float num = 0.001f;
+		float dropWindow = 0.001f;
 		if (this.GROUNDED)
 		{
 			// Grounded bodies get a drop window that grows with weight, e.g. weight 100 gives 100
 			// * 0.275 / 55 = 0.5 s; airborne ones get a single frame's worth.
-			num = this.weight * 0.275f / 55f;
+			dropWindow = this.weight * 0.275f / 55f;
 		}
 		// Only lengthens an open window, so a repeated call never cuts a longer drop short.
-		if (num > this.passPlatformsTimer)
+		if (dropWindow > this.passPlatformsTimer)
 		{
-			this.passPlatformsTimer = num;
+			this.passPlatformsTimer = dropWindow;
 		}
 		this.PASSTHROUGHPLATFORMS = true;
 	}
