@@ -45,9 +45,9 @@ public class RobotBossBrain : MonoBehaviour
 	{
 		noodle = GetComponentInChildren<Noodle> ();
 
-		var rbh = FindObjectOfType<RobotBossHandler> ();
-		if (rbh != null) {
-			hitbox.agents.Add (rbh.AGENT);
+		var handler = FindObjectOfType<RobotBossHandler> ();
+		if (handler != null) {
+			hitbox.agents.Add (handler.AGENT);
 		}
 	}
 

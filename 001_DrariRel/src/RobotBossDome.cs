@@ -74,9 +74,7 @@ public class RobotBossDome : MonoBehaviour
 
 		subject.POS = POS + startpos + dir;
 
-		float rot = ROT + Mathf.Sin (dsine.sine1 * 0.7124f) * 5;
-
-		subject.ROT = rot;
+		subject.ROT = ROT + Mathf.Sin (dsine.sine1 * 0.7124f) * 5;
 
 		// Set every frame so the held subject stays inert.
 		subject.STUNNED = true;
@@ -99,10 +97,10 @@ public class RobotBossDome : MonoBehaviour
 			}
 		}
 	}
-	void OnHit (Agent subject, Vector2 dir)
+	void OnHit (Agent attacker, Vector2 dir)
 	{
-		Vector2 dir2 = -dir.normalized * Random.Range (20f, 30f);
-		ParticleBrain.Blood (POS + dir2.normalized, dir2, agent.ANIM.COLOR);
+		Vector2 bloodVel = -dir.normalized * Random.Range (20f, 30f);
+		ParticleBrain.Blood (POS + bloodVel.normalized, bloodVel, agent.ANIM.COLOR);
 
 		breakTimer *= 0.7f;
 

@@ -52,9 +52,8 @@ public class RobotBossHandler : MonoBehaviour
         agent.onDeath += OnDeath;
         // The hatch list is filled once here, though spawning looks children up again on every
         // call.
-        var children = GetComponentsInChildren<RobotBossHatch>();
-        foreach (var item in children) {
-            hatches.Add(item);
+        foreach (var hatch in GetComponentsInChildren<RobotBossHatch>()) {
+            hatches.Add(hatch);
         }
     }
     SFXCell ambience;
@@ -87,8 +86,7 @@ public class RobotBossHandler : MonoBehaviour
             if (spawnTimer < 0) {
                 // Spawn interval shrinks with health: full health waits 4.1 to 5 seconds, near
                 // death only 0.1 to 1.
-                float d = 4 * (agent.HP / AGENT.MAX_HP);
-                spawnTimer = d + Random.Range(0.1f,1);
+                spawnTimer = 4 * (agent.HP / AGENT.MAX_HP) + Random.Range(0.1f,1);
                 spawnCounter++;
                 // Every third tick shows the brain for 6 seconds unless it is already out; a tick
                 // that is skipped this way spawns nothing.
@@ -153,11 +151,10 @@ public class RobotBossHandler : MonoBehaviour
     }
 
     private Agent Spawned(GameObject prefab) {
-        var i = Instantiate(prefab,God.NOWHERE, Quaternion.identity);
-        var d = i.GetComponent<Agent>();
-        d.RESOLVER.DISABLED = true;
-        d.STUNNED = true;
-        return d;
+        var spawned = Instantiate(prefab,God.NOWHERE, Quaternion.identity).GetComponent<Agent>();
+        spawned.RESOLVER.DISABLED = true;
+        spawned.STUNNED = true;
+        return spawned;
     }
     /// <summary>
     /// Returns null when every hatch is occupied; the dome breaks after timer seconds, 666 for the
@@ -166,9 +163,8 @@ public class RobotBossHandler : MonoBehaviour
     private Agent FilledDome(GameObject prefab, float timer) {
         List<RobotBossHatch> usables = new List<RobotBossHatch>();
         int free = 0;
-        var children = GetComponentsInChildren<RobotBossHatch>();
-        foreach (var item in children) {
-            if (item.EMPTY) {
+        foreach (var hatch in GetComponentsInChildren<RobotBossHatch>()) {
+            if (hatch.EMPTY) {
                 free++;
             }
         }
@@ -179,8 +175,8 @@ public class RobotBossHandler : MonoBehaviour
             if (prefab.GetComponent<RobotBossBrain>()) {
                 dome.containsBrain = true;
             }
-            var agent = Instantiate(prefab, God.NOWHERE, Quaternion.identity).GetComponent<Agent>();
-            dome.PutSubjectInMe(agent);
+            var subject = Instantiate(prefab, God.NOWHERE, Quaternion.identity).GetComponent<Agent>();
+            dome.PutSubjectInMe(subject);
 
             return dome.agent;
         }
@@ -189,9 +185,8 @@ public class RobotBossHandler : MonoBehaviour
     private RobotBossHatch Spawn(Agent subject, bool dome) {
         List<RobotBossHatch> usables = new List<RobotBossHatch>();
         
-        var all_children = GetComponentsInChildren<RobotBossHatch>();
-        foreach (var item in all_children) {
-            usables.Add(item);
+        foreach (var hatch in GetComponentsInChildren<RobotBossHatch>()) {
+            usables.Add(hatch);
         }
 
         if (usables.Count == 0) {

@@ -99,10 +99,10 @@ public class RobotBossHatch : MonoBehaviour
         if (!hiding) {
             t += (dsine.Dir(0) * 0.5f);
         }
-        Vector2 sub = t - subject.POS;
+        Vector2 toTarget = t - subject.POS;
         // Eases velocity toward 16 times the offset, so the subject follows softly instead of
         // snapping.
-        subject.RESOLVER.VEL = Vector2.Lerp(subject.RESOLVER.VEL, sub * 16, 0.025f);
+        subject.RESOLVER.VEL = Vector2.Lerp(subject.RESOLVER.VEL, toTarget * 16, 0.025f);
         subject.ROT = (Mathf.LerpAngle(subject.ROT, Mathf.Sin(dsine.sine1 * 0.895f) * 26, 0.1f));
     }
     void HoldStaticObject() {

@@ -16,9 +16,8 @@ public class RobotBossLegUpdater : MonoBehaviour
         set { transform.rotation = Quaternion.Euler(0, 0, value); }
     }
     private void Start() {
-        var children = GetComponentsInChildren<NoodleLeg>();
-        foreach (var item in children) {
-            legs.Add(item);
+        foreach (var leg in GetComponentsInChildren<NoodleLeg>()) {
+            legs.Add(leg);
         }
     }
 
