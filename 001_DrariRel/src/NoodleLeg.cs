@@ -83,9 +83,9 @@ public class NoodleLeg : MonoBehaviour
                 // that prediction, so fast movement places feet further ahead.
                 Vector2 velprediction = agent.RESOLVER.VEL * Time.deltaTime * reach;
 
-                Vector2 vdir = agent.RESOLVER.gravity + velprediction;
+                Vector2 rayDir = agent.RESOLVER.gravity + velprediction;
 
-                var hit = Physics2D.Raycast(POS, vdir, legLength + velprediction.magnitude, God.SOLIDMASK + God.PLATFORMMASK);
+                var hit = Physics2D.Raycast(POS, rayDir, legLength + velprediction.magnitude, God.SOLIDMASK + God.PLATFORMMASK);
                 if (hit)
                 {
                     var lastgroundCache = lastground;

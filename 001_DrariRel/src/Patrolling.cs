@@ -50,12 +50,12 @@ public class Patrolling : MonoBehaviour {
     }
 
     if (pstate == PatrolState.walking && resolver.GROUNDED) {
-      Vector2 groundnormal = -resolver.GROUNDNORMAL;
-      Vector2 forward      = Uhh.Perp(groundnormal) * resolver.LOOKDIR;
+      Vector2 towardGround = -resolver.GROUNDNORMAL;
+      Vector2 forward      = Uhh.Perp(towardGround) * resolver.LOOKDIR;
       float width = resolver.WIDTH + edgeDistance;
 
       // Probes the ground just past the body's front edge; no hit there means a ledge.
-      bool noGroundInFront = !resolver.TouchingSomething(forward.normalized * width, groundnormal * (resolver.HEIGHT + 0.333f));
+      bool noGroundInFront = !resolver.TouchingSomething(forward.normalized * width, towardGround * (resolver.HEIGHT + 0.333f));
       bool wallInFront     =  turnAtWalls && resolver.TouchingSomething(Vector2.zero, forward.normalized * width);
 
       if (noGroundInFront || wallInFront) {
