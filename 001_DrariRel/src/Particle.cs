@@ -118,8 +118,8 @@ public class Particle : MonoBehaviour
 			if (!Uhh.IsZero(curShrinkSpeed))
 			{
 				// The shrink rate ramps up over one second of lifetime after shrinkDelay.
-				float i = Mathf.Lerp(0f, curShrinkSpeed, Mathf.Clamp01(existTime - shrinkDelay));
-				transform.localScale = Vector2.Lerp(transform.localScale, Vector2.zero, i * Time.deltaTime);
+				float shrinkRate = Mathf.Lerp(0f, curShrinkSpeed, Mathf.Clamp01(existTime - shrinkDelay));
+				transform.localScale = Vector2.Lerp(transform.localScale, Vector2.zero, shrinkRate * Time.deltaTime);
 				// Released once the scale vector is shorter than 0.1.
 				if (transform.localScale.magnitude < 0.1f)
 				{
@@ -132,8 +132,7 @@ public class Particle : MonoBehaviour
 		// only for animated particles.
 		if (newframe && !Uhh.IsZero(rattle))
 		{
-			Vector2 pos = startpos;
-			POS = pos + Uhh.RandomVector(0, rattle);
+			POS = startpos + Uhh.RandomVector(0, rattle);
 		}
 
 		if (!Uhh.IsZero(curTurningSpeed))
@@ -165,10 +164,10 @@ public class Particle : MonoBehaviour
 		{
 			// Looks two frames' travel ahead and mirrors the velocity off any solid it hits.
 			Vector2 d = (vel * Time.deltaTime * 2f);
-			RaycastHit2D raycastHit2D = Physics2D.Raycast(POS, d.normalized, d.magnitude, God.SOLIDMASK);
-			if (raycastHit2D.collider)
+			RaycastHit2D hit = Physics2D.Raycast(POS, d.normalized, d.magnitude, God.SOLIDMASK);
+			if (hit.collider)
 			{
-				vel = Uhh.Mirror(vel, raycastHit2D.normal);
+				vel = Uhh.Mirror(vel, hit.normal);
 				ROT = Uhh.AngleFromVector(vel);
 			}
 		}
@@ -197,7 +196,7 @@ public class Particle : MonoBehaviour
 		if (loopAnim)
 		{
 			frameindex = Random.Range(0, sprites.Count);
-			animTimer = UnityEngine.Random.Range(0f, frameLength);
+			animTimer = Random.Range(0f, frameLength);
 		}
 		else
 		{
@@ -215,16 +214,16 @@ public class Particle : MonoBehaviour
 		vel = dir;
 
 		// Each particle varies its settings at random; a speedDecay of 2 becomes 1.2–2.8.
-		curSpeedDecay = speedDecay * UnityEngine.Random.Range(0.6f, 1.4f);
-		curShrinkingSpeedDecay = shrinkingSpeedDecay * UnityEngine.Random.Range(0.6f, 1.4f);
-		curFrameLength = frameLength * UnityEngine.Random.Range(0.8f, 1.2f);
-		curShrinkSpeed = shrinkSpeed * UnityEngine.Random.Range(0.8f, 1.2f);
-		curweight = weight * UnityEngine.Random.Range(0.8f, 1.2f);
+		curSpeedDecay = speedDecay * Random.Range(0.6f, 1.4f);
+		curShrinkingSpeedDecay = shrinkingSpeedDecay * Random.Range(0.6f, 1.4f);
+		curFrameLength = frameLength * Random.Range(0.8f, 1.2f);
+		curShrinkSpeed = shrinkSpeed * Random.Range(0.8f, 1.2f);
+		curweight = weight * Random.Range(0.8f, 1.2f);
 
-		curTurningSpeed = turningSpeed * UnityEngine.Random.Range(0.5f, 1.5f);
-		curTurningDelay = turningDelay * UnityEngine.Random.Range(0.8f, 1.2f);
+		curTurningSpeed = turningSpeed * Random.Range(0.5f, 1.5f);
+		curTurningDelay = turningDelay * Random.Range(0.8f, 1.2f);
 
-		curShrinkDelay = shrinkDelay * UnityEngine.Random.Range(0.75f, 1.5f);
+		curShrinkDelay = shrinkDelay * Random.Range(0.75f, 1.5f);
 
 		// Half of the particles turn the other way.
 		if (Uhh.Chance(50)) curTurningSpeed *= -1f;
@@ -286,9 +285,8 @@ public class Particle : MonoBehaviour
 		vel.y -= 10;
 		vel.x *= -0.7f;
 		curSpeedDecay = 0;
-		float d = Mathf.Clamp(-vel.x, -5, 5);
-		ROT = Uhh.AngleFromVector(new Vector2(d, 12.5f));
+		ROT = Uhh.AngleFromVector(new Vector2(Mathf.Clamp(-vel.x, -5, 5), 12.5f));
 
-		curTurningSpeed = UnityEngine.Random.Range(-1f, 1f)* 666;
+		curTurningSpeed = Random.Range(-1f, 1f)* 666;
 	}
 }

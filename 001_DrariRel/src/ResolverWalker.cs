@@ -1,9 +1,7 @@
 using UnityEngine;
 
-// Token: 0x02000223 RID: 547
 public class ResolverWalker : Resolver
 {
-	// Token: 0x06000B30 RID: 2864 RVA: 0x00050306 File Offset: 0x0004E506
 	protected override void InAwake()
 	{
 		// Keeps the inspector friction so it can be restored; Move zeroes friction whenever the
@@ -12,7 +10,6 @@ public class ResolverWalker : Resolver
 		this.SetColType(Resolver.CollisionType.megamanLike);
 	}
 
-	// Token: 0x06000B31 RID: 2865 RVA: 0x00050B97 File Offset: 0x0004ED97
 	public override void Physics()
 	{
 		base.Physics();
@@ -26,20 +23,19 @@ public class ResolverWalker : Resolver
 		}
 	}
 
-	// Token: 0x06000B32 RID: 2866 RVA: 0x00050BD0 File Offset: 0x0004EDD0
 	public override void Move(Vector2 dir)
 	{
 		// Run direction is perpendicular to gravity in the air and follows the slope when
 		// grounded, so input is projected onto the surface.
-		Vector2 v = Uhh.Perp(this.gravity);
+		Vector2 runAxis = Uhh.Perp(this.gravity);
 		if (this.GROUNDED)
 		{
-			v = Uhh.Perp(-this.GROUNDNORMAL);
+			runAxis = Uhh.Perp(-this.GROUNDNORMAL);
 		}
-		float d = Vector2.Dot(dir, v);
+		float runInput = Vector2.Dot(dir, runAxis);
 		// Only the input component along the run axis counts, so input mostly pointing up or down
 		// (dot at most 0.3) does not start a walk.
-		this.IsMoving = (Mathf.Abs(d) > 0.3f);
+		this.IsMoving = (Mathf.Abs(runInput) > 0.3f);
 		if (this.InWATER || this.WEIGHTLESS)
 		{
 			// In water or weightlessness every direction is valid, so the whole input length
@@ -54,25 +50,24 @@ public class ResolverWalker : Resolver
 		if (!this.WALLED)
 		{
 			// Facing is left as it was while against a wall.
-			this.lookdir = (int)Mathf.Sign(d);
+			this.lookdir = (int)Mathf.Sign(runInput);
 		}
 		this.friction = 0f;
-		float d2 = this.airControl;
+		float control = this.airControl;
 		if (this.GROUNDED)
 		{
-			d2 = this.groundControl;
+			control = this.groundControl;
 		}
 		if (this.InWATER || this.WEIGHTLESS)
 		{
 			// Free movement blends velocity straight toward the target, using the same control
 			// value for all axes.
-			this.VEL = Vector2.Lerp(this.VEL, dir * this.movespeed, Uhh.CoefficientAdjustment(d2, 120f));
+			this.VEL = Vector2.Lerp(this.VEL, dir * this.movespeed, Uhh.CoefficientAdjustment(control, 120f));
 			return;
 		}
-		base.SetHorisontalDirection(dir * this.movespeed, d2);
+		base.SetHorisontalDirection(dir * this.movespeed, control);
 	}
 
-	// Token: 0x06000B33 RID: 2867 RVA: 0x00050CE6 File Offset: 0x0004EEE6
 	public bool PointingDown(Vector2 dir)
 	{
 		// True when the input is within roughly 57 degrees of gravity, i.e. dot above 0.55 for
@@ -80,36 +75,30 @@ public class ResolverWalker : Resolver
 		return Vector2.Dot(dir, this.gravity) > 0.55f;
 	}
 
-	// Token: 0x06000B34 RID: 2868 RVA: 0x00050CFC File Offset: 0x0004EEFC
 	public void PassThroughPlatforms()
 	{
-		float num = 0.001f;
+		float dropWindow = 0.001f;
 		if (this.GROUNDED)
 		{
 			// Grounded bodies get a drop window that grows with weight, e.g. weight 100 gives 100
 			// * 0.275 / 55 = 0.5 s; airborne ones get a single frame's worth.
-			num = this.weight * 0.275f / 55f;
+			dropWindow = this.weight * 0.275f / 55f;
 		}
 		// Only lengthens an open window, so a repeated call never cuts a longer drop short.
-		if (num > this.passPlatformsTimer)
+		if (dropWindow > this.passPlatformsTimer)
 		{
-			this.passPlatformsTimer = num;
+			this.passPlatformsTimer = dropWindow;
 		}
 		this.PASSTHROUGHPLATFORMS = true;
 	}
 
-	// Token: 0x04000A43 RID: 2627
 	public float movespeed = 15f;
 
-	// Token: 0x04000A44 RID: 2628
 	public float groundControl = 0.2f;
 
-	// Token: 0x04000A45 RID: 2629
 	public float airControl = 0.05f;
 
-	// Token: 0x04000A46 RID: 2630
 	private float baseFriction;
 
-	// Token: 0x04000A47 RID: 2631
 	private float passPlatformsTimer;
 }
