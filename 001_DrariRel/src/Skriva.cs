@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 
-// Token: 0x0200044A RID: 1098
 public class Skriva : MonoBehaviour
 {
-	// Token: 0x06001DA4 RID: 7588 RVA: 0x000DE119 File Offset: 0x000DC319
 	private void Awake()
 	{
 		// The first instance becomes the shared one; later ones still gather scene texts into
@@ -26,12 +24,10 @@ public class Skriva : MonoBehaviour
 		}
 	}
 
-	// Token: 0x06001DA5 RID: 7589 RVA: 0x000DE140 File Offset: 0x000DC340
 	private void Update()
 	{
 	}
 
-	// Token: 0x06001DA6 RID: 7590 RVA: 0x000DE142 File Offset: 0x000DC342
 	public static void Reset()
 	{
 		if (Skriva.inst == null)
@@ -52,7 +48,6 @@ public class Skriva : MonoBehaviour
 		Skriva.inst.texts.Clear();
 	}
 
-	// Token: 0x06001DA7 RID: 7591 RVA: 0x000DE160 File Offset: 0x000DC360
 	public static SkrivaObject CreateTextCentered()
 	{
 		SkrivaObject skrivaObject = Skriva.CreateText();
@@ -60,7 +55,6 @@ public class Skriva : MonoBehaviour
 		return skrivaObject;
 	}
 
-	// Token: 0x06001DA8 RID: 7592 RVA: 0x000DE17C File Offset: 0x000DC37C
 	public static SkrivaObject CreateText()
 	{
 		if (Skriva.inst == null)
@@ -81,21 +75,16 @@ public class Skriva : MonoBehaviour
 		return component;
 	}
 
-	// Token: 0x06001DA9 RID: 7593 RVA: 0x000DE210 File Offset: 0x000DC410
 	public void Init()
 	{
 		MonoBehaviour.print("creating canvas");
 	}
 
-	// Token: 0x04001D03 RID: 7427
 	private List<SkrivaObject> texts = new List<SkrivaObject>();
 
-	// Token: 0x04001D04 RID: 7428
 	private static Skriva inst;
 
-	// Token: 0x04001D05 RID: 7429
 	public GameObject textPrefab;
 
-	// Token: 0x04001D06 RID: 7430
 	public Canvas canvas;
 }
