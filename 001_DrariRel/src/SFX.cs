@@ -76,10 +76,10 @@ public class SFX : MonoBehaviour
 	{
 		// The player lives in its own object kept across scene loads, so sounds can continue after
 		// the owner's scene is unloaded.
-		GameObject gameObject = new GameObject("__sfxo_" + base.gameObject.name);
-		this.sfxo = gameObject.AddComponent<SFXObject>();
+		GameObject sfxoObject = new GameObject("__sfxo_" + base.gameObject.name);
+		this.sfxo = sfxoObject.AddComponent<SFXObject>();
 		this.sfxo.SetOwner(this);
-		UnityEngine.Object.DontDestroyOnLoad(gameObject);
+		UnityEngine.Object.DontDestroyOnLoad(sfxoObject);
 	}
 
 	public bool canPlayOffscreen;

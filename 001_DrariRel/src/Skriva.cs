@@ -14,12 +14,12 @@ public class Skriva : MonoBehaviour
 			Skriva.inst = this;
 			this.canvas = base.GetComponentInChildren<Canvas>();
 		}
-		foreach (SkrivaObject skrivaObject in UnityEngine.Object.FindObjectsOfType<SkrivaObject>())
+		foreach (SkrivaObject text in UnityEngine.Object.FindObjectsOfType<SkrivaObject>())
 		{
 			// Menu items are left out of the list, so Reset never destroys them.
-			if (skrivaObject.gameObject.GetComponent<DittoMenuItem>() == null)
+			if (text.gameObject.GetComponent<DittoMenuItem>() == null)
 			{
-				this.texts.Add(skrivaObject);
+				this.texts.Add(text);
 			}
 		}
 	}
@@ -39,10 +39,10 @@ public class Skriva : MonoBehaviour
 		// from the list but kept alive.
 		for (int i = 0; i < Skriva.inst.texts.Count; i++)
 		{
-			SkrivaObject skrivaObject = Skriva.inst.texts[i];
-			if (skrivaObject != null && skrivaObject.gameObject != null && skrivaObject.DESTROYWHENSCENESWITCHES)
+			SkrivaObject text = Skriva.inst.texts[i];
+			if (text != null && text.gameObject != null && text.DESTROYWHENSCENESWITCHES)
 			{
-				UnityEngine.Object.Destroy(skrivaObject.gameObject);
+				UnityEngine.Object.Destroy(text.gameObject);
 			}
 		}
 		Skriva.inst.texts.Clear();
@@ -50,9 +50,9 @@ public class Skriva : MonoBehaviour
 
 	public static SkrivaObject CreateTextCentered()
 	{
-		SkrivaObject skrivaObject = Skriva.CreateText();
-		skrivaObject.GUI.alignment = TextAlignmentOptions.Bottom;
-		return skrivaObject;
+		SkrivaObject text = Skriva.CreateText();
+		text.GUI.alignment = TextAlignmentOptions.Bottom;
+		return text;
 	}
 
 	public static SkrivaObject CreateText()
@@ -67,12 +67,12 @@ public class Skriva : MonoBehaviour
 		{
 			Skriva.inst.Init();
 		}
-		GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(Skriva.inst.textPrefab, Vector2.zero, Quaternion.identity);
+		GameObject textObject = UnityEngine.Object.Instantiate<GameObject>(Skriva.inst.textPrefab, Vector2.zero, Quaternion.identity);
 		// worldPositionStays false keeps the prefab's local layout under the canvas.
-		gameObject.transform.SetParent(Skriva.inst.canvas.transform, false);
-		SkrivaObject component = gameObject.GetComponent<SkrivaObject>();
-		Skriva.inst.texts.Add(component);
-		return component;
+		textObject.transform.SetParent(Skriva.inst.canvas.transform, false);
+		SkrivaObject text = textObject.GetComponent<SkrivaObject>();
+		Skriva.inst.texts.Add(text);
+		return text;
 	}
 
 	public void Init()

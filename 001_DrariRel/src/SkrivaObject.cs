@@ -67,7 +67,7 @@ public class SkrivaObject : MonoBehaviour
 	{
 		this.gui = base.GetComponent<TextMeshProUGUI>();
 		// Takes the prefab's font size as the unscaled base that Start and LateUpdate reapply.
-		this.fontsize = (float)this.GUI.fontSize;
+		this.fontsize = this.GUI.fontSize;
 	}
 
 	private void Start()
@@ -157,25 +157,25 @@ public class SkrivaObject : MonoBehaviour
 	public void SetFontsize(float value)
 	{
 		// Global text scale applies unless turned off, e.g. 54 at scale 1.5 gives 81.
-		float num = value * (this.useScaling ? GameSettings.TEXT_SCALE : 1f);
+		float scaledSize = value * (this.useScaling ? GameSettings.TEXT_SCALE : 1f);
 		// Reapplies only when the size changed by more than 0.1 or, in auto-size mode, the label
 		// moved over 10 px, since this runs every frame and forces a mesh rebuild.
-		if ((this.GUI.enableAutoSizing && (Mathf.Abs(this.scaledfontsize - num) > 0.1f || Mathf.Abs(this.fontAutoPosX - this.GUI.rectTransform.anchoredPosition.x) > 10f)) || (!this.GUI.enableAutoSizing && Mathf.Abs((float)this.GUI.fontSize - num) > 0.1f))
+		if ((this.GUI.enableAutoSizing && (Mathf.Abs(this.scaledfontsize - scaledSize) > 0.1f || Mathf.Abs(this.fontAutoPosX - this.GUI.rectTransform.anchoredPosition.x) > 10f)) || (!this.GUI.enableAutoSizing && Mathf.Abs(this.GUI.fontSize - scaledSize) > 0.1f))
 		{
 			this.GUI.enableAutoSizing = false;
-			this.GUI.fontSize = num;
+			this.GUI.fontSize = scaledSize;
 			this.fontsize = value;
-			this.scaledfontsize = num;
+			this.scaledfontsize = scaledSize;
 			this.GUI.ForceMeshUpdate(false);
 			// Text running past x = 1900 switches to auto-sizing inside a box ending at 1900,
 			// shrinking to at most half size, three lines tall.
 			if (this.GUI.rectTransform.anchoredPosition.x + this.GUI.renderedWidth > 1900f)
 			{
-				this.GUI.fontSizeMax = num;
-				this.GUI.fontSizeMin = num * 0.5f;
+				this.GUI.fontSizeMax = scaledSize;
+				this.GUI.fontSizeMin = scaledSize * 0.5f;
 				this.GUI.enableAutoSizing = true;
 				this.GUI.rectTransform.pivot = Vector2.zero;
-				this.GUI.rectTransform.sizeDelta = new Vector2(1900f - this.GUI.rectTransform.anchoredPosition.x, num * 3f);
+				this.GUI.rectTransform.sizeDelta = new Vector2(1900f - this.GUI.rectTransform.anchoredPosition.x, scaledSize * 3f);
 				this.GUI.ForceMeshUpdate(false);
 			}
 		}
@@ -213,9 +213,9 @@ public class SkrivaObject : MonoBehaviour
 		this.gui.color = new Color(color.r, color.g, color.b, color.a * ((autoAlpha && !this.transcendIntro) ? IntroOverlay.Z : 1f));
 	}
 
-	public void SetAlignment(TextAlignmentOptions aligntment)
+	public void SetAlignment(TextAlignmentOptions alignment)
 	{
-		this.GUI.alignment = aligntment;
+		this.GUI.alignment = alignment;
 	}
 
 	public void AddShadow()
