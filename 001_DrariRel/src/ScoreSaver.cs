@@ -4,7 +4,7 @@ using DrariRel;
 using UnityEngine;
 
 /// <summary>
-/// Keeps a local top-n list (n = 25), saves it through the platform prefs and sends the best entry
+/// Keeps a local top list of maxEntries (25), saves it through the platform prefs and sends the best entry
 /// to the online leaderboard.
 /// </summary>
 public class ScoreSaver : MonoBehaviour
@@ -92,12 +92,12 @@ public class ScoreSaver : MonoBehaviour
 			return;
 		}
 		// Only the top entry is sent, with its time rounded to whole units as the tag.
-		LeaderboardEntry leaderboardEntry = ScoreSaver.HIGHSCORE[0];
+		LeaderboardEntry best = ScoreSaver.HIGHSCORE[0];
 		int[] tags = new int[]
 		{
-			Mathf.RoundToInt(leaderboardEntry.time)
+			Mathf.RoundToInt(best.time)
 		};
-		AsyncRequest request = Platform.Social.SetStat("highscore", (float)leaderboardEntry.score, tags);
+		AsyncRequest request = Platform.Social.SetStat("highscore", best.score, tags);
 		request.ContinueWith(delegate
 		{
 			ScoreSaver.ONLINE_SCORE_FAILED = request.IsFail;
@@ -108,31 +108,31 @@ public class ScoreSaver : MonoBehaviour
 
 	private static void UpdateLocalHighscore(IkkStats stats)
 	{
-		LeaderboardEntry leaderboardEntry = new LeaderboardEntry();
-		leaderboardEntry.score = stats.Val(14);
-		leaderboardEntry.time = stats.Val(15);
-		string str = "heads: ";
-		foreach (int head in stats.ValList(9))
+		LeaderboardEntry entry = new LeaderboardEntry();
+		entry.score = stats.Val(IkkStats.score);
+		entry.time = stats.Val(IkkStats.time);
+		string gearText = "heads: ";
+		foreach (int head in stats.ValList(IkkStats.headsPickedUp))
 		{
-			leaderboardEntry.heads.Add(head);
-			str = str + head.ToString() + ", ";
+			entry.heads.Add(head);
+			gearText = gearText + head.ToString() + ", ";
 		}
-		str += "guns: ";
-		foreach (int gun in stats.ValList(10))
+		gearText += "guns: ";
+		foreach (int gun in stats.ValList(IkkStats.gunsPickedUp))
 		{
-			leaderboardEntry.guns.Add(gun);
-			str = str + gun.ToString() + ", ";
+			entry.guns.Add(gun);
+			gearText = gearText + gun.ToString() + ", ";
 		}
-		str += "upgrades: ";
-		foreach (int upgrade in stats.ValList(4))
+		gearText += "upgrades: ";
+		foreach (int upgrade in stats.ValList(IkkStats.upgrades))
 		{
-			leaderboardEntry.upgrades.Add(upgrade);
-			str = str + upgrade.ToString() + ", ";
+			entry.upgrades.Add(upgrade);
+			gearText = gearText + upgrade.ToString() + ", ";
 		}
-		MonoBehaviour.print("gear: " + str);
+		MonoBehaviour.print("gear: " + gearText);
 		// A new entry goes in when the list is not full or it ties or beats any existing score;
-		// SortHighscoreList then trims it back to n.
-		if (ScoreSaver.inst.highscore.Count < ScoreSaver.inst.n)
+		// SortHighscoreList then trims it back to maxEntries.
+		if (ScoreSaver.inst.highscore.Count < ScoreSaver.inst.maxEntries)
 		{
 			ScoreSaver.newScore = true;
 		}
@@ -140,7 +140,7 @@ public class ScoreSaver : MonoBehaviour
 		{
 			for (int j = 0; j < ScoreSaver.inst.highscore.Count; j++)
 			{
-				if (ScoreSaver.inst.highscore[j].score <= leaderboardEntry.score)
+				if (ScoreSaver.inst.highscore[j].score <= entry.score)
 				{
 					ScoreSaver.newScore = true;
 				}
@@ -148,7 +148,7 @@ public class ScoreSaver : MonoBehaviour
 		}
 		if (ScoreSaver.newScore)
 		{
-			ScoreSaver.inst.highscore.Add(leaderboardEntry);
+			ScoreSaver.inst.highscore.Add(entry);
 			MonoBehaviour.print("added new highscore!");
 			ScoreSaver.inst.SortHighscoreList();
 			SFXBrain.Play("ui/newHighscore", God.inst, "", 0f, "", 0f);
@@ -160,7 +160,7 @@ public class ScoreSaver : MonoBehaviour
 		// Relies on LeaderboardEntry's own comparison to put the best score first, since the tail
 		// is trimmed.
 		this.highscore.Sort();
-		while (this.highscore.Count > this.n)
+		while (this.highscore.Count > this.maxEntries)
 		{
 			this.highscore.RemoveAt(this.highscore.Count - 1);
 		}
@@ -218,13 +218,13 @@ public class ScoreSaver : MonoBehaviour
 	{
 		MonoBehaviour.print("loading highscore list");
 		this.highscore.Clear();
-		for (int i = 0; i < this.n; i++)
+		for (int i = 0; i < this.maxEntries; i++)
 		{
 			if (Platform.PlayerPrefs.HasKey("score" + i.ToString()))
 			{
-				LeaderboardEntry leaderboardEntry = new LeaderboardEntry();
-				leaderboardEntry.score = Platform.PlayerPrefs.GetInt("score" + i.ToString(), -1);
-				leaderboardEntry.time = Platform.PlayerPrefs.GetFloat("time" + i.ToString(), -1f);
+				LeaderboardEntry entry = new LeaderboardEntry();
+				entry.score = Platform.PlayerPrefs.GetInt("score" + i.ToString(), -1);
+				entry.time = Platform.PlayerPrefs.GetFloat("time" + i.ToString(), -1f);
 				// At most 20 heads, guns and upgrades are read per entry.
 				for (int j = 0; j < 20; j++)
 				{
@@ -238,7 +238,7 @@ public class ScoreSaver : MonoBehaviour
 					{
 						break;
 					}
-					leaderboardEntry.heads.Add(Platform.PlayerPrefs.GetInt(string.Concat(new object[]
+					entry.heads.Add(Platform.PlayerPrefs.GetInt(string.Concat(new object[]
 					{
 						"head",
 						i,
@@ -258,7 +258,7 @@ public class ScoreSaver : MonoBehaviour
 					{
 						break;
 					}
-					leaderboardEntry.guns.Add(Platform.PlayerPrefs.GetInt(string.Concat(new object[]
+					entry.guns.Add(Platform.PlayerPrefs.GetInt(string.Concat(new object[]
 					{
 						"gun",
 						i,
@@ -278,7 +278,7 @@ public class ScoreSaver : MonoBehaviour
 					{
 						break;
 					}
-					leaderboardEntry.upgrades.Add(Platform.PlayerPrefs.GetInt(string.Concat(new object[]
+					entry.upgrades.Add(Platform.PlayerPrefs.GetInt(string.Concat(new object[]
 					{
 						"upgrade",
 						i,
@@ -286,7 +286,7 @@ public class ScoreSaver : MonoBehaviour
 						l
 					}), 0));
 				}
-				this.highscore.Add(leaderboardEntry);
+				this.highscore.Add(entry);
 			}
 		}
 		// Restores the pending-retry flag so a failed online submit can be retried on a later run.
@@ -312,7 +312,7 @@ public class ScoreSaver : MonoBehaviour
 		MonoBehaviour.print(text);
 	}
 
-	private int n = 25;
+	private int maxEntries = 25;
 
 	private List<LeaderboardEntry> highscore = new List<LeaderboardEntry>();
 }
