@@ -73,10 +73,10 @@ public class SingleFightLevel : MonoBehaviour
 
 	private void Start()
 	{
-		SingleFightConfig[] components = GetComponents<SingleFightConfig>();
+		SingleFightConfig[] configs = GetComponents<SingleFightConfig>();
 		// Order matters: platforms set highestPoint and platformPositions, which berries, enemies
 		// and help depend on, and SpawnHelp empties platformPositions.
-		config = components[Random.Range(0, components.Length)];
+		config = configs[Random.Range(0, configs.Length)];
 		CreateAirPlatforms();
 		SpawnBlueBerries();
 		SpawnEnemies();
@@ -87,7 +87,7 @@ public class SingleFightLevel : MonoBehaviour
 
 	private void Update()
 	{
-		bool flag = true;
+		bool noEnemiesLeft = true;
 		// The first live tracked enemy holds the fight open; refills below run meanwhile.
 		for (int i = 0; i < enemies.Count; i++)
 		{
@@ -98,11 +98,11 @@ public class SingleFightLevel : MonoBehaviour
 			}
 			else
 			{
-				flag = false;
+				noEnemiesLeft = false;
 				break;
 			}
 		}
-		if (flag)
+		if (noEnemiesLeft)
 		{
 			refills = 0;
 			CurrentLevel.CANENTERSNAKES = true;
@@ -127,14 +127,14 @@ public class SingleFightLevel : MonoBehaviour
 		refillTimer = Random.Range(0.5f, 1.5f);
 		points = God.COMBO.score;
 		refills--;
-		Vector2 vector = BR - BL;
+		Vector2 span = BR - BL;
 		int index = Random.Range(0, config.enemies.Count);
 		// Height ranges from the bottom to 12 units above the highest platform; refill spawns are
 		// not added to the tracked list.
-		Vector2 vector2 = BL + vector * Random.Range(0f, 1f) + Vector2.up * Random.Range(0f, 12f + highestPoint.y - BL.y);
-		if (vector2.x > TL.x && vector2.x < BR.x)
+		Vector2 spawnPos = BL + span * Random.Range(0f, 1f) + Vector2.up * Random.Range(0f, 12f + highestPoint.y - BL.y);
+		if (spawnPos.x > TL.x && spawnPos.x < BR.x)
 		{
-			God.SpawnAgent(config.enemies[index], vector2);
+			God.SpawnAgent(config.enemies[index], spawnPos);
 		}
 	}
 
@@ -150,18 +150,18 @@ public class SingleFightLevel : MonoBehaviour
 				God.SpawnAgent(config.enemies[index], pos);
 			}
 		}
-		int num = Random.Range(16, 32);
+		int enemyCount = Random.Range(16, 32);
 		// Initial plus refill budget totals 64; spawns outside the bounds are dropped, not
 		// retried.
-		refills = 64 - num;
-		Vector2 vector = BR - BL;
-		for (int j = 0; j < num; j++)
+		refills = 64 - enemyCount;
+		Vector2 span = BR - BL;
+		for (int j = 0; j < enemyCount; j++)
 		{
-			int i2 = Random.Range(0, config.enemies.Count);
-			Vector2 vector2 = BL + vector * Random.Range(0f, 1f) + Vector2.up * Random.Range(0f, 12f + highestPoint.y - BL.y);
-			if (vector2.x > TL.x && vector2.x < BR.x)
+			int index = Random.Range(0, config.enemies.Count);
+			Vector2 spawnPos = BL + span * Random.Range(0f, 1f) + Vector2.up * Random.Range(0f, 12f + highestPoint.y - BL.y);
+			if (spawnPos.x > TL.x && spawnPos.x < BR.x)
 			{
-				SpawnEnemy(config.enemies[i2], vector2);
+				SpawnEnemy(config.enemies[index], spawnPos);
 			}
 		}
 	}
@@ -173,32 +173,32 @@ public class SingleFightLevel : MonoBehaviour
 
 	private void SpawnBlueBerries()
 	{
-		int num = Random.Range(0, 64);
-		Vector2 vector = BR - BL;
-		for (int i = 0; i < num; i++)
+		int berryCount = Random.Range(0, 64);
+		Vector2 span = BR - BL;
+		for (int i = 0; i < berryCount; i++)
 		{
-			Vector2 vector2 = BL + vector * Random.Range(0f, 1f) + Vector2.up * Random.Range(0f, 12f + highestPoint.y - BL.y);
-			if (vector2.x > BL.x && vector2.x < BR.x)
+			Vector2 spawnPos = BL + span * Random.Range(0f, 1f) + Vector2.up * Random.Range(0f, 12f + highestPoint.y - BL.y);
+			if (spawnPos.x > BL.x && spawnPos.x < BR.x)
 			{
-				God.SpawnAgent(blueberry, vector2);
+				God.SpawnAgent(blueberry, spawnPos);
 			}
 		}
 	}
 
 	private void SpawnHelp()
 	{
-		bool flag = false;
+		bool altarPlaced = false;
 		while (platformPositions.Count > 0)
 		{
 			int index = Random.Range(0, platformPositions.Count);
 			// The first randomly chosen platform always gets the gun altar; each later one has a
 			// 75% chance of a flower or chest.
-			if (!flag)
+			if (!altarPlaced)
 			{
-				Altar component = Object.Instantiate(altar, platformPositions[index] + Vector2.up * 2f, Quaternion.identity).GetComponent<Altar>();
-				component.TurnAntique();
-				component.subject = God.SpawnAgent(guns[Random.Range(0, guns.Count)], component.POS + Vector2.up * 3f);
-				flag = true;
+				Altar gunAltar = Object.Instantiate(altar, platformPositions[index] + Vector2.up * 2f, Quaternion.identity).GetComponent<Altar>();
+				gunAltar.TurnAntique();
+				gunAltar.subject = God.SpawnAgent(guns[Random.Range(0, guns.Count)], gunAltar.POS + Vector2.up * 3f);
+				altarPlaced = true;
 			}
 			else if (Uhh.Chance(75f))
 			{
@@ -218,26 +218,26 @@ public class SingleFightLevel : MonoBehaviour
 
 	private void CreateAirPlatforms()
 	{
-		int num = Random.Range(6, 12);
+		int platformCount = Random.Range(6, 12);
 		Random.Range(0, 100);
-		int num3 = Random.Range(3, 13);
-		int num4 = Random.Range(0, 9);
+		int minLength = Random.Range(3, 13);
+		int lengthRange = Random.Range(0, 9);
 		// Width is shortened by the longest possible platform so platforms do not start past the
 		// right edge.
-		Vector2 vector = BR - BL - Vector2.right * (num3 + num4);
-		float num5 = 0f;
-		for (int i = 0; i < num; i++)
+		Vector2 span = BR - BL - Vector2.right * (minLength + lengthRange);
+		float height = 0f;
+		for (int i = 0; i < platformCount; i++)
 		{
-			Vector2 vector2 = BL + vector * Random.Range(0f, 1f) + Vector2.up * num5;
-			// Random.Range excludes num4, so lengths run from num3 to num3 + num4 - 1.
-			int num6 = num3 + Random.Range(0, num4);
-			for (int j = 0; j < num6; j++)
+			Vector2 start = BL + span * Random.Range(0f, 1f) + Vector2.up * height;
+			// Random.Range excludes lengthRange, so lengths run from minLength to minLength + lengthRange - 1.
+			int length = minLength + Random.Range(0, lengthRange);
+			for (int j = 0; j < length; j++)
 			{
-				SpawnPlatform(vector2 + Vector2.right * j);
+				SpawnPlatform(start + Vector2.right * j);
 			}
 			// Stored point is the platform's centre, one block wide per step.
-			platformPositions.Add(vector2 + Vector2.right * ((float)num6 * 0.5f));
-			num5 += Random.Range(3f, 6f);
+			platformPositions.Add(start + Vector2.right * (length * 0.5f));
+			height += Random.Range(3f, 6f);
 		}
 	}
 

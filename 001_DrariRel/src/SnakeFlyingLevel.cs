@@ -37,48 +37,45 @@ public class SnakeFlyingLevel : MonoBehaviour
 
 	private void Start()
 	{
-		int num = 256;
-		Vector2 vector = POS;
-		float num2 = 4f;
-		float num3 = 3f;
+		int coinCount = 256;
+		Vector2 spawnPos = POS;
+		float stepLength = 4f;
+		float scatter = 3f;
 		// i-- makes a 5% gap step not count, so exactly 256 coins spawn; gaps shift 3 units right.
-		for (int i = 0; i < num; i++)
+		for (int i = 0; i < coinCount; i++)
 		{
 			if (Uhh.Chance(5f))
 			{
 				i--;
-				vector += Vector2.right * num3;
+				spawnPos += Vector2.right * scatter;
 			}
 			else
 			{
-				Vector2 vector2 = Uhh.RandomVector(num3);
-				God.SpawnAgent(coin, vector + vector2).GetComponent<Coin>().onlyForIkk = false;
+				God.SpawnAgent(coin, spawnPos + Uhh.RandomVector(scatter)).GetComponent<Coin>().onlyForIkk = false;
 			}
 			// Every 16th coin also gets 1 to 5 berries, since the upper bound is excluded.
 			if (i % 16 == 0)
 			{
 				for (int j = Random.Range(1, 6); j > 0; j--)
 				{
-					God.SpawnAgent(blueberry, vector + Uhh.RandomVector(num3));
+					God.SpawnAgent(blueberry, spawnPos + Uhh.RandomVector(scatter));
 				}
 			}
 			// Each step moves 4 units with a slope of up to ±2.
-			Vector2 vector3 = (Vector2.right + Vector2.up * Random.Range(-1f, 1f) * 2f).normalized;
-			vector += vector3 * num2;
+			spawnPos += (Vector2.right + Vector2.up * Random.Range(-1f, 1f) * 2f).normalized * stepLength;
 		}
-		levelEnd = vector;
+		levelEnd = spawnPos;
 		// Only snakes already in the scene at Start are tracked.
-		FlyingSnake[] array = Object.FindObjectsOfType<FlyingSnake>();
-		foreach (FlyingSnake item in array)
+		foreach (FlyingSnake snake in Object.FindObjectsOfType<FlyingSnake>())
 		{
-			snakes.Add(item);
+			snakes.Add(snake);
 		}
 	}
 
 	private void Update()
 	{
-		Vector2 vector = Vector2.zero;
-		int num = 0;
+		Vector2 positionSum = Vector2.zero;
+		int snakesBehind = 0;
 		for (int i = 0; i < snakes.Count; i++)
 		{
 			// Any one snake passing the last coin reloads the level.
@@ -88,8 +85,8 @@ public class SnakeFlyingLevel : MonoBehaviour
 			}
 			else
 			{
-				num++;
-				vector += snakes[i].POS;
+				snakesBehind++;
+				positionSum += snakes[i].POS;
 			}
 		}
 	}
