@@ -102,8 +102,8 @@ public class SaleItem : MonoBehaviour
         // HoldItem lets go of gear that another owner picked up this frame.
         hassubject = subject != null;
 
-        bool coined = false;
-        bool something = false;
+        bool coinShown = false;
+        bool browsing = false;
         var ikk = God.ClosestIkk(agent, 3.5f);
         if (ikk != null) {
             // The player must be below the item and within 1 unit horizontally to see the price.
@@ -125,7 +125,7 @@ public class SaleItem : MonoBehaviour
                     coin_anim.POS = POS + (Vector2.up * 1.5f + Vector2.left * 0.75f) * ratio;
                     coin_anim.TARSCALE = Vector2.one * 1.5f * ratio;
                     coin_anim.TARROT = Vector2.up;
-                    coined = true;
+                    coinShown = true;
                 }
                 // Free-buy players can always purchase; otherwise a backpack holding enough coins
                 // is required.
@@ -139,7 +139,7 @@ public class SaleItem : MonoBehaviour
                     text.SetColor(ColorScheme.ENEMYBULLET);
                 }
                 ikk.IKK.HOVERINGGEAR = true;
-                something = true;
+                browsing = true;
                 if (hassubject) {
                     InputPrompt.Juggle(ikk);
                     if (ikk.IKK.JUGGLEBUTTONDOWN) {
@@ -161,12 +161,12 @@ public class SaleItem : MonoBehaviour
 
         if (HASFLOORBOARD) {
             // The floorboard animates faster while someone is browsing it.
-            floorboard.speed = 2.1f * (something ? 2 : 1);
-            floorboard.rotation = 0.5f * (something ? 9 : 1);
-            floorboard.movement = 0.075f * (something ? 2 : 1);
+            floorboard.speed = 2.1f * (browsing ? 2 : 1);
+            floorboard.rotation = 0.5f * (browsing ? 9 : 1);
+            floorboard.movement = 0.075f * (browsing ? 2 : 1);
         }
 
-		if (!coined && coin_anim != null) {
+		if (!coinShown && coin_anim != null) {
             coin_anim.TARSCALE = Vector2.zero;
         }
     }
@@ -179,8 +179,8 @@ public class SaleItem : MonoBehaviour
                 subjectGear = null;
                 return;
             }
-            var dir = HASFLOORBOARD ? floorboard.OFFSET : Vector2.zero;
-            subject.POS = Vector2.Lerp(subject.POS, POS  + dir, 0.2f);
+            var offset = HASFLOORBOARD ? floorboard.OFFSET : Vector2.zero;
+            subject.POS = Vector2.Lerp(subject.POS, POS  + offset, 0.2f);
             subject.RESOLVER.VEL = Vector2.zero;
             // The item stays frozen and unusable while for sale; Sell restores its collisions.
             subject.RESOLVER.COLTYPE = Resolver.CollisionType.disabled;
@@ -206,17 +206,14 @@ public class SaleItem : MonoBehaviour
             ikk.BACKPACK.COINS -= cost;
         }
         if (saleType == SaleType.upgrade) {
-            var u = subject.GetComponent<Upgrade>();
             // The bought item is removed from the spawner pool, so it is not offered again.
-            Spawner.RemoveUpgrade(u);
+            Spawner.RemoveUpgrade(subject.GetComponent<Upgrade>());
         }
         if (saleType == SaleType.head) {
-            var u = subject.GetComponent<Head>();
-            Spawner.RemoveHead(u);
+            Spawner.RemoveHead(subject.GetComponent<Head>());
         }
         if (saleType == SaleType.gun) {
-            var u = subject.GetComponent<Gun>();
-            Spawner.RemoveGun(u);
+            Spawner.RemoveGun(subject.GetComponent<Gun>());
         }
         // A brief loss of control keeps the same button press from also using the new gear.
         ikk.SetUncontrollable(0.05f);

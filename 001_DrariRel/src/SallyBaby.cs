@@ -69,7 +69,7 @@ public class SallyBaby : MonoBehaviour
         height += Mathf.Sin(dsine.sine1 * 0.2f) * 4.5f;
         // With no target, only the sine wobble below moves it.
         Vector2 tarPos = POS;
-        Vector2 pos = Vector2.zero;
+        Vector2 toTarget = Vector2.zero;
         if(target != null)
         {
             tarPos = target.position;
@@ -79,23 +79,23 @@ public class SallyBaby : MonoBehaviour
                 fleeCooldown -= Time.deltaTime;
             } else
             {
-                Agent hoho = God.ClosestIkk(POS, 20);
-                if (hoho != null)
+                Agent ikk = God.ClosestIkk(POS, 20);
+                if (ikk != null)
                 {
-                    Vector2 hoho2 = POS - hoho.POS;
+                    Vector2 away = POS - ikk.POS;
                     // Halving before the checks means the thresholds 10 and 1 act at real
-                    // distances of 20 and 2. An enemy 6 units away gives mag 3 and pushes the
+                    // distances of 20 and 2. A player 6 units away gives mag 3 and pushes the
                     // target 7 units away.
-                    hoho2 *= 0.5f;
-                    float mag = hoho2.magnitude;
+                    away *= 0.5f;
+                    float mag = away.magnitude;
                     if (mag < 10)
                     {
-                        tarPos += hoho2.normalized * (10 - mag);
+                        tarPos += away.normalized * (10 - mag);
                     }
                     if (mag < 1)
                     {
-                        agent.RESOLVER.VEL = hoho2.normalized * 25;
-                        // Skips the enemy check for 0.25 seconds so the dart and colour change
+                        agent.RESOLVER.VEL = away.normalized * 25;
+                        // Skips the player check for 0.25 seconds so the dart and colour change
                         // fire once per touch rather than every frame.
                         fleeCooldown = 0.25f;
                         SFXBrain.Play("dittosFolder/SallySpiritTouch", this, "", 0, "", 0);
@@ -112,10 +112,10 @@ public class SallyBaby : MonoBehaviour
         }
         
         tarPos += dsine.Dir(0) * speed*height;
-        pos = tarPos - POS;
+        toTarget = tarPos - POS;
         // Runs after the dart kick above, so that burst fades over the next frames instead of
         // being overwritten.
-        agent.RESOLVER.VEL = Vector2.Lerp(agent.RESOLVER.VEL, pos, 0.075f);
+        agent.RESOLVER.VEL = Vector2.Lerp(agent.RESOLVER.VEL, toTarget, 0.075f);
         ROT = Mathf.LerpAngle(ROT, Uhh.AngleFromVector(agent.RESOLVER.VEL), 0.1f);
         // The tail is pushed opposite to the motion, at twice its speed.
         wormtail.vel = Vector2.Lerp(wormtail.vel, -agent.RESOLVER.VEL * 2, 0.2f);

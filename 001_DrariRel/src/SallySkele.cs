@@ -9,9 +9,9 @@ using Random = UnityEngine.Random;
 /// </summary>
 public class SallySkele : MonoBehaviour
 {
-    public Vector2 POS { get { return (Vector2) transform.position; } set { transform.position = (Vector3) value; } }
+    public Vector2 POS { get { return transform.position; } set { transform.position = value; } }
     public float ROT { get { return transform.rotation.eulerAngles.z;} set { transform.rotation = Quaternion.Euler(new Vector3(0, 0, value)); } }
-    public Vector2 LOCPOS { get { return (Vector2) transform.localPosition; } set { transform.localPosition = (Vector3) value; } }
+    public Vector2 LOCPOS { get { return transform.localPosition; } set { transform.localPosition = value; } }
     public float LOCROT { get { return transform.localRotation.eulerAngles.z;} set { transform.localRotation = Quaternion.Euler(new Vector3(0, 0, value)); } }
 
     public int n = 5;
@@ -46,16 +46,16 @@ public class SallySkele : MonoBehaviour
         if(babies.Count > 1)
         {
             int index = babies[0].colorIndex;
-            int checksum = 0;
+            int matchCount = 0;
             for(int i = 1; i < babies.Count; i++)
             {
                 if(index == babies[i].colorIndex)
                 {
-                    checksum++;
+                    matchCount++;
                 }
             }
             // Every baby after the first matched the first's colour.
-            if(checksum == babies.Count - 1)
+            if(matchCount == babies.Count - 1)
             {
                 
                 // Set before the reward begins so Update never starts it twice.

@@ -114,11 +114,11 @@ public class ScoreHolderSkull : MonoBehaviour
 		// Update does nothing until NewScene has created the score text.
 		if (scoretext == null) {return;}
 
-		float sp = (((float)God.COMBO.CUR_LEVEL_CAPPED) * 1 );
+		float bobSpeed = (God.COMBO.CUR_LEVEL_CAPPED * 1 );
 
 		posoffset = Vector2.Lerp(posoffset, comboGUI.barOffset * (2 + Mathf.Sin(dsine.sine1) * 0.5f), 0.2f);
 		// The bob speed grows with the capped combo level and with recent dings.
-		dsine.Update(Time.deltaTime * (sp * (1 + dingMod * 0.3f)) );
+		dsine.Update(Time.deltaTime * (bobSpeed * (1 + dingMod * 0.3f)) );
 
 		if (God.COMBO.CUR_LEVEL > 1)
 		{
