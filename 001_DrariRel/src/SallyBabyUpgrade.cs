@@ -93,12 +93,12 @@ public class SallyBabyUpgrade : Upgrade
 			}
 			if ((skele.POS - OWNER.POS).magnitude < 9f)
 			{
-				FindSkele();
+				HandOverBaby();
 			}
 		}
 	}
 
-	private void FindSkele()
+	private void HandOverBaby()
 	{
 		skele.GiveBaby(OWNER.BACKPACK.POS);
 		// It is dropped from the backpack before being destroyed, so OnDrop can still reach OWNER.

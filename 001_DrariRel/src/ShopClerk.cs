@@ -150,11 +150,11 @@ public class ShopClerk : MonoBehaviour
             return;
         }
 
-        Agent close = God.ClosestIkk(POS, 30);
+        Agent closest = God.ClosestIkk(POS, 30);
 
-        if (close)
+        if (closest)
         {
-            TurnTowards(close);
+            TurnTowards(closest);
         }
     }
 
@@ -162,11 +162,11 @@ public class ShopClerk : MonoBehaviour
     {
         // Positive when the subject is to the left. If both x values are equal, Sign returns 1,
         // not 0.
-        int diff = (int)Mathf.Sign(POS.x - subject.POS.x);
+        int side = (int)Mathf.Sign(POS.x - subject.POS.x);
 
-        if(diff != lookdir)
+        if(side != lookdir)
         {
-            lookdir = diff;
+            lookdir = side;
 
             dontTurnTimer = 2;
         }
@@ -176,7 +176,7 @@ public class ShopClerk : MonoBehaviour
     {
         // Checked before the loads below change the animation, so the squash plays only on the
         // switch into idle.
-        bool b = body.ANIM.CURANIMNAME != "idle";
+        bool enteringIdle = body.ANIM.CURANIMNAME != "idle";
 
         face.Load("idle", 0, 0);
 
@@ -190,7 +190,7 @@ public class ShopClerk : MonoBehaviour
         
         neck.Move(0, 0, 0.45f);
 
-        if (b)
+        if (enteringIdle)
         {
             body.Stretch(1.1f, 0.9f);
         }
@@ -262,13 +262,13 @@ public class ShopClerk : MonoBehaviour
     public void Mad()
     {
         // Read before loading "mad", so repeated anger does not squash the body again.
-        bool b = face.ANIM.CURANIMNAME == "mad";
+        bool alreadyMad = face.ANIM.CURANIMNAME == "mad";
 
         face.Load("mad", 0, 0);
         
         body.Load("mad", 0, 0);
 
-        if (!b)
+        if (!alreadyMad)
         {
             body.Stretch(0.95f, 1.05f);
         }

@@ -153,12 +153,12 @@ public class ShopClerkPart : MonoBehaviour
         // mirrors in the parent's frame.
         Vector2 rotatedOffset = Uhh.RotatedVector(new Vector2(startpos.x * lookdir, startpos.y), transform.parent.rotation.eulerAngles.z);
 
-        Vector2 modified = offset + dsine.Dir(0) * (movement * 0.1f);
-        modified.x *= lookdir;
+        Vector2 wobbledOffset = offset + dsine.Dir(0) * (movement * 0.1f);
+        wobbledOffset.x *= lookdir;
 
         // z is the follow rate. Move sets it, so stiffer poses (0.65 in Mad) snap faster than
         // relaxed ones.
-        POS = Vector2.Lerp(POS, goTo + rotatedOffset + playerOffset + modified, z);
+        POS = Vector2.Lerp(POS, goTo + rotatedOffset + playerOffset + wobbledOffset, z);
 
         if(squishiness > 0)
         {

@@ -30,8 +30,8 @@ public class Shotgun : Gun
             {
                 // With resolution 2 and spread 20, pellets sit at -20, -10, 0, 10 and 20 degrees
                 // before jitter.
-                float posdeviation = ((float)i/(float)resolution)*spread;
-                Vector2 newaim = Uhh.RotatedVector(myaim, posdeviation) + Uhh.RandomVector(dirVariation);
+                float angleDeviation = ((float)i/resolution)*spread;
+                Vector2 newaim = Uhh.RotatedVector(myaim, angleDeviation) + Uhh.RandomVector(dirVariation);
                 color = shooter.Shoot(gear.owner.agent, shootpos, newaim).REN.color;
             }
         }

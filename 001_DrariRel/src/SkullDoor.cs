@@ -175,7 +175,7 @@ public class SkullDoor : MonoBehaviour
         {
             // grips counts hands NOT gripping, so it falls as hands fill; the change check below
             // sees it move.
-            int tgrips = grips;
+            int previousGrips = grips;
             grips = 0;
             allHandsFilled = true;
             for (int i = 0; i < hands.Count; i++)
@@ -187,7 +187,7 @@ public class SkullDoor : MonoBehaviour
                 }
             }
 
-            bool gripschanged = grips != tgrips;
+            bool gripschanged = grips != previousGrips;
 
             // Uses indicators.Count to index hands, pupils, irises and lids, so every list needs
             // at least that many entries.
@@ -305,16 +305,16 @@ public class SkullDoor : MonoBehaviour
             Vector2 pos = doorCenter.position;
             // Each burst turns 36 degrees plus up to 10 degrees of jitter, and every other burst
             // flips, giving a rotating spray.
-            Vector2 dir = Uhh.VectorFromAngle(particleCounter * 0.1f * 360 + UnityEngine.Random.Range(-1, 1f) * 10);
+            Vector2 dir = Uhh.VectorFromAngle(particleCounter * 0.1f * 360 + Random.Range(-1, 1f) * 10);
             if (particleCounter % 2 == 0)
             {
                 dir *= -1;
             }
             // Bling and blood fly in opposite directions from the door centre.
-            ParticleBrain.CoinBling(pos, dir * UnityEngine.Random.Range(15, 25), ColorScheme.SHADOW);
-            ParticleBrain.BossBlood(pos, -dir * UnityEngine.Random.Range(15, 25), ColorScheme.SHADOW);
+            ParticleBrain.CoinBling(pos, dir * Random.Range(15, 25), ColorScheme.SHADOW);
+            ParticleBrain.BossBlood(pos, -dir * Random.Range(15, 25), ColorScheme.SHADOW);
             particleCounter++;
-            particleTimer = UnityEngine.Random.Range(0.05f, 0.125f);
+            particleTimer = Random.Range(0.05f, 0.125f);
         }
     }
 
@@ -368,16 +368,16 @@ public class SkullDoor : MonoBehaviour
         MusicBrain.Play("death_WORLD");
 
         Vector2 pos = doorCenter.position;
-        Vector2 dir = Uhh.VectorFromAngle(particleCounter * 0.1f * 360 + UnityEngine.Random.Range(-1, 1f) * 10);
+        Vector2 dir = Uhh.VectorFromAngle(particleCounter * 0.1f * 360 + Random.Range(-1, 1f) * 10);
         if (particleCounter % 2 == 0)
         {
             dir *= -1;
         }
         for (int i = 0; i < 3; i++)
         {
-            ParticleBrain.BigDust(pos + Uhh.RandomVector(1), dir * UnityEngine.Random.Range(15, 25), ColorScheme.SHADOW);
-            ParticleBrain.Dust(pos + Uhh.RandomVector(1), -dir * UnityEngine.Random.Range(15, 25), ColorScheme.SHADOW);
-            ParticleBrain.Dust(pos + Uhh.RandomVector(1), -dir * UnityEngine.Random.Range(15, 25), ColorScheme.SHADOW);
+            ParticleBrain.BigDust(pos + Uhh.RandomVector(1), dir * Random.Range(15, 25), ColorScheme.SHADOW);
+            ParticleBrain.Dust(pos + Uhh.RandomVector(1), -dir * Random.Range(15, 25), ColorScheme.SHADOW);
+            ParticleBrain.Dust(pos + Uhh.RandomVector(1), -dir * Random.Range(15, 25), ColorScheme.SHADOW);
         }
 
         SFXBrain.Play("mjusic/open_door_bang", this);

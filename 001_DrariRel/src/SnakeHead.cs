@@ -379,10 +379,10 @@ public class SnakeHead : MonoBehaviour
 
         Vector2 sway = dsine.Dir(0) * 0.1f;
 
-        Vector2 backDist = Uhh.VectorFromAngle(ROT);
+        Vector2 facing = Uhh.VectorFromAngle(ROT);
         // Pulled back along the facing direction by up to 2.5 units as the mouth closes, with a
         // small sway.
-        Vector2 targetPos = POS + sway + backDist * -swallowingTimer * openDistance;
+        Vector2 targetPos = POS + sway + facing * -swallowingTimer * openDistance;
         inMouth.POS = Vector2.Lerp(inMouth.POS, targetPos, 0.2f);
         inMouth.RESOLVER.DISABLED = true;
         inMouth.RESOLVER.VEL = Vector2.zero;
@@ -400,7 +400,7 @@ public class SnakeHead : MonoBehaviour
         if (inMouth.IsIKK)
         {
             inMouth.IKK.SHOOTINGOVERRIDE = true;
-            inMouth.IKK.AIMDIR = Vector2.Lerp(inMouth.IKK.AIMDIR, backDist, swallowingTimer);
+            inMouth.IKK.AIMDIR = Vector2.Lerp(inMouth.IKK.AIMDIR, facing, swallowingTimer);
             if (!OPEN)
                 inMouth.IKK.AIMDIR = Vector2.Lerp(inMouth.IKK.AIMDIR, Uhh.VectorFromAngle(ROT), 0.2f);
             inMouth.IKK.SetUncontrollable(0.125f);
@@ -459,11 +459,11 @@ public class SnakeHead : MonoBehaviour
     {
         float dist = 2f;
         // Only a controllable, airborne, unstunned player in sight within 2 units is caught.
-        Agent changeTarget = God.ClosestIkk(agent, dist, God.NotStunned, God.NotGrounded, God.InSight, God.Controllable);
+        Agent prey = God.ClosestIkk(agent, dist, God.NotStunned, God.NotGrounded, God.InSight, God.Controllable);
 
-        if (changeTarget != null)
+        if (prey != null)
         {
-            PutInMouth(changeTarget);
+            PutInMouth(prey);
         }
     }
     void PutInMouth(Agent subject)
