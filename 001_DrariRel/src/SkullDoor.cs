@@ -52,7 +52,7 @@ public class SkullDoor : MonoBehaviour
     private float openDelayTimer;
     private float openDelay;
     private float blackDelay;
-    private int grips;
+    private int emptyHands;
     /// <summary>
     /// Goes from 0 when hands fill to 1 when the door opens; openDelay is set in Start, so it isn't
     /// valid before then.
@@ -173,21 +173,21 @@ public class SkullDoor : MonoBehaviour
         }
         else
         {
-            // grips counts hands NOT gripping, so it falls as hands fill; the change check below
+            // emptyHands counts hands NOT gripping, so it falls as hands fill; the change check below
             // sees it move.
-            int previousGrips = grips;
-            grips = 0;
+            int previousEmptyHands = emptyHands;
+            emptyHands = 0;
             allHandsFilled = true;
             for (int i = 0; i < hands.Count; i++)
             {
                 if (hands[i].GRIPPING_GHOST == false)
                 {
                     allHandsFilled = false;
-                    grips++;
+                    emptyHands++;
                 }
             }
 
-            bool gripschanged = grips != previousGrips;
+            bool emptyHandsChanged = emptyHands != previousEmptyHands;
 
             // Uses indicators.Count to index hands, pupils, irises and lids, so every list needs
             // at least that many entries.
@@ -197,7 +197,7 @@ public class SkullDoor : MonoBehaviour
                 {
                     // Cries only on the eye whose index equals the new ungripped count, once per
                     // change.
-                    if (gripschanged && grips == i)
+                    if (emptyHandsChanged && emptyHands == i)
                     {
                         Cry(i);
                     }
