@@ -52,7 +52,7 @@ public class SkullDoor : MonoBehaviour
     private float openDelayTimer;
     private float openDelay;
     private float blackDelay;
-    private int grips;
+    private int emptyHands;
     /// <summary>
     /// Goes from 0 when hands fill to 1 when the door opens; openDelay is set in Start, so it isn't
     /// valid before then.
@@ -173,21 +173,21 @@ public class SkullDoor : MonoBehaviour
         }
         else
         {
-            // grips counts hands NOT gripping, so it falls as hands fill; the change check below
+            // emptyHands counts hands NOT gripping, so it falls as hands fill; the change check below
             // sees it move.
-            int tgrips = grips;
-            grips = 0;
+            int previousEmptyHands = emptyHands;
+            emptyHands = 0;
             allHandsFilled = true;
             for (int i = 0; i < hands.Count; i++)
             {
                 if (hands[i].GRIPPING_GHOST == false)
                 {
                     allHandsFilled = false;
-                    grips++;
+                    emptyHands++;
                 }
             }
 
-            bool gripschanged = grips != tgrips;
+            bool emptyHandsChanged = emptyHands != previousEmptyHands;
 
             // Uses indicators.Count to index hands, pupils, irises and lids, so every list needs
             // at least that many entries.
@@ -197,7 +197,7 @@ public class SkullDoor : MonoBehaviour
                 {
                     // Cries only on the eye whose index equals the new ungripped count, once per
                     // change.
-                    if (gripschanged && grips == i)
+                    if (emptyHandsChanged && emptyHands == i)
                     {
                         Cry(i);
                     }
@@ -305,16 +305,16 @@ public class SkullDoor : MonoBehaviour
             Vector2 pos = doorCenter.position;
             // Each burst turns 36 degrees plus up to 10 degrees of jitter, and every other burst
             // flips, giving a rotating spray.
-            Vector2 dir = Uhh.VectorFromAngle(particleCounter * 0.1f * 360 + UnityEngine.Random.Range(-1, 1f) * 10);
+            Vector2 dir = Uhh.VectorFromAngle(particleCounter * 0.1f * 360 + Random.Range(-1, 1f) * 10);
             if (particleCounter % 2 == 0)
             {
                 dir *= -1;
             }
             // Bling and blood fly in opposite directions from the door centre.
-            ParticleBrain.CoinBling(pos, dir * UnityEngine.Random.Range(15, 25), ColorScheme.SHADOW);
-            ParticleBrain.BossBlood(pos, -dir * UnityEngine.Random.Range(15, 25), ColorScheme.SHADOW);
+            ParticleBrain.CoinBling(pos, dir * Random.Range(15, 25), ColorScheme.SHADOW);
+            ParticleBrain.BossBlood(pos, -dir * Random.Range(15, 25), ColorScheme.SHADOW);
             particleCounter++;
-            particleTimer = UnityEngine.Random.Range(0.05f, 0.125f);
+            particleTimer = Random.Range(0.05f, 0.125f);
         }
     }
 
@@ -368,16 +368,16 @@ public class SkullDoor : MonoBehaviour
         MusicBrain.Play("death_WORLD");
 
         Vector2 pos = doorCenter.position;
-        Vector2 dir = Uhh.VectorFromAngle(particleCounter * 0.1f * 360 + UnityEngine.Random.Range(-1, 1f) * 10);
+        Vector2 dir = Uhh.VectorFromAngle(particleCounter * 0.1f * 360 + Random.Range(-1, 1f) * 10);
         if (particleCounter % 2 == 0)
         {
             dir *= -1;
         }
         for (int i = 0; i < 3; i++)
         {
-            ParticleBrain.BigDust(pos + Uhh.RandomVector(1), dir * UnityEngine.Random.Range(15, 25), ColorScheme.SHADOW);
-            ParticleBrain.Dust(pos + Uhh.RandomVector(1), -dir * UnityEngine.Random.Range(15, 25), ColorScheme.SHADOW);
-            ParticleBrain.Dust(pos + Uhh.RandomVector(1), -dir * UnityEngine.Random.Range(15, 25), ColorScheme.SHADOW);
+            ParticleBrain.BigDust(pos + Uhh.RandomVector(1), dir * Random.Range(15, 25), ColorScheme.SHADOW);
+            ParticleBrain.Dust(pos + Uhh.RandomVector(1), -dir * Random.Range(15, 25), ColorScheme.SHADOW);
+            ParticleBrain.Dust(pos + Uhh.RandomVector(1), -dir * Random.Range(15, 25), ColorScheme.SHADOW);
         }
 
         SFXBrain.Play("mjusic/open_door_bang", this);
