@@ -102,7 +102,7 @@ public class Tentacle : MonoBehaviour
 		// 0.6.
 		float distMod = (maxDist - dist) / maxDist;
 
-		float delta = 1f / (float)(n - 1f);
+		float delta = 1f / (n - 1f);
 
 		float sine = sineMod + Mathf.Sin(dsine.sine2 * 0.1f) * sineMod * 0.5f;
 
@@ -154,7 +154,7 @@ public class Tentacle : MonoBehaviour
 	{
 		line.sortingOrder = i;
 		// Higher orders are lighter; order 5 gives 0.35.
-		GetComponent<ColorBrain>().lightness = 0.25f + (float)i * 0.02f;
+		GetComponent<ColorBrain>().lightness = 0.25f + i * 0.02f;
 	}
 
 	public void Stretch(Vector2 awayFrom, float amount)

@@ -14,8 +14,8 @@ public class Tumor : MonoBehaviour {
 	private Vector2 lastSeenPos;
 
 	public Vector2 POS {
-		get{ return (Vector2)transform.position; }
-		set{ transform.position = (Vector3)value; }
+		get{ return transform.position; }
+		set{ transform.position = value; }
 	}
 
 	public float ROT {
@@ -88,7 +88,7 @@ public class Tumor : MonoBehaviour {
 		// Only pulls back when more than 25 units from idlePos.
 		if (heading.magnitude > 25f) {
 			RaycastHit2D hit = Physics2D.Raycast (POS, heading.normalized, heading.magnitude, God.SOLIDMASK);
-			if (!(bool)hit.collider) {
+			if (!hit.collider) {
 				dir = Vector2.Lerp (dir, heading.normalized * 4f, 0.01f).normalized;
 				agent.RESOLVER.VEL = Vector2.Lerp (agent.RESOLVER.VEL, dir, 0.1f);
 			} else {

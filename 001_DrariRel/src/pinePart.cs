@@ -5,9 +5,9 @@ using UnityEngine;
 /// </summary>
 public class PinePart : MonoBehaviour
 {
-    public Vector2 POS { get { return (Vector2) transform.position; } set { transform.position = (Vector3) value; } }
+    public Vector2 POS { get { return transform.position; } set { transform.position = value; } }
     public float ROT { get { return transform.rotation.eulerAngles.z;} set { transform.rotation = Quaternion.Euler(new Vector3(0, 0, value)); } }
-    public Vector2 LOCPOS { get { return (Vector2) transform.localPosition; } set { transform.localPosition = (Vector3) value; } }
+    public Vector2 LOCPOS { get { return transform.localPosition; } set { transform.localPosition = value; } }
     public float LOCROT { get { return transform.localRotation.eulerAngles.z;} set { transform.localRotation = Quaternion.Euler(new Vector3(0, 0, value)); } }
     
     public PinePart parent;

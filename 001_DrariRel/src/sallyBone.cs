@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class SallyBone : MonoBehaviour
 {
-    public Vector2 POS { get { return (Vector2) transform.position; } set { transform.position = (Vector3) value; } }
+    public Vector2 POS { get { return transform.position; } set { transform.position = value; } }
     public float ROT { get { return transform.rotation.eulerAngles.z;} set { transform.rotation = Quaternion.Euler(new Vector3(0, 0, value)); } }
 
     private SpriteRenderer ren;
