@@ -88,7 +88,7 @@ public class Tentacle : MonoBehaviour
 		if (followTime > 7.5f)
 		{
 			retracting = false;
-			followTime = UnityEngine.Random.Range(3f, 7f);
+			followTime = Random.Range(3f, 7f);
 		}
 
 		if (followTime < 0)

@@ -107,7 +107,7 @@ public class TentacleBoss : MonoBehaviour
 
 			spawnDelay = 2.25f;
 			// The first wave comes 10 s after engagement, then every 15–25 s.
-			spawnTime = UnityEngine.Random.Range(15f, 25f);
+			spawnTime = Random.Range(15f, 25f);
 
 			SFXBrain.Play("sfx/Friendemies/squidBoss/peekOut", this);
 		}
@@ -151,7 +151,7 @@ public class TentacleBoss : MonoBehaviour
 		if (spawnDelay > 0) spawnDelay -= Time.deltaTime;
 		else
 		{
-			spawnDelay = UnityEngine.Random.Range(0.5f, 1f);
+			spawnDelay = Random.Range(0.5f, 1f);
 
 			// Octopus or shark at even odds. A blocked spawn leaves the count unchanged and
 			// retries after the next delay.

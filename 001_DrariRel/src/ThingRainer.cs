@@ -33,7 +33,7 @@ public class ThingRainer : MonoBehaviour {
             Vector2 a = transform.position;
             Vector2 b = endpoint.position;
             // Spawn point is a random spot on the line from this object to the endpoint.
-            float t = UnityEngine.Random.Range(0f, 1f);
+            float t = Random.Range(0f, 1f);
             Vector2 c = Vector2.Lerp(a, b, t);
             timer = delay;
             // The first dead thing is reused; the return means at most one thing appears per tick.
@@ -43,7 +43,7 @@ public class ThingRainer : MonoBehaviour {
                     return;
                 }
             }
-            int randInd = UnityEngine.Random.Range(0, rainingPrefabs.Count);
+            int randInd = Random.Range(0, rainingPrefabs.Count);
             // Each raining prefab must carry a RainThing component.
             RainThing newThing = Instantiate(rainingPrefabs[randInd], c, Quaternion.identity).GetComponent<RainThing>();
             things.Add(newThing);

@@ -41,7 +41,7 @@ public class WaterWorldGen : LegoAssembler
                 int index = 0;
                 // Random.Range with ints excludes the upper bound, so 0 to 4 picks each of the
                 // five room types at equal odds.
-                int rand = UnityEngine.Random.Range(0, 5);
+                int rand = Random.Range(0, 5);
 
                 if (rand == index)
                 {
