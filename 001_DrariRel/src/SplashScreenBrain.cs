@@ -45,8 +45,7 @@ public class SplashScreenBrain : MonoBehaviour
 
 	void Start()
 	{
-		SplashScreenPart[] parts2 = GetComponentsInChildren<SplashScreenPart>();
-		foreach(SplashScreenPart part in parts2)
+		foreach(SplashScreenPart part in GetComponentsInChildren<SplashScreenPart>())
 		{
 			parts.Add(part);
 		}

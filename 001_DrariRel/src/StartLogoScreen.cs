@@ -290,8 +290,7 @@ public class StartLogoScreen : MonoBehaviour
         // and the player can press again without the menu loading.
         while (Platform.User.Authenticated)
         {
-			var manager = (G2PlatformManager)G2PlatformManager.Instance;
-			if (manager.IsSaveDataAvailable) {
+			if (G2PlatformManager.Instance.IsSaveDataAvailable) {
 				waitForInitComplete = false;
 				break;
 			}

@@ -63,8 +63,7 @@ public class TentaBossHead : MonoBehaviour
 	{		
 		for (int i = 0; i < parts.Count; i++)
         {
-            var ren = parts[i];
-            ren.color = anim.CURCOLOR;
+            parts[i].color = anim.CURCOLOR;
         }
 	}
 }

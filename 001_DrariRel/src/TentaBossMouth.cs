@@ -51,9 +51,7 @@ public class TentaBossMouth : MonoBehaviour
 	/// </summary>
 	public bool Spawn(GameObject g)
 	{
-		var check = Physics2D.OverlapPoint(inside.transform.position, God.SOLIDMASK );
-
-		if (check == null)
+		if (Physics2D.OverlapPoint(inside.transform.position, God.SOLIDMASK ) == null)
 		{
 			God.SpawnAgent(g, inside.transform.position);
 			offset = Vector2.down;

@@ -27,7 +27,6 @@ public class WorldPopulator : MonoBehaviour {
   /// Throws on an empty list, since Random.Range(0, 0) returns 0.
   /// </summary>
   public GameObject RandomFrom(List<GameObject> list) {
-    int result = Random.Range(0, list.Count);
-    return list[result];
+    return list[Random.Range(0, list.Count)];
   }
 }

@@ -109,8 +109,7 @@ public class DudeHand : MonoBehaviour
         POS += vel * Time.deltaTime;
         
         UpdateArm(0.05f);
-        float rot = Uhh.AngleFromVector((POS - joint).normalized) - Mathf.Sin(dsine.sine2 * 0.25f) * 12.5f * anim.lookdir;
-        ROT = rot;
+        ROT = Uhh.AngleFromVector((POS - joint).normalized) - Mathf.Sin(dsine.sine2 * 0.25f) * 12.5f * anim.lookdir;
         upperArm.JustUpdate();
         lowerArm.JustUpdate();
         upperArm.SetColor(anim.COLOR);
