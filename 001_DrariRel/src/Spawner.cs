@@ -723,9 +723,9 @@ public class Spawner : MonoBehaviour
 			return null;
 		}
 		Agent k = God.SpawnAgent(inst.keyGhost, pos);
-		KeyGhost kid = k.GetComponent<KeyGhost>();
-		kid.Setup(God.KEY_GHOSTS.Count);
-		God.KEY_GHOSTS.Add(kid);
+		KeyGhost ghost = k.GetComponent<KeyGhost>();
+		ghost.Setup(God.KEY_GHOSTS.Count);
+		God.KEY_GHOSTS.Add(ghost);
 		return k;
 	}
 }

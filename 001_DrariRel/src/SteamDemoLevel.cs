@@ -26,14 +26,14 @@ public class SteamDemoLevel : LegoAssembler
         AddRoom(RoomLegos.SpecialRoom(LegoCell.BlockType.playerStart));
         // Difficulty clamped to 0..4, giving 4 to 8 rooms between start and exit.
         int roomCount = Mathf.Clamp(CurrentLevel.DIFFICULTY, 0, 4) + 4;
-        // r is fixed for the whole level, so only the first r room kinds in the chain below can
-        // appear: 1 means plain rooms only, 5 excludes Fall.
-        int r = Random.Range(1, 6);
+        // roomKinds is fixed for the whole level, so only that many room kinds from the start of the
+        // chain below can appear: 1 means plain rooms only, 5 excludes Fall.
+        int roomKinds = Random.Range(1, 6);
 
         for (int i = 0; i < roomCount; i++)
         {
             int id = 0;
-            int setRoom = Random.Range(0, r);
+            int setRoom = Random.Range(0, roomKinds);
             if (setRoom == id) AddRoom(RoomLegos.Room(LegoCell.BlockType.empty));
             id++;
             if (setRoom == id) AddRoom(RoomLegos.TallRoom(LegoCell.BlockType.empty));
@@ -70,8 +70,8 @@ public class SteamDemoLevel : LegoAssembler
             {
                 // Random.Range with int bounds excludes the maximum, so a list of one entry yields
                 // zero picks; picks may repeat.
-                int airBaddies = Random.Range(1, this.airBaddies.Count);
-                for (int i = 0; i < airBaddies; i++)
+                int airPicks = Random.Range(1, this.airBaddies.Count);
+                for (int i = 0; i < airPicks; i++)
                 {
                     int id = Random.Range(0, this.airBaddies.Count);
                     populator.airEnemies.Add(this.airBaddies[id]);
@@ -79,8 +79,8 @@ public class SteamDemoLevel : LegoAssembler
             }
 
             {
-                int groundBaddies = Random.Range(1, this.groundBaddies.Count);
-                for (int i = 0; i < groundBaddies; i++)
+                int groundPicks = Random.Range(1, this.groundBaddies.Count);
+                for (int i = 0; i < groundPicks; i++)
                 {
                     int id = Random.Range(0, this.groundBaddies.Count);
                     populator.groundEnemies.Add(this.groundBaddies[id]);

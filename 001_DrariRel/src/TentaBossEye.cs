@@ -80,9 +80,9 @@ public class TentaBossEye : MonoBehaviour
 		// Caps the tracking offset at length 1, however far the target is.
 		if (offset.magnitude > 1) offset = offset.normalized;
 
-		Vector2 pPos = transform.parent.position;
+		Vector2 parentPos = transform.parent.position;
 		
-		POS = pPos + startpos + offset + dsine1.Dir() * 0.5f;
+		POS = parentPos + startpos + offset + dsine1.Dir() * 0.5f;
 		
 		pupil.transform.position = POS + pupStartPos + offset * movement * (eyeClosed ? 0.5f : 1f);
 

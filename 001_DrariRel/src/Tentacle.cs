@@ -96,7 +96,7 @@ public class Tentacle : MonoBehaviour
 			retracting = true;
 		}
 
-		Vector2 Goal = (endpos - POS).normalized;
+		Vector2 goal = (endpos - POS).normalized;
 		float dist = Mathf.Min((endpos - POS).magnitude, maxDist);
 		// distMod is 1 at the root and 0 at or beyond maxDist; with maxDist 15 and dist 6 it is
 		// 0.6.
@@ -107,15 +107,15 @@ public class Tentacle : MonoBehaviour
 		float sine = sineMod + Mathf.Sin(dsine.sine2 * 0.1f) * sineMod * 0.5f;
 
 		// The end wanders more the farther it reaches.
-		Goal += dsine.Dir() * (randomOffset * (1f + (Mathf.Sin(dsine.sine1) * 0.5f)) * (1f - distMod));
+		goal += dsine.Dir() * (randomOffset * (1f + (Mathf.Sin(dsine.sine1) * 0.5f)) * (1f - distMod));
 
 		for (int i = 0; i < n; i++)
 		{
 			var localSine = dsine.sine1 + i * sine;
-			var localPos = Goal * dist * delta * i;
+			var localPos = goal * dist * delta * i;
 			float localDelta = i * delta;
 
-			var dir = Uhh.Perp(Goal);
+			var dir = Uhh.Perp(goal);
 
 			// The wave is zero at the root, grows toward the tip and flattens as the tentacle
 			// stretches.
@@ -136,9 +136,9 @@ public class Tentacle : MonoBehaviour
 
 	private void Idle()
 	{
-		Vector2 Goal = (endpos - POS).normalized;
+		Vector2 goal = (endpos - POS).normalized;
 		// Pulls the end toward 30–50% of maxDist along its current direction.
-		Vector2 targ = POS + Goal * maxDist * (0.4f + (Mathf.Sin(dsine.sine1 * 0.1f) * 0.1f));
+		Vector2 targ = POS + goal * maxDist * (0.4f + (Mathf.Sin(dsine.sine1 * 0.1f) * 0.1f));
 
 		endpos = Vector2.Lerp(endpos, targ, 0.025f);
 	}

@@ -135,10 +135,10 @@ public class TentacleBoss : MonoBehaviour
 
 		// Speed aims at 16 times 10% of the gap, capped at 1; five units away gives a target speed
 		// of 8. Then 0.97 damping applies.
-		Vector2 i = (targetpos - agent.POS) * 0.1f;
-		if (i.magnitude > 1) i = i.normalized;
+		Vector2 pull = (targetpos - agent.POS) * 0.1f;
+		if (pull.magnitude > 1) pull = pull.normalized;
 
-		agent.RESOLVER.VEL = Vector2.Lerp(agent.RESOLVER.VEL, i * 16f, 0.15f);
+		agent.RESOLVER.VEL = Vector2.Lerp(agent.RESOLVER.VEL, pull * 16f, 0.15f);
 		agent.RESOLVER.VEL *= 0.97f;
 	}
 

@@ -35,7 +35,7 @@ public class TextListDisplay : MonoBehaviour {
     /// <summary>
     /// Number of pooled text objects; lines beyond this are shown by shifting lineOffsetIndex.
     /// </summary>
-    int n = 16;
+    int poolSize = 16;
 
     List<SkrivaObject> texts = new List<SkrivaObject>();
     bool doneScrolling;
@@ -61,7 +61,7 @@ public class TextListDisplay : MonoBehaviour {
         textShadow = Skriva.CreateText();
         textShadow.SetAlignment(TextAlignmentOptions.Center);
 
-        for (int i = 0; i < n; i++) {
+        for (int i = 0; i < poolSize; i++) {
             SkrivaObject text = Skriva.CreateText();
             text.SetAlignment(TextAlignmentOptions.Center);
             text.useScaling = false;
@@ -247,7 +247,7 @@ public class TextListDisplay : MonoBehaviour {
     void UpdateTexts() {
         float spacing = 2;
         Vector2 textPos = POS + Vector2.up * (spacing*texts.Count*0.5f) + Vector2.down*displayYOffset*spacing;
-        float f = ((shake * 0.5f) + 0.333f) * 3f;
+        float wobble = ((shake * 0.5f) + 0.333f) * 3f;
 
         bool previousWasNothing = false;
 
@@ -262,8 +262,8 @@ public class TextListDisplay : MonoBehaviour {
 
             SkrivaObject text = texts[i];
             var selectScale = fixedIndex == selected?1:2f;
-            text.POS = textPos + dsine.Dir(i * 1.618f)*movement*f* selectScale;
-            text.ROT = Mathf.Sin(dsine.sine1 + i * 1.618f) * rotation * f;
+            text.POS = textPos + dsine.Dir(i * 1.618f)*movement*wobble* selectScale;
+            text.ROT = Mathf.Sin(dsine.sine1 + i * 1.618f) * rotation * wobble;
 
 
             bool red = false;

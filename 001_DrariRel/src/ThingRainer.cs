@@ -34,18 +34,18 @@ public class ThingRainer : MonoBehaviour {
             Vector2 b = endpoint.position;
             // Spawn point is a random spot on the line from this object to the endpoint.
             float t = Random.Range(0f, 1f);
-            Vector2 c = Vector2.Lerp(a, b, t);
+            Vector2 spawnPos = Vector2.Lerp(a, b, t);
             timer = delay;
             // The first dead thing is reused; the return means at most one thing appears per tick.
             for (int i = 0; i < things.Count; i++) {
                 if (things[i].agent.DEAD) {
-                    things[i].Reset(c);
+                    things[i].Reset(spawnPos);
                     return;
                 }
             }
             int randInd = Random.Range(0, rainingPrefabs.Count);
             // Each raining prefab must carry a RainThing component.
-            RainThing newThing = Instantiate(rainingPrefabs[randInd], c, Quaternion.identity).GetComponent<RainThing>();
+            RainThing newThing = Instantiate(rainingPrefabs[randInd], spawnPos, Quaternion.identity).GetComponent<RainThing>();
             things.Add(newThing);
         }
 	}
