@@ -83,18 +83,18 @@ public class TileLight : MonoBehaviour {
       return;
     }
     
-    float dis =  0;
+    float movedSqr =  0;
     // Solids are queried again only after moving more than about 0.7 units (squared distance 0.5),
     // unless constantUpdater is set.
-    if (!constantUpdater) dis = (POS - lastLightPos).sqrMagnitude;
+    if (!constantUpdater) movedSqr = (POS - lastLightPos).sqrMagnitude;
     
-    if (constantUpdater || dis > 0.5f) {
+    if (constantUpdater || movedSqr > 0.5f) {
       //find all solids and tell them they are lit!
       litSolids.Clear();
-      int amount = Physics2D.OverlapCircleNonAlloc(POS, currange, cols,
+      int hitCount = Physics2D.OverlapCircleNonAlloc(POS, currange, cols,
           (int) God.SOLIDMASK + (int) God.WATERMASK + (int) God.PLATFORMMASK + (int)God.LIGHTABLE);
       lastLightPos = POS;
-      for (int i = 0; i < amount; i++)
+      for (int i = 0; i < hitCount; i++)
         litSolids.Add(SolidVisuals.Find(cols[i].gameObject));
     }
 
@@ -104,9 +104,9 @@ public class TileLight : MonoBehaviour {
       combo = God.COMBO.level * 10f;
     }
     
-    var l = litSolids.Count;
+    var litCount = litSolids.Count;
     // Steps by 2 from an offset cycling 0, 1, 2, so each frame lights only some of the solids.
-    for (int i = frameSkip; i < l; i+=2) {
+    for (int i = frameSkip; i < litCount; i+=2) {
       if (litSolids[i] != null && !litSolids[i].DEAD) {
         var distance = (litSolids[i].POS - POS).magnitude;
         // Tiles farther away lean toward the background colour and get a smaller scale; at the

@@ -235,14 +235,14 @@ public static class Uhh
     #region Text
 
     /// <summary>
-    /// Formats seconds as m:ss, e.g. 125 gives "2:05". With x, runs of an hour or more show
+    /// Formats seconds as m:ss, e.g. 125 gives "2:05". With showHours, runs of an hour or more show
     /// hours as well ("1:02:05"); without, the minutes just keep counting ("62:05").
     /// </summary>
-    public static string Time(this int seconds, bool x = true)
+    public static string Time(this int seconds, bool showHours = true)
     {
         int minutes = seconds / 60;
         string ss = (seconds % 60).ToString("00");
-        if (x && minutes >= 60)
+        if (showHours && minutes >= 60)
         {
             return (minutes / 60) + ":" + (minutes % 60).ToString("00") + ":" + ss;
         }

@@ -69,8 +69,8 @@ public class WaddleMovement : MonoBehaviour
 		set  {startrot = value;}
 	}
 
-	public void LerpRot(float target, float z)
+	public void LerpRot(float target, float t)
 	{
-		startrot = Mathf.LerpAngle(startrot, target, z);
+		startrot = Mathf.LerpAngle(startrot, target, t);
 	}
 }

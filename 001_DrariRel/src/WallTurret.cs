@@ -90,17 +90,17 @@ public class WallTurret : MonoBehaviour
     }
     void FindClosestPlayer()
     {
-        Agent aimTargetSubj = God.ClosestIkk(agent, 20f, God.Controllable, God.NotStunned, God.InSight);
-        if (aimTargetSubj != null)
+        Agent ikk = God.ClosestIkk(agent, 20f, God.Controllable, God.NotStunned, God.InSight);
+        if (ikk != null)
         {
-            Vector2 ikkDir = aimTargetSubj.POS;
-            Vector2 dirToMe = (ikkDir - POS).normalized;
-            float dot = Vector2.Dot(dirToMe, agent.ANIM.ROT);
+            Vector2 ikkPos = ikk.POS;
+            Vector2 dirToIkk = (ikkPos - POS).normalized;
+            float dot = Vector2.Dot(dirToIkk, agent.ANIM.ROT);
             // Targets more than slightly behind the turret's facing are ignored, keeping the old
             // aim.
             if (dot >= -0.2f)
             {
-                aimTarget = ikkDir;
+                aimTarget = ikkPos;
             }
 
             // The timer only runs while a player is seen; losing them resets it.

@@ -89,17 +89,17 @@ public class WaterThing : MonoBehaviour
             }
         }
 
-        Vector2 g = gravity;
+        Vector2 up = gravity;
 
         if(transform.parent != null)
         {
             // Up follows the parent's rotation, so plants on tilted or ceiling pieces still stand
             // out from their surface.
-            g = Uhh.RotatedVector(gravity, transform.parent.rotation.eulerAngles.z);
+            up = Uhh.RotatedVector(gravity, transform.parent.rotation.eulerAngles.z);
         }
 
         // A damped spring: pull toward 4 times up, minus the current bend, plus the sway.
-        pushvel = Vector2.Lerp(pushvel, g * 4 - pushdir + dsine.Dir(0) * swayForce, 0.05f);
+        pushvel = Vector2.Lerp(pushvel, up * 4 - pushdir + dsine.Dir(0) * swayForce, 0.05f);
 
         pushdir += pushvel * Time.deltaTime * 16;
 

@@ -89,13 +89,13 @@ public class WaterWorldGen : LegoAssembler
 
         // Grows with the square of difficulty: difficulty 3 means 4 * 4 * 0.5 = 8 ground agents
         // and 24 air agents.
-        int mult = Mathf.RoundToInt(length * (CurrentLevel.DIFFICULTY + 1) * 0.5f);
+        int agentCount = Mathf.RoundToInt(length * (CurrentLevel.DIFFICULTY + 1) * 0.5f);
 
         SpawnMissingGear();
 
-        SpawnGroundAgents(mult);
+        SpawnGroundAgents(agentCount);
 
-        SpawnAirAgents(mult * 3);
+        SpawnAirAgents(agentCount * 3);
 
         // Integer division: roof and wall counts are 0 at difficulty 0, then 1 from difficulty 1
         // up to 2.

@@ -180,9 +180,9 @@ public class DudeHand : MonoBehaviour
     }
 
     /// <summary>
-    /// z is the joint's lerp factor: 1 snaps, 0.05 eases it over many frames.
+    /// t is the joint's lerp factor: 1 snaps, 0.05 eases it over many frames.
     /// </summary>
-    private void UpdateArm(float z)
+    private void UpdateArm(float t)
     {
         upperArm.START = connection.transform.position;
         lowerArm.START = POS;
@@ -190,7 +190,7 @@ public class DudeHand : MonoBehaviour
         // The closer hand and shoulder are, the more the elbow sags: with length 10 and a 4-unit
         // gap, sag is 2 + 6 = 8.
         float sag = 2 + Mathf.Clamp(length - dif.magnitude, 0, length);
-        joint = Vector2.Lerp(joint, POS + dif * 0.5f + Uhh.Perp(dif.normalized) * (sag * bendDirection * 0.5f), z);
+        joint = Vector2.Lerp(joint, POS + dif * 0.5f + Uhh.Perp(dif.normalized) * (sag * bendDirection * 0.5f), t);
         Vector2 sallydif = joint - head.POS;
         // Pushes the elbow out to at least 6 units from the head so the arm never folds through
         // it.
