@@ -181,9 +181,9 @@ public class Squid : MonoBehaviour
             movestate++;
             moveTimer = 0;
             // Wraps MOVING back to WAITING.
-            if (movestate > 2)
+            if (movestate > MOVING)
             {
-                movestate = 0;
+                movestate = WAITING;
             }
         }
     }

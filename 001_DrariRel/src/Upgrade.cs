@@ -155,7 +155,7 @@ public class Upgrade : Collectable
             pickedUp = true;
             // Parenting to the bag makes the upgrade move with the backpack.
             transform.SetParent(bag.transform);
-            owner.STATS.AddToList(4, (int)upgradeType);
+            owner.STATS.AddToList(IkkStats.upgrades, (int)upgradeType);
             SFXBrain.SetGlobalParam("upgradeType", (int)upgradeType);
             // Count minus one gives a zero-based index, so the first upgrade sends 0.
             SFXBrain.SetGlobalParam("upgradeNumber", bag.upgrades.Count-1); //bag.upgrades.Count should be 1 for the first upgrade only
