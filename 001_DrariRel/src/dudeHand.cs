@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class DudeHand : MonoBehaviour
 {
-    public Vector2 POS { get { return (Vector2) transform.position; } set { transform.position = (Vector3) value; } }
+    public Vector2 POS { get { return transform.position; } set { transform.position = value; } }
     public float ROT { get { return transform.rotation.eulerAngles.z;} set { transform.rotation = Quaternion.Euler(new Vector3(0, 0, value)); } }
     public bool HOLDING {get {return holdingTarget;} set {holdingTarget = value;}}
 
@@ -109,8 +109,7 @@ public class DudeHand : MonoBehaviour
         POS += vel * Time.deltaTime;
         
         UpdateArm(0.05f);
-        float rot = Uhh.AngleFromVector((POS - joint).normalized) - Mathf.Sin(dsine.sine2 * 0.25f) * 12.5f * anim.lookdir;
-        ROT = rot;
+        ROT = Uhh.AngleFromVector((POS - joint).normalized) - Mathf.Sin(dsine.sine2 * 0.25f) * 12.5f * anim.lookdir;
         upperArm.JustUpdate();
         lowerArm.JustUpdate();
         upperArm.SetColor(anim.COLOR);
@@ -181,9 +180,9 @@ public class DudeHand : MonoBehaviour
     }
 
     /// <summary>
-    /// z is the joint's lerp factor: 1 snaps, 0.05 eases it over many frames.
+    /// t is the joint's lerp factor: 1 snaps, 0.05 eases it over many frames.
     /// </summary>
-    private void UpdateArm(float z)
+    private void UpdateArm(float t)
     {
         upperArm.START = connection.transform.position;
         lowerArm.START = POS;
@@ -191,7 +190,7 @@ public class DudeHand : MonoBehaviour
         // The closer hand and shoulder are, the more the elbow sags: with length 10 and a 4-unit
         // gap, sag is 2 + 6 = 8.
         float sag = 2 + Mathf.Clamp(length - dif.magnitude, 0, length);
-        joint = Vector2.Lerp(joint, POS + dif * 0.5f + Uhh.Perp(dif.normalized) * (sag * bendDirection * 0.5f), z);
+        joint = Vector2.Lerp(joint, POS + dif * 0.5f + Uhh.Perp(dif.normalized) * (sag * bendDirection * 0.5f), t);
         Vector2 sallydif = joint - head.POS;
         // Pushes the elbow out to at least 6 units from the head so the arm never folds through
         // it.
