@@ -31,25 +31,25 @@ public class GutsLevel : LegoAssembler
             }
             else
             {
-                int roomIndex = 0;
+                int option = 0;
                 // Gives 0 to 4, so exactly one of the five rooms is picked, and then a breakable
                 // room always follows it.
                 int spin = Random.Range(0, 5);
 
-                if (spin == roomIndex) AddRoom(RoomLegos.Room(LegoCell.BlockType.empty));
-                roomIndex++;
+                if (spin == option) AddRoom(RoomLegos.Room(LegoCell.BlockType.empty));
+                option++;
 
-                if (spin == roomIndex) AddRoom(RoomLegos.RoomDown(LegoCell.BlockType.empty));
-                roomIndex++;
+                if (spin == option) AddRoom(RoomLegos.RoomDown(LegoCell.BlockType.empty));
+                option++;
 
-                if (spin == roomIndex) AddRoom(RoomLegos.Climb());
-                roomIndex++;
+                if (spin == option) AddRoom(RoomLegos.Climb());
+                option++;
 
-                if (spin == roomIndex) AddRoom(RoomLegos.Donut());
-                roomIndex++;
+                if (spin == option) AddRoom(RoomLegos.Donut());
+                option++;
 
-                if (spin == roomIndex) AddRoom(RoomLegos.DonutDown());
-                roomIndex++;
+                if (spin == option) AddRoom(RoomLegos.DonutDown());
+                option++;
 
                 // Each normal pass therefore adds two rooms.
                 if(Uhh.Chance(50))

@@ -34,42 +34,42 @@ public class RobotLevel : LegoAssembler
                 int platformAmount = 6;
                 int step = 0;
                 // Each index 0 to 5 picks one room type; the last room excludes the final type.
-                int roomIndex = Random.Range(0, platformAmount);
+                int rand = Random.Range(0, platformAmount);
                 if (i == MAX_PLATFORMS - 1)
-                    roomIndex = Random.Range(0, platformAmount - 1);
+                    rand = Random.Range(0, platformAmount - 1);
                 //Platform
-                if (step == roomIndex)
+                if (step == rand)
                 {
                     AddRoom(RoomLegos.Platform());
                 }
 
                 //Climb
                 step++;
-                if (step == roomIndex)
+                if (step == rand)
                 {
                     AddRoom(RoomLegos.PlatformClimb());
                 }
 
                 //Pit
                 step++;
-                if (step == roomIndex)
+                if (step == rand)
                 {
                     AddRoom(RoomLegos.PlatformPit());
                 }
                 //Double
                 step++;
-                if (step == roomIndex)
+                if (step == rand)
                 {
                     AddRoom(RoomLegos.DoublePlatform());
                 }
                 //Covered
                 step++;
-                if (step == roomIndex)
+                if (step == rand)
                 {
                     AddRoom(RoomLegos.CoveredPlatform());
                 }
                 step++;
-                if (step == roomIndex)
+                if (step == rand)
                 {
                     AddRoom(RoomLegos.PlatformFall());
                 }
