@@ -34,7 +34,7 @@ public class PlayTests
     /// <summary>Puts standard gear at the player's feet; the player picks it up by standing there.</summary>
     static void Arm(Agent player)
     {
-        foreach (GameObject gear in new[] { Spawner.STANDARD_GUN, Spawner.STANDARD_HEAD, Spawner.BACKBACK })
+        foreach (GameObject gear in new[] { Spawner.STANDARD_GUN, Spawner.STANDARD_HEAD, Spawner.BACKPACK })
             if (!player.IKK.HasGear(gear.GetComponent<IkkGear>().type)) God.SpawnAgent(gear, player.POS);
         Loop.Until(() => player.IKK.GUN && player.IKK.HEAD && player.IKK.BACKPACK, 300);
     }

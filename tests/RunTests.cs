@@ -144,7 +144,7 @@ public class RunTests
     public void ShopSellsForBackpackCoinsRefusesThePoorAndGivesToFreeBuyers()
     {
         Agent player = Enter("miniShop");
-        foreach (GameObject gear in new[] { Spawner.STANDARD_HEAD, Spawner.BACKBACK }) God.SpawnAgent(gear, player.POS);
+        foreach (GameObject gear in new[] { Spawner.STANDARD_HEAD, Spawner.BACKPACK }) God.SpawnAgent(gear, player.POS);
         Loop.Until(() => player.IKK.BACKPACK && player.IKK.HEAD, 300);
         SaleItem[] items = Object.FindObjectsOfType<SaleItem>();
         SaleItem item = items.First();
@@ -205,7 +205,7 @@ public class RunTests
         GameSettings.CANT_DIE = false;
         Agent player = Enter("caves");
         foreach (Enemy e in Object.FindObjectsOfType<Enemy>()) Object.Destroy(e.gameObject);
-        God.SpawnAgent(Spawner.BACKBACK, player.POS);
+        God.SpawnAgent(Spawner.BACKPACK, player.POS);
         Loop.Until(() => player.IKK.BACKPACK, 300);
         Loop.Frames(10);
         player.IKK.BACKPACK.COINS = 40;

@@ -100,8 +100,8 @@ public class BossTentacle : MonoBehaviour
         }
 
         Vector2 velToTargetPos = target - POS;
-        // Pull strength scales with boss.HEALTH_VALUE, from 6 at zero up to 10 at one.
-        agent.RESOLVER.VEL = Vector2.Lerp(agent.RESOLVER.VEL, (velToTargetPos) * (6 + (boss.HEALTH_VALUE * 4)), 0.025f);
+        // Pull strength scales with boss.HEALTH_LOST, from 6 at zero up to 10 at one.
+        agent.RESOLVER.VEL = Vector2.Lerp(agent.RESOLVER.VEL, (velToTargetPos) * (6 + (boss.HEALTH_LOST * 4)), 0.025f);
         sine += Time.deltaTime;
         bottomPart.color = anim.COLOR;
     }

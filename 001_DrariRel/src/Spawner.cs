@@ -36,14 +36,14 @@ public class Spawner : MonoBehaviour
 		get { return inst.standardGun; }
 	}
 
-	public static GameObject BACKBACK
+	public static GameObject BACKPACK
 	{
 		get { return inst.backpack; }
 	}
 
 	public static Agent Backpack(Vector2 pos)
 	{
-		return God.SpawnAgent(BACKBACK, pos);
+		return God.SpawnAgent(BACKPACK, pos);
 	}
 
 	//prefabs for spawning ikks and coins and other pickups that can be shot into the game mid-play

@@ -45,7 +45,7 @@ public class TentacleBoss : MonoBehaviour
         set => transform.rotation = Quaternion.Euler(0, 0, value);
     }
 
-	public float HEALTH_VALUE
+	public float HEALTH_LOST
 	{
 		get => 1f - boss.HP / boss.MAX_HP;
 	}
@@ -99,7 +99,7 @@ public class TentacleBoss : MonoBehaviour
 
 		if (spawnTime < 0)
 		{
-			int healthMod = Mathf.RoundToInt(HEALTH_VALUE * 10f);
+			int healthMod = Mathf.RoundToInt(HEALTH_LOST * 10f);
 
             // A wave has at most 7 spawns and is capped so enemies stay within 30. Above 30 the
             // result is not positive, and Hide never runs.
